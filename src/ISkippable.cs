@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public interface ISkippable
+{
+	/// <summary>
+	/// Jumps the action straight to its finished state.
+	/// </summary>
+	void Skip();
+}

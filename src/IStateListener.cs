@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public interface IStateListener 
+{
+	/// <summary>
+	/// Called when a watched state variable changes.
+	/// </summary>
+	void OnStateChange();
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum LocalizationMode
+{
+	/// <summary>
+	/// Off, Development or On, chosen as one setting.
+	/// </summary>
+	Off,
+	Development,
+	On
+}

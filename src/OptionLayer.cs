@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum OptionLayer
+{
+	/// <summary>
+	/// Layers an option value can be stored at.
+	/// </summary>
+	Build,
+	Global,
+	Profile
+}

@@ -1,0 +1,8 @@
+public enum SubtitlePosition
+{
+	/// <summary>
+	/// Screen edge for subtitles.
+	/// </summary>
+	Top,
+	Bottom
+}
