@@ -5,7 +5,6 @@ using System;
 /// Numeric values are fixed at 0, 1 and 2; keep them stable if anything stores or compares the
 /// number.
 /// </summary>
-public enum DifficultyType { Casual = 0, Advanced = 1, Custom = 2 };
 
 /// <summary>
 /// Singleton that holds the difficulty settings and persists them through the user profile as

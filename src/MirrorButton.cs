@@ -184,8 +184,8 @@ public class MirrorButton : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Toggles the mirror. It opens only outside the hidden-object scene and outside play and
-	/// first-puzzle modes; otherwise, unless it is already showing, the PayAttention queue runs
+	/// Toggles the mirror. It opens only outside the hidden-object scene and while no minigame
+	/// holds the hint system; otherwise, unless it is already showing, the PayAttention queue runs
 	/// instead.
 	/// </summary>
 	IEnumerator Mirror()
@@ -195,7 +195,7 @@ public class MirrorButton : MonoBehaviour
 			GameObject hos = GameObject.Find ("/_HiddenObjectScene");
 			if (hos == null)
 			{
-				if (HintStatus.DetectCurrentMode() != GameMode.PLAY_MODE && HintStatus.DetectCurrentMode() != GameMode.PUZZLE_MODE_01)
+				if (HintStatus.DetectCurrentMode() == HintMode.HINT)
 				{
 					if (Showing)
 					{

@@ -10,4 +10,5 @@ public enum OnGUITextImagePlacement
 	/// </summary>
 	ABOVE,
 	BELOW,
+	BESIDE,
 }

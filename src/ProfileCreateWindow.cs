@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Text.RegularExpressions;
 using System;
+using Veltalia;
 
 /// <summary>
 /// Name-entry dialog for state "profiles/createNew"; on success it selects the new profile and

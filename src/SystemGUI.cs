@@ -109,7 +109,7 @@ public class SystemGUI : MonoBehaviour
 			s_instance._PopState();
 		}
 	}//------------------------------------------------------------
-	public static void SetStateStack(string[] newStack)
+	public static void SetStateStack(params string[] newStack)
 	{
 		if(s_instance)
 		{
