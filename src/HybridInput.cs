@@ -85,6 +85,10 @@ public class HybridInput : MonoBehaviour
 	{
 		if (s_instance != this) return;
 
+		// A destroyed interloper or listener counts as gone, as destroyed objects equal null.
+		if (s_interloper is Object && !(Object)s_interloper) s_interloper = null;
+		s_listeners.RemoveAll(listener => listener is Object && !(Object)listener);
+
 		Camera cam = Camera.main;
 		Vector3 screen = Input.mousePosition;
 		// RaycastAll gives no order, so the hits are sorted nearest first.

@@ -191,7 +191,7 @@ public class InventoryDisplay : MonoBehaviour, IInputListener
 			bool used = UsedSelectedItem;
 			CurrentlySelectedItem = null;
 			if (item != null && !used && item.Owned) {
-				Vector3 from = Camera.main.ScreenToWorldPoint(new Vector3(m_releasePosition.x, m_releasePosition.y, 0f));
+				Vector3 from = new Vector3(m_releasePosition.x, m_releasePosition.y, transform.position.z);
 				StartCoroutine(Fly(item, from, item.m_icon, SlotMaterial()));
 			}
 		}

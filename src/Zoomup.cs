@@ -53,9 +53,15 @@ public class Zoomup : MonoBehaviour
 		StartCoroutine(_Close());
 	}
 
-	protected void Awake()
+	/// <summary>
+	/// Closed at the start unless something opened it already.
+	/// </summary>
+	protected void Start()
 	{
-		SetContentActive(false);
+		if (s_current != this)
+		{
+			SetContentActive(false);
+		}
 	}
 
 	protected IEnumerator _Open()
