@@ -33,7 +33,7 @@ public class BuyStratGuideButton : MonoBehaviour
 	
 	public void  Update ()
 	{
-		if(SystemGUI.GetCurrentMode() == "mainmenu")
+		if(SystemGUI.GetCurrentMode() == "main")
 			m_hoverGlow.CanGlow = true;
 		else
 			m_hoverGlow.CanGlow = false;

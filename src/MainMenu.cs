@@ -10,7 +10,7 @@ public class MainMenu : SystemGUIModule
 	//------------------------------------------------------------
 	// SystemGUIModule
 	
-	public override string[] ActiveModes { get { return new string[]{"mainmenu"}; } }
+	public override string[] ActiveModes { get { return new string[]{"main"}; } }
 
 	//------------------------------------------------------------
 	// SystemGUIModule

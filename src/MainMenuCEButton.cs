@@ -10,13 +10,13 @@ public class MainMenuCEButton : MonoBehaviour {
 	public void OnInputUp()
 	{
 		// Presses only count while the main menu is the current GUI mode.
-		if(m_ceButton != null && SystemGUI.GetCurrentMode() == "mainmenu")
+		if(m_ceButton != null && SystemGUI.GetCurrentMode() == "main")
 			m_ceButton.SendMessage("OnButtonPressed");
 	}
 	
 	public void Update()
 	{
-		if(SystemGUI.GetCurrentMode() == "mainmenu")
+		if(SystemGUI.GetCurrentMode() == "main")
 			m_hoverGlow.CanGlow = true;
 		else
 			m_hoverGlow.CanGlow = false;

@@ -3,7 +3,7 @@ using System.Xml.Serialization;
 using Veltalia;
 
 /// <summary>
-/// Main menu drawn while the GUI state is "mainmenu"; each button either pushes an overlay state or
+/// Main menu drawn while the GUI state is "main"; each button either pushes an overlay state or
 /// loads a scene through black.
 /// </summary>
 public class PrincessSystemGUIMenu : SystemGUIModule {
@@ -28,7 +28,7 @@ public class PrincessSystemGUIMenu : SystemGUIModule {
 	GUISkin skin;
 	#region Properties
 
-	public override string[] ActiveModes { get { return new string[] { "mainmenu" }; } }
+	public override string[] ActiveModes { get { return new string[] { "main" }; } }
 
 	#endregion
 
