@@ -26,4 +26,5 @@ public class FreeGamesButton : MonoBehaviour
 			BFGLib.ShowMoreGames();
 		}
 	}
+	protected void Awake() { m_menu.menu.AddButton(new SystemGUIMenu.MenuButtonDrawFunction(Button), m_menu.drawOrder); }
 }

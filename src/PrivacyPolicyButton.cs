@@ -24,5 +24,6 @@ public class PrivacyPolicyButton : MonoBehaviour {
 			BFGLib.ShowPrivacyPolicy();
 		}
 	}
+	protected void Awake() { m_menu.menu.AddButton(new SystemGUIMenu.MenuButtonDrawFunction(Button), m_menu.drawOrder); }
 	#endregion
 }

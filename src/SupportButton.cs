@@ -26,4 +26,5 @@ public class SupportButton : MonoBehaviour {
 			}
 		}
 	}
+	protected void Awake() { m_menu.menu.AddButton(new SystemGUIMenu.MenuButtonDrawFunction(Button), m_menu.drawOrder); }
 }

@@ -1,0 +1,300 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Extras, bonus content and outside services (J2, J4, J23, J25, J27-J31).</summary>
+public class ExtrasTests
+{
+	static bool Logged(string text) { return Host.Logs.Any(l => l.Contains(text)); }
+
+	/// <summary>The shipped StreamingAssets, or a temporary copy a test may change.</summary>
+	static string StreamingCopy()
+	{
+		string data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		string src = Path.Combine(Host.DataPath, "StreamingAssets"), dst = Path.Combine(data, "StreamingAssets");
+		foreach (string f in Directory.GetFiles(src, "*", SearchOption.AllDirectories))
+		{
+			string to = Path.Combine(dst, Path.GetRelativePath(src, f));
+			Directory.CreateDirectory(Path.GetDirectoryName(to));
+			File.Copy(f, to);
+		}
+		Directory.CreateDirectory(Path.Combine(data, "Resources"));
+		return data;
+	}
+
+	static void WithData(string data, System.Action body)
+	{
+		string old = Host.DataPath;
+		Host.DataPath = data;
+		try { body(); } finally { Host.DataPath = old; }
+	}
+
+	static Renderer Shown(GameObject g)
+	{
+		MeshRenderer r = g.AddComponent<MeshRenderer>();
+		r.material = new Material(Shader.Find("Unlit/Texture"));
+		return r;
+	}
+
+	static GameObject Parade(float minTime)
+	{
+		return Kit.Obj("Logos", null, Vector3.zero, g =>
+		{
+			g.Box(100, 100);
+			Animation a = g.AddComponent<Animation>();
+			a.clip = new AnimationClip("logo", 2f);
+			g.Add<DynamicLogoParade>("m_animation", a, "m_renderer", Shown(g), "m_minDisplayTime", minTime, "m_nextScene", "Scene01");
+		});
+	}
+
+	[Fact]
+	public void LogoParadeShowsEachLogoThenLoadsTheNextNode()
+	{
+		Kit.NewScene();
+		GameObject p = Parade(1f);
+		Host.Frame();
+		Texture first = p.renderer.material.mainTexture;
+		Assert.Equal(64, first.width);
+		Host.RunFor(2.1f);
+		Assert.NotSame(first, p.renderer.material.mainTexture);
+		Host.RunFor(3f);
+		Assert.Equal("Scene01", Application.loadedLevelName);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void LogoParadeClickSkipsOnlyAfterTheMinimumAndOnlyOneLogo()
+	{
+		Kit.NewScene();
+		GameObject p = Parade(0.5f);
+		Host.Frame();
+		Texture first = p.renderer.material.mainTexture;
+		Kit.Click(p);
+		Host.Frames(2);
+		Assert.Same(first, p.renderer.material.mainTexture);
+		Host.RunFor(0.5f);
+		Assert.NotSame(first, p.renderer.material.mainTexture);
+		Host.RunFor(1f);
+		Assert.NotEqual("Scene01", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void AnalyticsSessionRunsOnlyWithItsEnablerFile()
+	{
+		Kit.NewScene();
+		GameSettings.uuid = "player-1";
+		Host.RegisterScene("Pay Wall", () => { });
+		Kit.Obj("Difficulty", null, Vector3.zero, g => g.AddComponent<DifficultyManager>());
+		GameObject a = Kit.Obj("Analytics", null, Vector3.zero, g => g.AddComponent<VeltaliaAnalytics>());
+		Host.Frames(2);
+		Assert.True(Logged("HogAnalytics.init(") && Logged("\"player-1\", \"YOUR_TRACKING_ID\"") && Logged("HogAnalytics.startSession("));
+		UnityEngine.Object.DontDestroyOnLoad(a);
+		Application.LoadLevel("Pay Wall");
+		Host.Frame();
+		Assert.True(Logged("HogAnalytics.hitPaywall()"));
+		UnityEngine.Object.Destroy(a);
+		Host.Frame();
+		Assert.True(Logged("HogAnalytics.exitGame(\"Pay Wall\")") && Logged("HogAnalytics.endSession()"));
+
+		string data = StreamingCopy();
+		File.Delete(Path.Combine(data, "StreamingAssets", "gogiia.inc"));
+		WithData(data, () =>
+		{
+			Kit.NewScene();
+			GameSettings.uuid = "player-1";
+			Kit.Obj("Analytics", null, Vector3.zero, g => g.AddComponent<VeltaliaAnalytics>());
+			Host.Frames(2);
+			Assert.False(Logged("HogAnalytics.init("));
+		});
+	}
+
+	/// <summary>The system GUI as the title scene holds it, with a player profile chosen.</summary>
+	static GameObject SystemGui()
+	{
+		ProfileManager.CurrentProfile = ProfileManager.CreateProfile("Ann");
+		UnityEngine.Object.DontDestroyOnLoad(Kit.Obj("Lockout", null, Vector3.zero, g => g.AddComponent<SkippableLockout>()));
+		GameObject gui = Kit.Obj("SystemGUI", null, Vector3.zero, g => g.Add<SystemGUI>("m_inputBlocker", g.AddComponent<BoxCollider>(), "m_guiSkin", new GUISkin()));
+		UnityEngine.Object.DontDestroyOnLoad(gui);
+		return gui;
+	}
+
+	static SystemGUIMenu LinksMenu()
+	{
+		GameObject gui = SystemGui();
+		SystemGUIMenu menu = null;
+		Kit.Obj("Links", gui.transform, Vector3.zero, g =>
+		{
+			menu = g.Add<SystemGUIMenu>("m_activeModes", new[] { "extras" }, "m_area", Kit.Asset<ScriptableRect>("area", "width", 400f, "height", 300f));
+			g.Add<SupportButton>("m_menu", new SystemGUIMenuSignup { menu = menu, drawOrder = 1 });
+			g.Add<FreeGamesButton>("m_menu", new SystemGUIMenuSignup { menu = menu, drawOrder = 2 });
+			g.Add<PrivacyPolicyButton>("m_menu", new SystemGUIMenuSignup { menu = menu, drawOrder = 3 });
+		});
+		SystemGUI.PushState("extras");
+		Host.RunFor(1f);
+		return menu;
+	}
+
+	[Fact]
+	public void PublisherLinksAreRegisteredWithTheirMenuAndOpenTheirPages()
+	{
+		Kit.NewScene();
+		LinksMenu();
+		Host.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		Host.ClickGUI("Support");
+		Host.ClickGUI("Free Games");
+		Host.ClickGUI("Privacy Policy");
+		Assert.True(Logged("BFGLib.ShowSupport()") && Logged("BFGLib.ShowMoreGames()") && Logged("BFGLib.ShowPrivacyPolicy()"));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void SupportWithoutInternetOnlyLogs()
+	{
+		Kit.NewScene();
+		LinksMenu();
+		Host.ClickGUI("Support");
+		Assert.True(Logged("No internet connection found"));
+		Assert.False(Logged("BFGLib.ShowSupport()"));
+	}
+
+	static RatingTeaser Teaser()
+	{
+		Host.RegisterScene("Scene05", () => Kit.Obj("Node", null, Vector3.zero, g => g.AddComponent<Node>()));
+		Host.RegisterScene("Teaser", () => { });
+		GameObject t = Kit.Obj("Teaser", null, Vector3.zero, g => g.Add<RatingTeaser>("m_teaserText", Kit.Asset<TaggedText>("t", "text", "Like the game?"), "m_teaserScene", "Teaser", "m_boxRect", new Rect(100, 100, 600, 300)));
+		UnityEngine.Object.DontDestroyOnLoad(t);
+		SystemGui();
+		Application.LoadLevel("Scene05");
+		Host.Frame();
+		return t.GetComponent<RatingTeaser>();
+	}
+
+	[Fact]
+	public void RatingTeaserShowsThenNotNowReturnsToTheScene()
+	{
+		Kit.NewScene();
+		Teaser();
+		RatingTeaser.ShowTeaser();
+		Host.RunFor(1.5f);
+		Assert.Equal("Teaser", Application.loadedLevelName);
+		Assert.True(Logged("BFGLib.FlurryEvent(\"Rating teaser\")"));
+		Host.ClickGUI("Not Now");
+		Host.RunFor(1.5f);
+		Assert.Equal("Scene05", Application.loadedLevelName);
+		Assert.True(Logged("BFGLib.LogRateMainMenuCanceled()"));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void RatingTeaserWithoutAnInstanceDoesNothing()
+	{
+		Kit.NewScene();
+		UnityEngine.Object.Destroy(Teaser().gameObject);
+		Host.Frame();
+		RatingTeaser.ShowTeaser();
+		Host.RunFor(1.5f);
+		Assert.Equal("Scene05", Application.loadedLevelName);
+	}
+
+	static GameObject GuideButton()
+	{
+		return Kit.Obj("Buy Guide", null, Vector3.zero, g =>
+		{
+			g.Box(50, 20);
+			g.Add<Sprite>();
+			g.Add<BuyStratGuideButton>("m_hoverGlow", g.AddComponent<HoverGlow>());
+		});
+	}
+
+	[Fact]
+	public void BuyStrategyGuideOpensTheFirstLineOfItsUrlFile()
+	{
+		Kit.NewScene();
+		GameObject b = GuideButton();
+		Host.Frame();
+		Kit.Click(b);
+		Assert.Equal(new[] { File.ReadAllLines(Path.Combine(Paths.StreamingAssetsPath, "BuyStratGuideURL.txt"))[0] }, Host.OpenedUrls);
+	}
+
+	[Fact]
+	public void BuyStrategyGuideRefusesAnythingButAWebAddressAndGoesWithoutItsFile()
+	{
+		string data = StreamingCopy();
+		string url = Path.Combine(data, "StreamingAssets", "BuyStratGuideURL.txt");
+		WithData(data, () =>
+		{
+			Kit.NewScene();
+			File.WriteAllText(url, "ftp://example.com/guide\nhttps://example.com/second\n");
+			GameObject b = GuideButton();
+			Host.Frame();
+			Kit.Click(b);
+			File.WriteAllText(url, "not a url\n");
+			Kit.Click(b);
+			Assert.Empty(Host.OpenedUrls);
+			Assert.True(Logged("is not a web address") && Logged("there was a problem"));
+			File.Delete(url);
+			b = GuideButton();
+			Host.Frame();
+			Assert.True(b == null);
+		});
+	}
+
+	static WallpapersController Gallery<T>(string folder) where T : ExternalPNGController
+	{
+		GameObject g = Kit.Obj("Gallery", null, Vector3.zero, o =>
+		{
+			o.Add<T>("m_renderer", Shown(o), "m_folderName", folder);
+			if (o.GetComponent<WallpapersController>())
+				o.Add<WallpapersController>("m_area", Kit.Asset<ScriptableRect>("area", "width", 300f, "height", 40f), "m_guiSkin", new GUISkin());
+		});
+		Kit.Obj("Next", null, new Vector3(300, 0, 0), o => o.Box().Add<ExternalPNGNavButton>("m_controller", g.GetComponent<T>(), "m_navType", ExternalPNGNavButton.NavType.Next));
+		Kit.Obj("Back", null, new Vector3(-300, 0, 0), o => o.Box().Add<ExternalPNGNavButton>("m_controller", g.GetComponent<T>(), "m_navType", ExternalPNGNavButton.NavType.Back));
+		Host.Frames(2);
+		return g.GetComponent<WallpapersController>();
+	}
+
+	[Fact]
+	public void WallpaperIsCopiedToPicturesNeverOverwrittenAndSet()
+	{
+		Kit.NewScene();
+		string home = Environment.GetEnvironmentVariable("HOME");
+		string temp = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Path.Combine(temp, "Pictures"));
+		Environment.SetEnvironmentVariable("HOME", temp);
+		try
+		{
+			Gallery<WallpapersController>("Wallpapers");
+			Host.ClickGUI("Set As Wallpaper");
+			string copy = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyPictures), VersionInfo.ProductName, Path.GetFileName(Desktop.Wallpaper));
+			Assert.True(File.Exists(copy));
+			Assert.True(Logged("HogAnalytics.saveWallpaper(\"" + Path.GetFileName(Desktop.Wallpaper) + "\")"));
+			File.WriteAllText(copy, "mine");
+			Host.ClickGUI("Set As Wallpaper");
+			Assert.Equal("mine", File.ReadAllText(copy));
+			Assert.Empty(Host.Errors);
+		}
+		finally { Environment.SetEnvironmentVariable("HOME", home); }
+	}
+
+	[Fact]
+	public void GalleryPagesWrapAtBothEnds()
+	{
+		Kit.NewScene();
+		Gallery<ExternalPNGController>("ConceptArt");
+		ExternalPNGController c = UnityEngine.Object.FindObjectOfType<ExternalPNGController>();
+		Texture first = c.GetComponent<Renderer>().material.mainTexture;
+		Assert.NotNull(first);
+		Kit.Click(GameObject.Find("Back"));
+		Assert.Equal(2, Kit.Get<int>(c, "m_currentFileIdx"));
+		Kit.Click(GameObject.Find("Next"));
+		Kit.Click(GameObject.Find("Next"));
+		Assert.Equal(1, Kit.Get<int>(c, "m_currentFileIdx"));
+		Assert.NotSame(first, c.GetComponent<Renderer>().material.mainTexture);
+		Kit.Set(c, "m_currentFileIdx", 7);
+		Kit.Set(c, "m_update", true);
+		Host.Frame();
+		Assert.True(Logged("Index out of range"));
+	}
+}
