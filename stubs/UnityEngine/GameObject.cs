@@ -8,7 +8,7 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal List<Component> m_Components = new List<Component>();
-		internal bool m_ActiveSelf = true, m_DontDestroy;
+		internal bool m_ActiveSelf = true, m_DontDestroy, m_IsAsset;
 		Transform m_Transform;
 		public int layer;
 		public string tag = "Untagged";
@@ -27,7 +27,7 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public Transform transform { get { return m_Transform; } }
 		public bool activeSelf { get { return m_ActiveSelf; } }
-		public bool activeInHierarchy { get { return m_ActiveSelf && !m_Destroyed && (m_Transform.m_Parent == null || m_Transform.m_Parent.m_GameObject.activeInHierarchy); } }
+		public bool activeInHierarchy { get { return m_ActiveSelf && !m_Destroyed && !m_IsAsset && (m_Transform.m_Parent == null || m_Transform.m_Parent.m_GameObject.activeInHierarchy); } }
 		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public bool isStatic { get; set; }
 		public void SetActive(bool value) { if (value != m_ActiveSelf) Host.ChangeActive(this, () => m_ActiveSelf = value); }

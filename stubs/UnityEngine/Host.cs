@@ -154,6 +154,8 @@ namespace UnityEngine
 		}
 
 		// ---- lifecycle ----
+		/// <summary>Makes an object a prefab: an asset outside the scene that Instantiate copies into it.</summary>
+		public static GameObject Prefab(GameObject g) { g.m_IsAsset = true; return g; }
 		internal static void ChangeActive(GameObject g, Action change)
 		{
 			var sub = Subtree(g); var before = sub.ConvertAll(x => x.activeInHierarchy);

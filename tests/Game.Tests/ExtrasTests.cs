@@ -297,4 +297,119 @@ public class ExtrasTests
 		Host.Frame();
 		Assert.True(Logged("Index out of range"));
 	}
+
+	static GameObject CEButton(params object[] fields)
+	{
+		return Kit.Obj("CE Button", null, new Vector3(0, 200, 0), g => g.Box().Add<CEButton>(fields));
+	}
+
+	[Fact]
+	public void BonusContentOpensWhenUnlockedAndTheSavedLocationLoads()
+	{
+		Kit.NewScene();
+		SystemGui();
+		StateBool play = Kit.Asset<StateBool>("PlayCE"), done = Kit.Asset<StateBool>("DoneCE");
+		StateString location = Kit.Asset<StateString>("Location");
+		GameObject menu = Kit.Obj("Bonus Menu");
+		menu.SetActiveRecursively(false);
+		GameObject show = CEButton("m_menuObjectToShow", menu, "PlayCEContent", play, "m_pushGUI", "celockout");
+		play.Value = true;
+		location.Value = "Scene07";
+		GameObject go = Kit.Obj("Go", null, new Vector3(0, -200, 0), g => g.Box().Add<CEButton>("m_moveToScene", "Bonus01", "PlayCEContent", play, "DoneCEContent", done, "m_profileLocationVar", location, "m_pushGUI", ""));
+		Host.Frame();
+		Kit.Click(show);
+		Assert.True(menu.activeSelf);
+		Kit.Click(go);
+		Host.RunFor(1.5f);
+		Assert.Equal("Scene07", Application.loadedLevelName);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void BonusContentIsRefusedByTheDemoLockedOrFinishedChecks()
+	{
+		Kit.NewScene();
+		SystemGui();
+		StateBool play = Kit.Asset<StateBool>("PlayCE"), done = Kit.Asset<StateBool>("DoneCE");
+		OptionBool demo = Kit.Asset<OptionBool>("Demo");
+		GameObject menu = Kit.Obj("Bonus Menu");
+		menu.SetActiveRecursively(false);
+		GameObject locked = CEButton("m_menuObjectToShow", menu, "PlayCEContent", play, "m_pushGUI", "celockout", "m_ForceDemoLockout", true, "m_isDemo", demo);
+		Host.RunFor(1f);
+		Kit.Click(locked);
+		Assert.Equal("celockout", SystemGUI.GetCurrentMode());
+		Assert.False(menu.activeSelf);
+		demo.Value = true;
+		Kit.Click(locked);
+		Assert.Equal("demolockout", SystemGUI.GetCurrentMode());
+		play.Value = done.Value = true;
+		GameObject finished = Kit.Obj("Go", null, new Vector3(0, -200, 0), g => g.Box().Add<CEButton>("m_moveToScene", "Bonus01", "PlayCEContent", play, "DoneCEContent", done, "m_pushGUI", ""));
+		Host.Frame();
+		Kit.Click(finished);
+		Assert.Equal("newprofileneeded", SystemGUI.GetCurrentMode());
+		Assert.False(menu.activeSelf);
+	}
+
+	static StateInt Guide(OptionBool full)
+	{
+		SystemGui();
+		StateInt page = Kit.Asset<StateInt>("GuidePage");
+		GameObject guideBase = Kit.Prefab("Guide Base", g =>
+		{
+			PixelCorrectSpriteText number = Kit.Obj("Number", g.transform).Add<PixelCorrectSpriteText>();
+			PixelCorrectSpriteText chapter = Kit.Obj("Chapter", g.transform).Add<PixelCorrectSpriteText>();
+			g.Add<StrategyGuideBase>("m_pageNumber", number, "m_chapterTitle", chapter);
+		});
+		System.Func<string, StrategyGuidePage> pageOf = n => new StrategyGuidePage { m_name = n, m_prefab = Kit.Prefab("Page " + n) };
+		Kit.Obj("Guide", null, Vector3.zero, g => g.Add<StrategyGuide>("m_pageIndex", page, "m_openSounds", new AudioClip[0], "m_closeSounds", new AudioClip[0],
+			"m_turnPageSounds", new AudioClip[0], "m_baseStrategyGuide", guideBase, "m_baseParent", Kit.Obj("Base").transform, "m_pageParent", Kit.Obj("Pages").transform,
+			"m_fullGameOption", full, "m_demoMaxPage", 1, "m_chapters", new[] {
+				new StrategyGuideChapter { m_chapterTitle = Kit.Asset<TaggedText>("c1", "text", "Arrival"), m_pages = new[] { pageOf("A"), pageOf("B") } },
+				new StrategyGuideChapter { m_chapterTitle = Kit.Asset<TaggedText>("c2", "text", "The Dock"), m_pages = new[] { pageOf("C") } } }));
+		Kit.Obj("Open", null, new Vector3(-400, 300, 0), g => g.Box().Add<StrategyGuideButton>("m_buttonType", StrategyGuideButtonType.Open));
+		Kit.Obj("Next", null, new Vector3(400, 0, 0), g => g.Box().Add<StrategyGuideNavButton>("m_buttonType", StrategyGuideNavButtonType.Next));
+		Kit.Obj("Jump", null, new Vector3(-400, 0, 0), g => g.Box().Add<StrategyGuideNavButton>("m_buttonType", StrategyGuideNavButtonType.Jump, "m_jumpToPageName", "C"));
+		Host.RunFor(1f);
+		Kit.Click(GameObject.Find("Open"));
+		return page;
+	}
+
+	static string Shown(string label) { return GameObject.Find(label).GetComponent<PixelCorrectSpriteText>().Text; }
+
+	[Fact]
+	public void StrategyGuidePagesThroughChaptersAndSavesThePage()
+	{
+		Kit.NewScene();
+		OptionBool full = Kit.Asset<OptionBool>("Full");
+		full.Value = true;
+		StateInt page = Guide(full);
+		Assert.NotNull(GameObject.Find("Page A(Clone)"));
+		Assert.Equal("1", Shown("Number"));
+		Kit.Click(GameObject.Find("Next"));
+		Kit.Click(GameObject.Find("Next"));
+		Assert.NotNull(GameObject.Find("Page C(Clone)"));
+		Assert.Null(GameObject.Find("Page A(Clone)"));
+		Assert.Equal("3", Shown("Number"));
+		Assert.Equal("The Dock", Shown("Chapter"));
+		Assert.False(GameObject.Find("Next").collider.enabled);
+		Assert.Contains("GuidePage=2", File.ReadAllText(Path.Combine(ProfileManager.CurrentProfile.Folder, "state")));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void StrategyGuideDemoStopsAtItsLimitWithTheLockout()
+	{
+		Kit.NewScene();
+		StateInt page = Guide(Kit.Asset<OptionBool>("Full"));
+		Kit.Click(GameObject.Find("Next"));
+		Assert.Equal(1, page.Value);
+		Kit.Click(GameObject.Find("Next"));
+		Assert.Equal(1, page.Value);
+		Assert.True(GameObject.Find("Next").collider.enabled);
+		Kit.Click(GameObject.Find("Jump"));
+		Assert.Equal(1, page.Value);
+		Host.RunFor(1f);
+		Assert.Equal("demolockout", SystemGUI.GetCurrentMode());
+		Assert.NotNull(GameObject.Find("Page B(Clone)"));
+	}
 }

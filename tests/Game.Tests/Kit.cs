@@ -87,6 +87,18 @@ static class Kit
 		return go;
 	}
 
+	/// <summary>A prefab: an object outside the scene, built like Obj, that Instantiate copies into it.</summary>
+	public static GameObject Prefab(string name, Action<GameObject> setup = null)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		Host.Prefab(go);
+		if (setup != null)
+			setup(go);
+		go.SetActive(true);
+		return go;
+	}
+
 	/// <summary>Adds a component and sets fields by name: Add&lt;T&gt;(go, "m_a", 1, "m_b", x).</summary>
 	public static T Add<T>(this GameObject go, params object[] fields) where T : Component
 	{
