@@ -122,17 +122,18 @@ public class MenuTests
 
 	// ---- J13 start or continue the story ----
 
-	[Fact]
-	public void Play_ContinuesAtTheSavedLocation()
+	[Theory, InlineData("", "intro"), InlineData("forest", "forest")]
+	public void Play_StartsTheStoryOrContinuesAtTheSavedLocation(string saved, string scene)
 	{
 		Kit.NewScene();
 		Gui();
-		Prof("ANN", true, "CurrentLocation=forest");
+		Prof("ANN", true, "CurrentLocation=" + saved);
 		Open();
 		Tap(722, 376, 122, 44);
 		Assert.Equal("", Stack);
 		Host.RunFor(1.5f);
-		Assert.Equal("forest", Application.loadedLevelName);
+		Assert.Equal(scene, Application.loadedLevelName);
+		Assert.Equal(saved == "", Host.Logs.Contains("Log: HogAnalytics.startMainStory()"));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -142,7 +143,13 @@ public class MenuTests
 		Kit.NewScene();
 		Gui();
 		Prof("ANN", true, "CurrentLocation=forest", "GameDone=True");
+		GameObject art = Kit.Obj("Story Art", null, default(Vector3), g =>
+		{
+			g.AddComponent<MeshRenderer>();
+			g.Add<MainMenuMetaRenderer>("m_visibility", m_done, "m_invert", true);
+		});
 		Open();
+		Assert.False(art.renderer.enabled);
 		Tap(722, 376, 122, 44);
 		Host.RunFor(1.5f);
 		Assert.Equal("main,newprofileneeded", Stack);
@@ -346,7 +353,7 @@ public class MenuTests
 	{
 		Kit.NewScene();
 		Gui();
-		Directory.CreateDirectory(Paths.GameAppDataPath + "profiles/7");
+		Directory.CreateDirectory(Path.Combine(Paths.GameAppDataPath, "profiles", "7"));
 		Prof("ANN", true);
 		Open();
 		Assert.Equal("corruptedProfile", Stack);
