@@ -4,24 +4,12 @@ using System.Collections.Generic;
 /// <summary>
 /// Localisation lookup. Text keys are the game's own (English) texts; a language's translations are
 /// the TextAsset Resources/LocalText/&lt;Language&gt; with one "key&lt;TAB&gt;text" a line ("\n" in
-/// a text is a line break). A key without a translation, or any key when Mode is Off, gives its own
-/// text; in Development mode a missing translation is shown as #key# so it stands out.
+/// a text is a line break). A key without a translation gives its own text.
 /// </summary>
 public static class LocalText
 {
-	public static LocalizationMode Mode = LocalizationMode.On;
-
 	private static FullSystemLanguage s_language = FullSystemLanguage.English;
 	private static Dictionary<string, string> s_table;
-
-	/// <summary>
-	/// The language translated to; changing it reloads the translations.
-	/// </summary>
-	public static FullSystemLanguage Language
-	{
-		get { return s_language; }
-		set { s_language = value; s_table = null; }
-	}
 
 	/// <summary>
 	/// The language's name, e.g. "English" (used as a suffix of localised file names).
@@ -33,7 +21,7 @@ public static class LocalText
 
 	public static string Get(string key)
 	{
-		if (string.IsNullOrEmpty(key) || Mode == LocalizationMode.Off)
+		if (string.IsNullOrEmpty(key))
 			return key ?? string.Empty;
 		if (s_table == null)
 		{
@@ -50,8 +38,6 @@ public static class LocalText
 			}
 		}
 		string text;
-		if (s_table.TryGetValue(key, out text))
-			return text;
-		return Mode == LocalizationMode.Development ? "#" + key + "#" : key;
+		return s_table.TryGetValue(key, out text) ? text : key;
 	}
 }
