@@ -109,7 +109,7 @@ public class NumbersController : MonoBehaviour, IMetaStateControlled, IHintUser
         yield return new WaitForSeconds(1);
 
         // The skip continues from CompleteCount, so numbers the player already entered are kept.
-        for (int i = CompleteCount; i < TargetInts.Count; i++)
+        for (int i = CompleteCount; i < SetBools.Count; i++)
         {
             // Target n maps to (n-1)*45 degrees, so 1 gives 0 and 3 gives 90.
             Spinner.RotateTo((TargetInts[i] - 1) * 45, false);
