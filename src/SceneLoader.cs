@@ -32,6 +32,12 @@ public static class SceneLoader
 		Application.LoadLevel(scene);
 		// The level is swapped at the end of this frame.
 		yield return null;
+		// The title scene starts its action queue and the main menu once it has loaded.
+		if (Object.FindObjectOfType<TitleActionQueue>())
+		{
+			TitleActionQueue.Go();
+			SystemGUI.StartMainMenu();
+		}
 		yield return fader.StartCoroutine(fader.FadeTo(colour, 0, kFadeTime));
 	}
 }
