@@ -3,7 +3,8 @@ using System.Collections;
 
 /// <summary>
 /// Scene changes behind a full-screen fade: the screen fades to black (or white) over kFadeTime,
-/// the level loads, and the new scene fades in from that colour.
+/// the level loads, and the new scene fades in from that colour. When the loaded scene is the title
+/// (it holds the TitleActionQueue), the title's action queue and the main menu are started.
 /// </summary>
 public static class SceneLoader
 {
