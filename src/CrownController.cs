@@ -95,7 +95,7 @@ public class CrownController : MonoBehaviour, IMetaStateControlled, IHintUser
 
         SkipGame = true;
         float speed = 2f;
-		for (int i = 0; i < 3; i++) {
+		for (int i = CompleteCount; i < 3; i++) {
 	        // Stops within 1 degree either side of zero; Euler z is in 0..360, so 359.5 counts as
 	        // upright.
 	        while (CrownParent.eulerAngles.z > 1f && (CrownParent.eulerAngles.z - 360) < -1f)
@@ -104,10 +104,10 @@ public class CrownController : MonoBehaviour, IMetaStateControlled, IHintUser
 	            yield return null;
 	        }
 		
-			// Done() is called three times from CompleteCount 0, so skipping from a partly solved
-			// puzzle runs past index 2 of the bool lists.
+			// Done() is called once for each turn still open; no wait after the last, so the lockout is
+			// given back before CompleteGame closes the zoom-up (and stops this coroutine).
 			Done ();
-			yield return new WaitForSeconds (3.5f);
+			if (CompleteCount < 3) yield return new WaitForSeconds (3.5f);
 		}
         if (CompleteClip != null)
         {
