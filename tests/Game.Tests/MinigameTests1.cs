@@ -17,7 +17,9 @@ public class MinigameTests1
 
 	static Vector2 Screen(float x, float y) { Vector3 s = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0)); return new Vector2(s.x, s.y); }
 
-	static void NoErrors() { Assert.Empty(Host.Errors); }
+	static void Key(int id) { Click(GameObject.Find("Key " + id).transform); }
+
+	static void NoErrors() { Assert.Empty(Host.Errors); Assert.DoesNotContain(Host.Logs, l => !l.StartsWith("Log:")); }
 
 	[Fact]
 	public void J53_PipesSwapIntoMirroredOrder()
@@ -55,7 +57,7 @@ public class MinigameTests1
 		Kit.NewScene();
 		Func<bool> done = Piano();
 		var c = C<PianoController>();
-		foreach (int k in c.KeyIDs) Click(c.SkipOrder[c.KeyIDs.IndexOf(k)]);
+		foreach (int k in c.KeyIDs) Key(k);
 		Assert.Equal(4, c.CountState.Value);
 		Host.RunFor(1.5f);
 		Assert.True(done());
@@ -68,17 +70,17 @@ public class MinigameTests1
 		Kit.NewScene();
 		Func<bool> done = Piano(false);
 		var c = C<PianoController>();
-		Click(c.SkipOrder[0]);
+		Key(3);
 		Assert.Equal(0, c.CountState.Value);
 		c.ItemUsed.Value = true;
-		Click(c.SkipOrder[0]);
-		Click(c.SkipOrder[1]);
+		Key(3);
+		Key(1);
 		Assert.Equal(2, c.CountState.Value);
-		Click(c.SkipOrder[3]);
+		Key(2);
 		Assert.Equal(0, c.CountState.Value);
 		Host.RunFor(1.5f);
 		Assert.False(done());
-		foreach (PianoInput key in c.SkipOrder) Click(key);
+		foreach (int k in c.KeyIDs) Key(k);
 		Host.RunFor(1.5f);
 		Assert.True(done());
 		NoErrors();
