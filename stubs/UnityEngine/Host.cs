@@ -80,7 +80,28 @@ namespace UnityEngine
 			Input.Reset(); GUI.Reset(); Touches.Clear(); OpenedUrls.Clear(); QuitRequested = false; Errors.Clear(); Logs.Clear();
 			Screen.Reset(); Application.s_LoadedLevelName = ""; Application.s_LoadedLevel = 0;
 			Resources.s_Cache.Clear(); PlayerPrefs.DeleteAll(); Reachability = NetworkReachability.NotReachable;
-			AudioListener.pause = false; AudioListener.volume = 1f; ResetLayers();
+			AudioListener.pause = false; AudioListener.volume = 1f; ResetLayers(); s_TriggerPairs.Clear();
+		}
+
+		// ---- trigger contacts (no Rigidbody in the stand-in: any trigger counts) ----
+		static HashSet<KeyValuePair<Collider, Collider>> s_TriggerPairs = new HashSet<KeyValuePair<Collider, Collider>>();
+		/// <summary>Overlapping enabled colliders, one a trigger: a new pair gets OnTriggerEnter(other) on both objects,
+		/// a pair that stopped overlapping while both stay enabled gets OnTriggerExit(other).</summary>
+		static void Triggers()
+		{
+			var cs = AllComponents<Collider>().FindAll(c => c.m_Enabled);
+			var now = new HashSet<KeyValuePair<Collider, Collider>>();
+			for (int i = 0; i < cs.Count; i++)
+				for (int j = i + 1; j < cs.Count; j++)
+					if ((cs[i].isTrigger || cs[j].isTrigger) && cs[i].bounds.Intersects(cs[j].bounds)) now.Add(new KeyValuePair<Collider, Collider>(cs[i], cs[j]));
+			foreach (var p in now) if (!s_TriggerPairs.Contains(p)) Touch(p, "OnTriggerEnter");
+			foreach (var p in s_TriggerPairs) if (!now.Contains(p) && cs.Contains(p.Key) && cs.Contains(p.Value)) Touch(p, "OnTriggerExit");
+			s_TriggerPairs = now;
+		}
+		static void Touch(KeyValuePair<Collider, Collider> p, string message)
+		{
+			Send(new[] { p.Key.gameObject }, message, p.Value, SendMessageOptions.DontRequireReceiver);
+			Send(new[] { p.Value.gameObject }, message, p.Key, SendMessageOptions.DontRequireReceiver);
 		}
 
 		// ---- frames ----
@@ -95,6 +116,7 @@ namespace UnityEngine
 			s_Time += Time.s_DeltaTime; s_Unscaled += FrameTime;
 			foreach (var b in Alive<Behaviour>())
 				if (!b.m_Started && b.m_Awoken && IsAlive(b)) { b.m_Started = true; if (b is MonoBehaviour) Call(b, "Start"); else b.EngineStart(); }
+			Triggers();
 			foreach (var b in Alive<MonoBehaviour>()) if (b.m_Started && IsAlive(b)) Call(b, "Update");
 			ResumeCoroutines();
 			foreach (var a in Alive<Animation>()) a.Tick(Time.s_DeltaTime);

@@ -202,6 +202,7 @@ public class MinigameTests2
 	static void MoveClaw(Pz pz, float x)
 	{
 		Transform claw = pz.P[0].transform.parent;
+		if (Mathf.Abs(claw.position.x - x) < 4f) return;
 		GameObject button = x < claw.position.x ? pz.P[1] : pz.P[2];
 		Host.MouseMove(Camera.main.WorldToScreenPoint(button.collider.bounds.center));
 		Host.MouseDown();
@@ -447,16 +448,68 @@ public class MinigameTests2
 		Assert.Empty(Host.Errors);
 	}
 
-	// ---- J69 Gate snakes ----
+	// ---- J69 Gate snakes: snake A (across loops 1 and 3) is held by B's body over A's sensor; B lies across loop 2 ----
+	static GameObject Box(string name, Transform parent, Vector3 pos, float w, float h, int layer = 0, bool trigger = false, float depth = 40)
+	{
+		return Kit.Obj(name, parent, pos, g => { BoxCollider b = g.AddComponent<BoxCollider>(); b.size = new Vector3(w, h, depth); b.isTrigger = trigger; g.layer = layer; });
+	}
+
 	static Pz Gate()
 	{
 		return Frame<GateController>((g, c, pz) =>
 		{
 			c.CompletedBool = B("GateDone"); c.PlaySound = B("GateSound"); c.Lock1 = c.Lock2 = c.Lock3 = true;
-			pz.P.Add(Kit.Obj("Snake", g.transform, new Vector3(0, 0, 0), s => { s.Box(100, 20); s.AddComponent<AudioSource>(); s.Add<SnakePiece>("Controller", c, "FinishVectors", new List<Vector3> { new Vector3(150, 0, 0) }); }));
-			c.Snakes = c.CompleteList = new List<SnakePiece> { pz.P[0].GetComponent<SnakePiece>() };
+			foreach (Vector3 w in new[] { new Vector3(-300, 0, 0), new Vector3(300, 0, 0), new Vector3(0, 300, 0), new Vector3(0, -300, 0) })
+				Box("Wall", g.transform, w, w.x == 0 ? 600 : 20, w.x == 0 ? 20 : 600);
+			foreach (var (id, at) in new[] { (1, new Vector3(-20, 0, 0)), (2, new Vector3(-30, 90, 0)), (3, new Vector3(20, 0, 0)) })
+				Box("Loop", g.transform, at, 10, 10, 2, true).Add<GateLoop>("Controller", c, "ID", id);
+			foreach (var (at, xLock) in new[] { (Vector3.zero, false), (new Vector3(-30, 62, 0), true) })
+				pz.P.Add(Box(xLock ? "SnakeB" : "SnakeA", g.transform, at, xLock ? 20 : 100, xLock ? 100 : 20, 8, false, 60).Add<AudioSource>().gameObject);
+			Box("Body", pz.P[0].transform, Vector3.zero, 96, 16);
+			Box("Body", pz.P[1].transform, new Vector3(-30, 62, 0), 16, 96);
+			Box("Sensor", pz.P[0].transform, new Vector3(-30, 20, 0), 10, 10, 2, true).Add<PassThrough>("ID", 1);
+			for (int i = 0; i < 2; i++)
+				pz.P[i].Add<SnakePiece>("Controller", c, "XLock", i == 1, "Mask", (LayerMask)(1 | 1 << 15), "FinishVectors", new List<Vector3> { new Vector3(i == 0 ? 100 : -30, i == 0 ? 0 : 162, 0) });
+			c.Snakes = pz.P.Select(p => p.GetComponent<SnakePiece>()).ToList();
+			c.CompleteList = new List<SnakePiece> { c.Snakes[1], c.Snakes[0] };
 			pz.Done = () => c.CompletedBool.Value;
 		});
+	}
+
+	/// <summary>The player drags from one world point to another and holds a moment before letting go.</summary>
+	static void Slide(Vector3 from, Vector3 to)
+	{
+		Host.MouseMove(Camera.main.WorldToScreenPoint(from));
+		Host.MouseDown();
+		Host.Frame();
+		for (int i = 1; i <= 5; i++) { Host.MouseMove(Camera.main.WorldToScreenPoint(Vector3.Lerp(from, to, i / 5f))); Host.Frame(); }
+		Host.Frames(3);
+		Host.MouseUp();
+		Host.Frames(3);
+	}
+
+	[Fact]
+	public void J69_Gate_SlideSnakesOutOfTheLoops()
+	{
+		Pz pz = Gate();
+		Slide(new Vector3(-30, 62, 0), new Vector3(-30, 162, 0));
+		Assert.Equal(162f, pz.P[1].transform.position.y);
+		Assert.False(pz.Done());
+		Slide(Vector3.zero, new Vector3(100, 0, 0));
+		Assert.Equal(100f, pz.P[0].transform.position.x);
+		Assert.True(pz.Done());
+		Assert.Null(Zoomup.Current);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J69_Gate_SnakeCrossedByAnotherCannotBePickedUp()
+	{
+		Pz pz = Gate();
+		Slide(Vector3.zero, new Vector3(100, 0, 0));
+		Assert.Equal(0f, pz.P[0].transform.position.x);
+		Assert.False(pz.Done());
+		Assert.Empty(Host.Errors);
 	}
 
 	// ---- Skip: the full hint button solves each through its own Skip ----
