@@ -242,4 +242,271 @@ public class StoryTests
 		Assert.Equal(1, focus.n);
 		Assert.Empty(Host.Errors);
 	}
+
+	/// <summary>The cursor controller with the given soft cursors (and the difficulty settings it reads).</summary>
+	static void Cursors(params string[] soft)
+	{
+		Kit.Obj("Difficulty", null, default(Vector3), g => g.Add<DifficultyManager>());
+		Kit.Obj("Cursors", null, default(Vector3), g => g.Add<CursorController>("m_hardCursors", new[] { new HardCursor { m_name = "Default" } },
+			"m_softCursors", soft.Select(n => new SoftCursor { m_name = n }).ToArray()));
+	}
+
+	/// <summary>The soft cursor on top of the cursor stack.</summary>
+	static string SoftCursor() { return Kit.Get<List<CursorState>>(Object.FindObjectOfType<CursorController>(), "m_cursorStates")[0].m_softName; }
+
+	/// <summary>A scene target that takes the held item on a click and runs its queue, as an item hotspot does.</summary>
+	public class ItemTarget : MonoBehaviour
+	{
+		public ActionQueue aq;
+		void OnInputUp() { InventoryDisplay.UsedSelectedItem = true; aq.StartActionQueue(); }
+	}
+
+	static Wand WandScene(InventoryItem wand)
+	{
+		Cursors("Wand");
+		GameObject use = Kit.Obj("Sparkle", null, new Vector3(0, 3000, 0)), fail = Kit.Obj("Fizzle", null, new Vector3(0, 3000, 0));
+		return Kit.Obj("WandItem", null, default(Vector3), g => { g.AddComponent<MeshRenderer>(); Animation a = g.AddComponent<Animation>(); AnimationClip put = new AnimationClip("PutAway", 1f); a.AddClip(put, "PutAway");
+			g.Add<Wand>("m_wandStates", new[] { new WandState { m_item = wand, m_UseEffect = use, m_FailEffect = fail, m_SoftwareCursor = "Wand" } }, "m_Animation", a, "m_AnimationClip", put); }).GetComponent<Wand>();
+	}
+
+	[Fact]
+	public void J45_WandUsedOnTargetThenPutAway()
+	{
+		Kit.NewScene();
+		InventoryItem item = Item("Wand");
+		Wand wand = WandScene(item);
+		InventoryDisplayItem[] slots = Inventory(item);
+		ActionQueue start = Queue("StartWand", g => g.Add<WandAction>("m_wandActionType", WandActionType.StartWand));
+		ActionQueue hit = Queue("Hit", g => { g.Add<WandAction>("m_wandActionType", WandActionType.UseWand); g.AddComponent<WandAction>().m_wandActionType = WandActionType.DropWand; });
+		GameObject target = Kit.Obj("Statue", null, new Vector3(200, 100, 0), g => g.Box(40, 40).Add<ItemTarget>("aq", hit));
+		Host.Frame();
+		Kit.Click(slots[0].gameObject);
+		start.StartActionQueue();
+		Host.Frames(2);
+		Assert.Equal("Wand", SoftCursor());
+		Assert.False(wand.renderer.enabled);
+		Kit.Click(target);
+		Host.Frames(3);
+		GameObject effect = GameObject.Find("Sparkle(Clone)");
+		Assert.Equal(new Vector3(200, 100, -2450), effect.transform.position);
+		Assert.Null(GameObject.Find("Fizzle(Clone)"));
+		Assert.Null(InventoryDisplay.CurrentlySelectedItem);
+		Assert.True(wand.m_Animation.IsPlaying("PutAway"));
+		Assert.True(wand.renderer.enabled);
+		Assert.Null(SoftCursor());
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J45_StrayClickWithChargesLeftFailsAndKeepsWand()
+	{
+		Kit.NewScene();
+		InventoryItem item = Item("Wand");
+		WandScene(item);
+		InventoryDisplayItem[] slots = Inventory(item);
+		Host.Frame();
+		Kit.Click(slots[0].gameObject);
+		Queue("StartWand", g => g.Add<WandAction>("m_wandActionType", WandActionType.StartWand)).StartActionQueue();
+		Host.Frame();
+		Host.Click(new Vector2(800, 500));
+		Host.Frames(3);
+		Assert.NotNull(GameObject.Find("Fizzle(Clone)"));
+		Assert.Equal(item, InventoryDisplay.CurrentlySelectedItem);
+		Assert.Equal("Wand", SoftCursor());
+		Assert.Empty(Host.Errors);
+	}
+
+	static Flute FluteScene(ActionQueue failed)
+	{
+		Cursors("Flute", "Flute1", "Flute2", "Flute3", "Flute4", "Flute5");
+		return Kit.Obj("Flute", null, default(Vector3), g => g.Add<Flute>("m_minChargeTime", 0.5f, "m_fullChargeTime", 2f, "m_song", new AudioClip("song", 3f),
+			"m_songFailed", new SubtitledAudio[0], "m_failedAQ", failed)).GetComponent<Flute>();
+	}
+
+	[Fact]
+	public void J46_FullyChargedFluteUsesItemOnTarget()
+	{
+		Kit.NewScene();
+		Probe target = NewProbe("Tree", 200), miss = NewProbe();
+		Flute flute = FluteScene(PingQueue("Failed", miss));
+		InventoryItem item = Item("FluteItem");
+		InventoryDisplayItem[] slots = Inventory(item);
+		Host.Frame();
+		Kit.Click(slots[0].gameObject);
+		Flute.StartFlute(SongType.Lift);
+		Assert.Equal("Flute", SoftCursor());
+		Host.MouseMove(Camera.main.WorldToScreenPoint(target.transform.position));
+		Host.MouseDown();
+		Host.RunFor(2.5f);
+		Assert.Equal("Flute5", SoftCursor());
+		Assert.Equal(0, target.n);
+		Host.MouseUp();
+		Host.Frames(2);
+		Assert.Equal(1, target.n);
+		Assert.Null(HybridInput.CurrentInterloper);
+		Assert.Equal(0, miss.n);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J46_ShortHoldsMissAndRunFailedQueueMediumHoldKeepsFlute()
+	{
+		Kit.NewScene();
+		Probe target = NewProbe("Tree", 200), miss = NewProbe();
+		Flute flute = FluteScene(PingQueue("Failed", miss));
+		Host.Frame();
+		Vector2 at = Camera.main.WorldToScreenPoint(target.transform.position);
+		Flute.StartFlute(SongType.Lift);
+		Host.Click(at);
+		Host.Frames(2);
+		Assert.Null(HybridInput.CurrentInterloper);
+		Assert.Equal(0, miss.n);
+		Flute.StartFlute(SongType.Lift);
+		Host.Click(at);
+		Host.Frames(2);
+		Assert.Equal(1, miss.n);
+		Assert.Equal(0, target.n);
+		Flute.StartFlute(SongType.Lift);
+		Host.MouseDown();
+		Host.RunFor(1f);
+		Host.MouseUp();
+		Host.Frames(2);
+		Assert.Same(flute, HybridInput.CurrentInterloper);
+		Assert.Equal(0, target.n);
+		Assert.Empty(Host.Errors);
+	}
+
+	/// <summary>The mirror button ("Mirror Button", a 3D button) with its four stages; the mirror prefab closes through MirrorClose.</summary>
+	static MirrorButton MirrorScene(StateBool canOpen, ActionQueue payAttention, StateInt[] pieces, StateBool[] active)
+	{
+		GameObject mirror = Kit.Obj("Mirror", null, new Vector3(-200, 0, 20), g => { Animation a = g.AddComponent<Animation>(); a.AddClip(new AnimationClip("Mirror Fade In", 0.5f), "Mirror Fade In");
+			a.AddClip(new AnimationClip("Mirror Fade Out", 0.5f), "Mirror Fade Out"); g.Box(300, 300); g.Add<Button3D>(); g.Add<MirrorClose>(); });
+		SpriteText counter = Kit.Obj("Counter", null, default(Vector3), g => g.Add<SpriteText>()).GetComponent<SpriteText>();
+		ParticleEmitter sparkles = Kit.Obj("Sparkles", null, default(Vector3), g => g.AddComponent<ParticleEmitter>()).GetComponent<ParticleEmitter>();
+		sparkles.emit = false;
+		return Kit.Obj("Mirror Button", null, new Vector3(450, -330, 0), g => { g.Box(60, 60).Add<Button3D>(); g.Add<MirrorButton>("MirrorPrefab", mirror, "m_FirstTimeStateBool", SB("MirrorSeen"),
+			"CanOpen", canOpen, "PayAttention", payAttention, "Counter", counter, "TotalPieceCounts", new List<int> { 3, 4, 5, 6 },
+			"PieceCounts", pieces.ToList(), "ActiveBools", active.ToList(), "CompleteBools", new[] { SB("C0"), SB("C1"), SB("C2"), SB("C3") }.ToList(),
+			"Sparkles", sparkles); }).GetComponent<MirrorButton>();
+	}
+
+	[Fact]
+	public void J47_MirrorCountsPiecesAndOpensAndCloses()
+	{
+		Kit.NewScene();
+		StateInt[] pieces = { SI("P0", 2), SI("P1"), SI("P2"), SI("P3") };
+		MirrorButton button = MirrorScene(SB("CanOpen", true), PingQueue("Look", NewProbe()), pieces, new[] { SB("A0", true), SB("A1"), SB("A2"), SB("A3") });
+		Host.Frame();
+		Assert.Equal("2/3", button.Counter.Text);
+		Assert.False(button.Sparkles.emit);
+		pieces[0].Value = 3;
+		Host.Frame();
+		Assert.Equal("3/3", button.Counter.Text);
+		Assert.True(button.Sparkles.emit);
+		Kit.Click(button.gameObject);
+		Host.Frames(2);
+		Assert.True(button.MirroClone.activeSelf);
+		Assert.True(button.MirroClone.animation.IsPlaying("Mirror Fade In"));
+		Assert.True(button.m_FirstTimeStateBool.Value);
+		GameObject clone = button.MirroClone;
+		Host.RunFor(0.6f);
+		Kit.Click(clone);
+		Host.Frame();
+		Assert.True(clone.animation.IsPlaying("Mirror Fade Out"));
+		Host.RunFor(0.6f);
+		Assert.False(clone);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J47_MirrorInHiddenObjectSceneCallsAttentionAndStaysShutWhenItCannotOpen()
+	{
+		Kit.NewScene();
+		Probe look = NewProbe();
+		StateBool canOpen = SB("CanOpen", true);
+		MirrorButton button = MirrorScene(canOpen, PingQueue("Look", look), new[] { SI("P0"), SI("P1"), SI("P2"), SI("P3") }, new[] { SB("A0"), SB("A1"), SB("A2"), SB("A3") });
+		GameObject hos = Kit.Obj("_HiddenObjectScene");
+		Host.Frame();
+		Assert.Equal("", button.Counter.Text);
+		Kit.Click(button.gameObject);
+		Host.Frames(2);
+		Assert.Equal(1, look.n);
+		Assert.Null(button.MirroClone);
+		Object.Destroy(hos);
+		canOpen.Value = false;
+		Host.Frame();
+		Kit.Click(button.gameObject);
+		Host.Frames(2);
+		Assert.Equal(1, look.n);
+		Assert.Null(button.MirroClone);
+		Assert.Empty(Host.Errors);
+	}
+
+	static BattleController Battle(StateBoolArray ho, StateBool complete, StateBool grab, Probe reset, Probe kick, Probe win)
+	{
+		Sprite bar = Kit.Obj("Health", null, default(Vector3), g => g.Add<Sprite>()).GetComponent<Sprite>();
+		Sprite bella = Kit.Obj("BellaHealth", null, default(Vector3), g => g.Add<Sprite>()).GetComponent<Sprite>();
+		List<Transform> items = Enumerable.Range(0, 12).Select(i => Kit.Obj("Grab" + i, null, new Vector3(i * 50 - 300, 200, 0)).transform).ToList();
+		return Kit.Obj("Battle", null, default(Vector3), g => g.Add<BattleController>("Complete", complete, "Hand", SB("Hand"), "GrabMagic", grab, "HOArray", ho,
+			"HealthBar", bar, "BellaHealthBar", bella, "GrabItems", items, "ResetWitch", PingQueue("Reset", reset), "KickPlayer", PingQueue("Kick", kick),
+			"CompleteGame", PingQueue("Win", win), "GlowPrefab", Kit.Obj("Glow", null, new Vector3(0, 3000, 0)))).GetComponent<BattleController>();
+	}
+
+	[Fact]
+	public void J48_DefeatsHurtTheWitchAndTheWinCompletesTheGame()
+	{
+		Kit.NewScene();
+		StateBoolArray ho = Kit.Asset<StateBoolArray>("Defeats");
+		StateBool complete = SB("Complete");
+		Probe reset = NewProbe(), kick = NewProbe(), win = NewProbe();
+		BattleController battle = Battle(ho, complete, SB("Grab"), reset, kick, win);
+		Host.Frames(3);
+		Assert.Equal(1, reset.n);
+		bool[] found = new bool[14];
+		for (int i = 0; i < 4; i++) found[i] = true;
+		ho.Value = (bool[])found.Clone();
+		Host.Frame();
+		Assert.True(battle.Hand.Value);
+		Host.RunFor(4f);
+		Assert.Equal(0.34f, battle.HealthBar.m_rightBorder, 2);
+		for (int i = 4; i < 8; i++) found[i] = true;
+		ho.Value = (bool[])found.Clone();
+		Host.Frame();
+		for (int i = 8; i < 12; i++) found[i] = true;
+		ho.Value = (bool[])found.Clone();
+		Host.RunFor(4f);
+		Assert.True(ho.Value.All(v => v));
+		Assert.Equal(1f, battle.HealthBar.m_rightBorder, 2);
+		complete.Value = true;
+		Queue("Finale", g => g.Add<SendMessageAction>("Target", battle.gameObject, "FunctionName", "CompleteQueue")).StartActionQueue();
+		Host.Frames(3);
+		Assert.Equal(1, win.n);
+		Assert.Contains(Host.Logs, l => l.Contains("HogAnalytics.endMainStory()"));
+		Host.RunFor(15f);
+		Assert.Equal(0, kick.n);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J48_GrabTimerStopsWhileMenuOpenAndTwelveGrabsKickThePlayer()
+	{
+		Kit.NewScene();
+		Collider blocker = Kit.Obj("Blocker", null, new Vector3(0, 0, -50), g => g.Box(1024, 768)).collider;
+		Kit.Obj("SystemGUI", null, default(Vector3), g => { g.Add<SystemGUI>("m_inputBlocker", blocker, "m_guiSkin", ScriptableObject.CreateInstance<GUISkin>()); g.Add<SkippableLockout>(); });
+		StateBool grab = SB("Grab");
+		Probe kick = NewProbe(), win = NewProbe();
+		BattleController battle = Battle(Kit.Asset<StateBoolArray>("Defeats"), SB("Complete"), grab, NewProbe(), kick, win);
+		Host.Frame();
+		SystemGUI.PushState("pause");
+		Host.RunFor(12f);
+		Assert.False(grab.Value);
+		SystemGUI.PopState();
+		Host.RunFor(10.5f);
+		Assert.True(grab.Value);
+		Host.RunFor(12 * 11.7f);
+		Assert.False(battle.GrabItems[11].gameObject.activeSelf);
+		Assert.Equal(1, kick.n);
+		Assert.Equal(0, win.n);
+		Assert.Empty(Host.Errors);
+	}
 }
