@@ -198,20 +198,20 @@ public class SFXController : MonoBehaviour, IMetaStateControlled
                             if (id != CurrentCoroutineID)
                                 yield break;
                         }
-                        m_currentSource = AudioManager.PlaySFX(sfxci.m_clips[(sfxci.TotalClips - 1)], false, sfxci.m_loop[(sfxci.TotalClips - 1)]);
+                        m_currentSource = AudioManager.PlaySFX(sfxci.m_clips[i], false, sfxci.m_loop[i]);
                         break;
                     case AudioType.AMB:
-                        if (AudioManager.AmbClip != sfxci.m_clips[(sfxci.TotalClips - 1)])
+                        if (AudioManager.AmbClip != sfxci.m_clips[i])
                         {
                             AudioManager.CancelAmb(m_isInZoomup ? (int)AudioManager.Layer.ZOOMUP : (int)AudioManager.Layer.SCENE);
-                            AudioManager.PlayAmb(sfxci.m_clips[(sfxci.TotalClips - 1)], m_isInZoomup ? (int)AudioManager.Layer.ZOOMUP : (int)AudioManager.Layer.SCENE);
+                            AudioManager.PlayAmb(sfxci.m_clips[i], m_isInZoomup ? (int)AudioManager.Layer.ZOOMUP : (int)AudioManager.Layer.SCENE);
                         }
                         break;
                     case AudioType.BGM:
-                        if (AudioManager.BGMClip != sfxci.m_clips[(sfxci.TotalClips - 1)])
+                        if (AudioManager.BGMClip != sfxci.m_clips[i])
                         {
                             AudioManager.CancelBGM(m_isInZoomup ? (int)AudioManager.Layer.ZOOMUP : (int)AudioManager.Layer.SCENE);
-                            AudioManager.PlayBGM(sfxci.m_clips[(sfxci.TotalClips - 1)], m_isInZoomup ? (int)AudioManager.Layer.ZOOMUP : (int)AudioManager.Layer.SCENE);
+                            AudioManager.PlayBGM(sfxci.m_clips[i], m_isInZoomup ? (int)AudioManager.Layer.ZOOMUP : (int)AudioManager.Layer.SCENE);
                         }
                         break;
                 }

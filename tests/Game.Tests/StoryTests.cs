@@ -509,4 +509,288 @@ public class StoryTests
 		Assert.Equal(0, win.n);
 		Assert.Empty(Host.Errors);
 	}
+
+	/// <summary>A MetaState whose state i (from 1) holds when checks[i - 1] all pass.</summary>
+	static MetaState Meta(string name, Transform parent, params StateVariableChecker[][] checks)
+	{
+		MetaState.StateInfo[] states = new[] { new StateVariableChecker[0] }.Concat(checks).Select((c, i) => new MetaState.StateInfo { id = i, name = "s" + i, checks = c }).ToArray();
+		return Kit.Obj(name, parent, default(Vector3), g => g.Add<MetaState>("m_states", states)).GetComponent<MetaState>();
+	}
+
+	static StateVariableChecker Check(StateVariable v, int atLeast = 0) { return new StateVariableChecker(v) { m_meetOrExceed = atLeast }; }
+
+	[Fact]
+	public void J49_TimedStateFallsBackAfterItsLifetime()
+	{
+		Kit.NewScene();
+		StateBool lit = SB("Lit");
+		StateInt oil = SI("Oil");
+		MetaState lamp = Meta("Lamp", null, new[] { Check(lit), Check(oil, 3) });
+		Kit.Obj("Timer", lamp.transform, default(Vector3), g => g.Add<MetaStateTimerChallenge>("m_stateInfo",
+			new[] { new TimerChallengeInfo { msiID = 0, m_end = true }, new TimerChallengeInfo { msiID = 1, m_lifeTime = 2f } }));
+		Host.Frame();
+		lit.Value = true;
+		oil.Value = 4;
+		Host.RunFor(1.5f);
+		Assert.Equal(1, lamp.State);
+		Host.RunFor(1f);
+		Assert.False(lit.Value);
+		Assert.Equal(2, oil.Value);
+		Assert.Equal(0, lamp.State);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J49_EndStateNeverTimesOutAndNewerStateCancelsOldCountdown()
+	{
+		Kit.NewScene();
+		StateBool lit = SB("Lit"), won = SB("Won");
+		MetaState lamp = Meta("Lamp", null, new[] { Check(lit) }, new[] { Check(won) });
+		Kit.Obj("Timer", lamp.transform, default(Vector3), g => g.Add<MetaStateTimerChallenge>("m_stateInfo", new[] { new TimerChallengeInfo { msiID = 0, m_end = true },
+			new TimerChallengeInfo { msiID = 1, m_lifeTime = 2f }, new TimerChallengeInfo { msiID = 2, m_lifeTime = 0.5f, m_end = true } }));
+		Host.Frame();
+		lit.Value = true;
+		Host.RunFor(1f);
+		won.Value = true;
+		Host.RunFor(3f);
+		Assert.True(lit.Value);
+		Assert.True(won.Value);
+		Assert.Equal(2, lamp.State);
+		Assert.Empty(Host.Errors);
+	}
+
+	static SFXControllerInfo Sfx(int id, bool loop, params AudioClip[] clips)
+	{
+		SFXControllerInfo info = new SFXControllerInfo { msiID = id };
+		info.TotalClips = clips.Length;
+		for (int i = 0; i < clips.Length; i++) { info.m_clips[i] = clips[i]; info.m_loop[i] = loop; }
+		return info;
+	}
+
+	[Fact]
+	public void J50_StateChangesPlaySoundsMusicAndAmbienceAndCancelThem()
+	{
+		Kit.NewScene();
+		StateBool open = SB("GateOpen");
+		MetaState gate = Meta("Gate", null, new[] { Check(open) });
+		AudioClip creak = new AudioClip("creak", 0.5f), slam = new AudioClip("slam", 0.5f), theme = new AudioClip("theme", 60f), wind = new AudioClip("wind", 60f);
+		LinkedBool[] onlyOpen = { new LinkedBool { msiID = 0 }, new LinkedBool { msiID = 1, val = true } };
+		Kit.Obj("Sfx", gate.transform, default(Vector3), g => g.Add<SFXController>("m_stateInfo", new[] { Sfx(0, false, (AudioClip)null), Sfx(1, false, creak, slam) }));
+		Kit.Obj("Music", gate.transform, default(Vector3), g => g.Add<VarBGM>("m_bgm", theme, "m_info", onlyOpen));
+		Kit.Obj("Ambience", gate.transform, default(Vector3), g => g.Add<VarAmbient>("m_ambient", wind, "m_info", onlyOpen));
+		Host.Frame();
+		Assert.Null(AudioManager.BGMClip);
+		open.Value = true;
+		Host.Frame();
+		Assert.NotNull(GameObject.Find("SFX creak"));
+		Assert.Null(GameObject.Find("SFX slam"));
+		Host.RunFor(0.6f);
+		Assert.NotNull(GameObject.Find("SFX slam"));
+		Assert.Equal(theme, AudioManager.BGMClip);
+		Assert.Equal(wind, AudioManager.AmbClip);
+		open.Value = false;
+		Host.Frame();
+		Assert.Null(AudioManager.BGMClip);
+		Assert.Null(AudioManager.AmbClip);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J50_ZoomupAudioWaitsForItsZoomupAndMissingStateInfoWarns()
+	{
+		Kit.NewScene();
+		StateBool lit = SB("Lit", true);
+		AudioClip fire = new AudioClip("fire", 60f);
+		GameObject zoomups = Kit.Obj("Zoomups");
+		Zoomup chest = Kit.Obj("Fireplace", zoomups.transform, default(Vector3), g => { g.Add<Zoomup>(); g.Add<MetaState>("m_states", Meta("tmp", null, new[] { Check(lit) }).m_states);
+			g.Add<SFXController>("audioType", AudioType.AMB, "m_stateInfo", new[] { Sfx(0, true, (AudioClip)null), Sfx(1, true, fire) }); }).GetComponent<Zoomup>();
+		MetaState well = Meta("Well", null, new[] { Check(lit) });
+		Kit.Obj("WellSfx", well.transform, default(Vector3), g => g.Add<SFXController>("m_stateInfo", new[] { Sfx(0, false, fire) }));
+		Host.Frames(2);
+		Assert.Null(AudioManager.AmbClip);
+		Assert.Contains(Host.Logs, l => l.Contains("WellSfx lacks info for state 1"));
+		chest.Open();
+		Host.RunFor(0.6f);
+		Assert.Equal(fire, AudioManager.AmbClip);
+		chest.Close();
+		Host.Frame();
+		Assert.Null(AudioManager.AmbClip);
+		Assert.Empty(Host.Errors);
+	}
+
+	static SpriteUV Uv(string n) { return Kit.Asset<SpriteUV>(n, "m_size", new Vector2(10, 10)); }
+	static SpriteSequence Seq(params SpriteUV[] uvs) { return Kit.Asset<SpriteSequence>("seq", "sprites", uvs, "offsets", new Vector2[0]); }
+
+	static SpriteSequenceControllerInfo SeqInfo(int id, SpriteSequence seq, bool delay = false)
+	{
+		SpriteSequenceControllerInfo info = new SpriteSequenceControllerInfo { msiID = id };
+		info.TotalSpriteSequences = 1;
+		info.m_spriteSequences[0] = seq;
+		info.m_secondsPerFrame[0] = 0.1f;
+		info.m_delayTransition[0] = delay;
+		return info;
+	}
+
+	static AnimationClip Events(string name, params AnimationEvent[] events)
+	{
+		AnimationClip clip = new AnimationClip(name, 0.5f);
+		foreach (AnimationEvent e in events) clip.AddEvent(e);
+		return clip;
+	}
+
+	[Fact]
+	public void J51_StateDrivesSequencesParentsGlintsAndAnimationEventsSetState()
+	{
+		Kit.NewScene();
+		DialogScene();
+		Kit.Obj("Difficulty", null, default(Vector3), g => g.Add<DifficultyManager>("m_glintMin", 1f, "m_glintMax", 30f, "m_glintDefault", 2f));
+		Kit.Obj("Glints", null, default(Vector3), g => g.Add<GlintController>());
+		ProfileManager.CurrentProfile = ProfileManager.CreateProfile("Ann");
+		StateBool open = SB("DoorOpen"), flag = SB("Flag");
+		StateInt count = SI("Count");
+		SpriteUV shut = Uv("shut"), half = Uv("half"), wide = Uv("wide");
+		MetaState door = Meta("Door", null, new[] { Check(open) });
+		Sprite sprite = Kit.Obj("DoorSprite", door.transform, default(Vector3), g => { g.Add<SpriteAnimation>();
+			g.Add<SpriteSequenceController>("m_stateInfo", new[] { SeqInfo(0, Seq(shut)), SeqInfo(1, Seq(half, wide)) }); }).GetComponent<Sprite>();
+		Transform hook = Kit.Obj("Hook", null, new Vector3(100, 50, 0)).transform;
+		GameObject key = Kit.Obj("Key", door.transform, new Vector3(-30, 0, 0), g => g.Add<MetastateTransform>("m_stateInfo",
+			new[] { new MetastateTransformInfo { msiID = 0 }, new MetastateTransformInfo { msiID = 1, m_newTransform = hook } }));
+		GameObject glint = Kit.Obj("Glint", door.transform, default(Vector3), g => { g.Add<SpriteAnimation>("m_sequence", Seq(half, wide));
+			g.Add<Glint>("m_endOffset", new Vector3(0, 10, 0), "m_glintInfo", new[] { new GlintInfo { msiID = 0, enabled = false }, new GlintInfo { msiID = 1 } }); });
+		Probe p = NewProbe();
+		GameObject chest = Kit.Obj("Chest", null, default(Vector3), g => { g.Add<AnimEvents>("m_actionQueues", new[] { PingQueue("Ping", p) }); g.AddComponent<Animation>().AddClip(Events("Open",
+			new AnimationEvent { functionName = "SetStateBool", intParameter = 1, objectReferenceParameter = flag, time = 0.1f },
+			new AnimationEvent { functionName = "IncrementStateInt", objectReferenceParameter = count, time = 0.2f },
+			new AnimationEvent { functionName = "StartActionQueue", intParameter = 0, time = 0.3f }), "Open"); });
+		Host.Frame();
+		Assert.Equal(shut, sprite.GetSpriteUV());
+		open.Value = true;
+		Host.RunFor(0.5f);
+		Assert.Equal(wide, sprite.GetSpriteUV());
+		Assert.Same(hook, key.transform.parent);
+		Assert.Equal(hook.position, key.transform.position);
+		Host.RunFor(2f);
+		Assert.True(glint.transform.localPosition.y > 0);
+		chest.animation.Play("Open");
+		Host.RunFor(1f);
+		Assert.True(flag.Value);
+		Assert.Equal(1, count.Value);
+		Assert.Equal(1, p.n);
+		Assert.Contains("Flag", System.IO.File.ReadAllText(System.IO.Path.Combine(ProfileManager.CurrentProfile.Folder, "state")));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J51_DecrementFloorsAtZeroAndDelayedTransitionWaitsForAllowEvent()
+	{
+		Kit.NewScene();
+		ProfileManager.CurrentProfile = ProfileManager.CreateProfile("Ann");
+		StateBool open = SB("DoorOpen", true);
+		StateInt count = SI("Count");
+		SpriteUV shut = Uv("shut"), wide = Uv("wide");
+		MetaState door = Meta("Door", null, new[] { Check(open) });
+		Sprite sprite = Kit.Obj("DoorSprite", door.transform, default(Vector3), g => { g.Add<SpriteAnimation>();
+			g.Add<SpriteSequenceController>("m_stateInfo", new[] { SeqInfo(0, Seq(shut)), SeqInfo(1, Seq(wide), true) }); }).GetComponent<Sprite>();
+		door.gameObject.Add<AnimEvents>();
+		door.gameObject.AddComponent<Animation>().AddClip(Events("Release", new AnimationEvent { functionName = "DecrementStateInt", objectReferenceParameter = count, time = 0.1f },
+			new AnimationEvent { functionName = "AllowTransitions", time = 0.2f }), "Release");
+		Host.Frame();
+		Assert.Equal(wide, sprite.GetSpriteUV());
+		open.Value = false;
+		Host.RunFor(1f);
+		Assert.Equal(wide, sprite.GetSpriteUV());
+		door.animation.Play("Release");
+		Host.RunFor(1f);
+		Assert.Equal(shut, sprite.GetSpriteUV());
+		Assert.Equal(0, count.Value);
+		Assert.Empty(Host.Errors);
+	}
+
+	/// <summary>A prefab: an object under an inactive holder, so only its clones come alive.</summary>
+	static GameObject Prefab(string name, System.Action<GameObject> setup)
+	{
+		GameObject holder = Kit.Obj("Prefabs");
+		holder.SetActive(false);
+		return Kit.Obj(name, holder.transform, default(Vector3), setup);
+	}
+
+	/// <summary>A cutscene prefab whose clone ends itself when its animation ends (or is skipped).</summary>
+	static GameObject Cutscene(float length)
+	{
+		return Prefab("Cutscene", g => { Animation a = g.AddComponent<Animation>(); a.clip = new AnimationClip("cut", length); a.AddClip(a.clip, "cut"); g.Add<ZoomFocus>("m_letterbox", false); });
+	}
+
+	[Fact]
+	public void J52_QueueRunsEachActionInTurn()
+	{
+		Kit.NewScene();
+		Probe p = NewProbe(), launched = NewProbe("Launched", 100);
+		InventoryItem gem = Kit.Asset<InventoryItem>("Gem", "m_isHOItem", true, "m_enablers", new[] { SB("GemGot") }), ring = Item("Ring");
+		InventoryDisplayItem[] slots = Inventory(gem, ring);
+		SpriteUV lit = Uv("lit");
+		Sprite sign = Kit.Obj("Sign", null, new Vector3(0, 200, 0), g => g.Add<Sprite>("m_spriteUV", Uv("gem"))).GetComponent<Sprite>();
+		Lightning bolt = Kit.Obj("Bolt", null, default(Vector3), g => { g.Add<Sprite>(); g.Add<Lightning>("m_thunderSFX", new AudioClip[0], "m_minDelay", 100f, "m_maxDelay", 100f); }).GetComponent<Lightning>();
+		GameObject note = Kit.Obj("JournalNote", null, default(Vector3), g => { g.AddComponent<MeshRenderer>(); g.Add<JournalNotification>(); });
+		ActionQueue other = PingQueue("Other", launched);
+		GameObject cut = Cutscene(1.5f);
+		ActionQueue q = Queue("Story", g => {
+			g.Add<SendMessageAction>("Target", p.gameObject, "FunctionName", "Ping");
+			g.Add<SetSpriteUVAction>("m_target", sign, "m_uv", lit);
+			g.Add<LightningControlAction>("m_lightning", bolt, "m_flashImmediate", true, "m_autoFlash", false);
+			g.Add<JournalEntryAction>();
+			g.Add<LaunchActionAction>("m_actionQueueToLaunch", other);
+			g.Add<GetItemAction>("m_sprite", sign, "m_item", gem, "m_stateVar", gem.m_enablers[0]);
+			g.Add<SpawnObjectAction>("m_objectToSpawn", cut);
+			g.Add<ItemPickupAction>("m_item", ring); });
+		Host.Frame();
+		q.StartActionQueue();
+		Host.RunFor(1.5f);
+		Assert.Equal(1, p.n);
+		Assert.Equal(lit, sign.GetSpriteUV());
+		Assert.True(Kit.Get<float>(bolt, "m_lastFlashTime") > 0);
+		Assert.False(bolt.m_autoFlash);
+		Assert.True(note.renderer.enabled);
+		Assert.Equal(1, launched.n);
+		Assert.True(gem.m_enablers[0].Value);
+		Assert.Equal(gem, slots[0].Item);
+		Assert.NotNull(GameObject.Find("Cutscene(Clone)"));
+		Host.RunFor(2.5f);
+		Assert.Null(GameObject.Find("Cutscene(Clone)"));
+		Assert.Null(InventoryDisplay.CurrentlySelectedItem);
+		Host.Click(new Vector2(900, 600));
+		Host.Frames(3);
+		Assert.Equal(ring, InventoryDisplay.CurrentlySelectedItem);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J52_SkipEndsPlayingActionAndAppliesTheRestAndLockChecksReport()
+	{
+		Kit.NewScene();
+		InventoryItem gem = Kit.Asset<InventoryItem>("Gem", "m_isHOItem", true, "m_enablers", new[] { SB("GemGot") });
+		Inventory(gem);
+		SpriteUV lit = Uv("lit");
+		Sprite sign = Kit.Obj("Sign", null, default(Vector3), g => g.Add<Sprite>()).GetComponent<Sprite>();
+		GameObject cut = Cutscene(10f);
+		ActionQueue q = Queue("Story", g => {
+			g.Add<SpawnObjectAction>("m_objectToSpawn", cut);
+			g.Add<SetSpriteUVAction>("m_target", sign, "m_uv", lit, "m_time", 2f);
+			g.Add<GetItemAction>("m_sprite", sign, "m_item", gem, "m_stateVar", gem.m_enablers[0]); });
+		ActionQueue critical = Queue("Critical", g => g.Add<ActionQueue>("m_requiresProfileLock", true));
+		Queue("Twice", g => { g.Add<LaunchActionAction>("m_actionQueueToLaunch", critical); g.AddComponent<LaunchActionAction>().m_actionQueueToLaunch = critical; });
+		Queue("NoVar", g => g.Add<GetItemAction>("m_sprite", sign));
+		Host.Frame();
+		Assert.Contains(Host.Logs, l => l.StartsWith("Error: Action queue Twice: Cannot perform action \"Launch Action\", criticality is removed by a prior action"));
+		Assert.Contains(Host.Logs, l => l.StartsWith("Error: Action queue NoVar: GetItemAction has no variable"));
+		q.StartActionQueue();
+		Host.RunFor(0.5f);
+		Assert.NotNull(GameObject.Find("Cutscene(Clone)"));
+		ActionProcessor.SkipAll();
+		Host.Frames(3);
+		Assert.Null(GameObject.Find("Cutscene(Clone)"));
+		Assert.Equal(lit, sign.GetSpriteUV());
+		Assert.True(gem.m_enablers[0].Value);
+		Assert.Null(GameObject.Find("Gem flight"));
+		Assert.Empty(Host.Errors);
+	}
 }
