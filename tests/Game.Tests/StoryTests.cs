@@ -733,11 +733,17 @@ public class StoryTests
 		GameObject note = Kit.Obj("JournalNote", null, default(Vector3), g => { g.AddComponent<MeshRenderer>(); g.Add<JournalNotification>(); });
 		ActionQueue other = PingQueue("Other", launched);
 		GameObject cut = Cutscene(1.5f);
+		GameObject page = Prefab("Page1", null);
+		GameObject bookRoot = Kit.Obj("BookRoot", null, default(Vector3), g => g.AddComponent<Animation>().AddClip(new AnimationClip("Fade Out", 0.5f), "Fade Out"));
+		System.Func<string, BookPageButton> pageButton = n => Kit.Obj(n, null, new Vector3(0, 3000, 0), g => { g.Add<Sprite>(); g.Add<BookPageButton>(); }).GetComponent<BookPageButton>();
+		Kit.Obj("Book", bookRoot.transform, default(Vector3), g => g.Add<Book>("m_journalItems", Kit.Obj("JournalItems"), "m_pageTurnSound", new AudioClip[0],
+			"m_pageLeftButton", pageButton("Left"), "m_pageRightButton", pageButton("Right"), "m_journalPageData", new[] { new JournalPageData { m_name = "p1", m_prefab = page, m_var = SB("Note1", true) } }));
 		ActionQueue q = Queue("Story", g => {
 			g.Add<SendMessageAction>("Target", p.gameObject, "FunctionName", "Ping");
 			g.Add<SetSpriteUVAction>("m_target", sign, "m_uv", lit);
 			g.Add<LightningControlAction>("m_lightning", bolt, "m_flashImmediate", true, "m_autoFlash", false);
 			g.Add<JournalEntryAction>();
+			g.Add<OpenBookAction>();
 			g.Add<LaunchActionAction>("m_actionQueueToLaunch", other);
 			g.Add<GetItemAction>("m_sprite", sign, "m_item", gem, "m_stateVar", gem.m_enablers[0]);
 			g.Add<SpawnObjectAction>("m_objectToSpawn", cut);
@@ -750,6 +756,8 @@ public class StoryTests
 		Assert.True(Kit.Get<float>(bolt, "m_lastFlashTime") > 0);
 		Assert.False(bolt.m_autoFlash);
 		Assert.True(note.renderer.enabled);
+		Assert.True(Book.Open);
+		Assert.Equal("JournalItems", GameObject.Find("Page1(Clone)").transform.parent.name);
 		Assert.Equal(1, launched.n);
 		Assert.True(gem.m_enablers[0].Value);
 		Assert.Equal(gem, slots[0].Item);
