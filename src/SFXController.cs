@@ -164,8 +164,8 @@ public class SFXController : MonoBehaviour, IMetaStateControlled
     }
 
     /// <summary>
-    /// Plays each non-empty clip slot in order, waiting each slot's own clip length. Each non-empty
-    /// slot starts the state's last clip, with its loop flag, instead of its own clip.
+    /// Plays each non-empty clip slot in order, with its own loop flag, waiting each slot's own
+    /// clip length.
     /// </summary>
     private IEnumerator _PlayClips()
     {
