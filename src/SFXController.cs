@@ -164,8 +164,8 @@ public class SFXController : MonoBehaviour, IMetaStateControlled
     }
 
     /// <summary>
-    /// Plays each non-empty clip slot in order, waiting each slot's own clip length. Each non-empty
-    /// slot starts the state's last clip, with its loop flag, instead of its own clip.
+    /// Plays each non-empty clip slot in order, with its own loop flag, waiting each slot's own
+    /// clip length.
     /// </summary>
     private IEnumerator _PlayClips()
     {
@@ -198,20 +198,20 @@ public class SFXController : MonoBehaviour, IMetaStateControlled
                             if (id != CurrentCoroutineID)
                                 yield break;
                         }
-                        m_currentSource = AudioManager.PlaySFX(sfxci.m_clips[(sfxci.TotalClips - 1)], false, sfxci.m_loop[(sfxci.TotalClips - 1)]);
+                        m_currentSource = AudioManager.PlaySFX(sfxci.m_clips[i], false, sfxci.m_loop[i]);
                         break;
                     case AudioType.AMB:
-                        if (AudioManager.AmbClip != sfxci.m_clips[(sfxci.TotalClips - 1)])
+                        if (AudioManager.AmbClip != sfxci.m_clips[i])
                         {
                             AudioManager.CancelAmb(m_isInZoomup ? (int)AudioManager.Layer.ZOOMUP : (int)AudioManager.Layer.SCENE);
-                            AudioManager.PlayAmb(sfxci.m_clips[(sfxci.TotalClips - 1)], m_isInZoomup ? (int)AudioManager.Layer.ZOOMUP : (int)AudioManager.Layer.SCENE);
+                            AudioManager.PlayAmb(sfxci.m_clips[i], m_isInZoomup ? (int)AudioManager.Layer.ZOOMUP : (int)AudioManager.Layer.SCENE);
                         }
                         break;
                     case AudioType.BGM:
-                        if (AudioManager.BGMClip != sfxci.m_clips[(sfxci.TotalClips - 1)])
+                        if (AudioManager.BGMClip != sfxci.m_clips[i])
                         {
                             AudioManager.CancelBGM(m_isInZoomup ? (int)AudioManager.Layer.ZOOMUP : (int)AudioManager.Layer.SCENE);
-                            AudioManager.PlayBGM(sfxci.m_clips[(sfxci.TotalClips - 1)], m_isInZoomup ? (int)AudioManager.Layer.ZOOMUP : (int)AudioManager.Layer.SCENE);
+                            AudioManager.PlayBGM(sfxci.m_clips[i], m_isInZoomup ? (int)AudioManager.Layer.ZOOMUP : (int)AudioManager.Layer.SCENE);
                         }
                         break;
                 }
