@@ -49,7 +49,7 @@ public class DifficultyManager : MonoBehaviour, IProfileDependent, IProfileData
 	public bool m_tutorialsEnabledAdvanced;
 		protected bool m_tutorialsEnabled;
 	
-	protected float m_quality;
+	protected float m_quality = 1f;
 
     protected bool m_unlockedExtras;
 

@@ -101,6 +101,7 @@ namespace UnityEngine
 			foreach (var a in Alive<AudioSource>()) a.Tick(Time.s_DeltaTime);
 			foreach (var c in AllComponents<ParticleEmitter>()) c.Tick(Time.s_DeltaTime);
 			foreach (var b in Alive<MonoBehaviour>()) if (b.m_Started && IsAlive(b)) Call(b, "LateUpdate");
+			foreach (var cam in Alive<Camera>()) foreach (var b in cam.GetComponents<MonoBehaviour>()) { var m = b.GetType().GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic); if (m != null && b.m_Started && IsAlive(b)) try { m.Invoke(b, new object[] { new RenderTexture(Screen.width, Screen.height, 24), null }); } catch (TargetInvocationException e) { Debug.LogException(e.InnerException); } }
 			GUI.RunPass(Alive<MonoBehaviour>().Where(b => Methods(b.GetType(), "OnGUI").Length > 0).OrderByDescending(b => b.m_GuiDepth).ToList());
 			foreach (var i in s_Invokes.ToArray())
 			{

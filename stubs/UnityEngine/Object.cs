@@ -48,7 +48,7 @@ namespace UnityEngine
 		/// <summary>Gives a fresh copy its own mutable collections.</summary>
 		internal virtual void CloneFixup() { }
 
-		public static Object[] FindObjectsOfType(Type type) { return Host.FindAll(type).ToArray(); }
+		public static Object[] FindObjectsOfType(Type type) { var l = Host.FindAll(type); var a = (Object[])Array.CreateInstance(type, l.Count); l.CopyTo(a); return a; }
 		public static T[] FindObjectsOfType<T>() where T : Object { return Host.FindAll(typeof(T)).ConvertAll(o => (T)o).ToArray(); }
 		public static Object FindObjectOfType(Type type) { var l = Host.FindAll(type); return l.Count > 0 ? l[0] : null; }
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
