@@ -5,7 +5,6 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
-using Sprite = global::Sprite;
 
 /// <summary>
 /// Core play jobs: lockout, cursors, brightness, hidden-object scenes, hints and skips, glints, the
@@ -172,6 +171,124 @@ public class PlayTests
 		DifficultyManager.s_quality = -2f;
 		Assert.Equal(0f, DifficultyManager.s_quality);
 		Assert.Equal(0f, fx.particleEmitter.maxEmission);
+		Assert.Empty(Host.Errors);
+	}
+
+	/// <summary>An Animation whose default clip is name (length seconds).</summary>
+	static Animation Anim(GameObject g, string name, float length)
+	{
+		Animation a = g.GetComponent<Animation>() ?? g.AddComponent<Animation>();
+		a.AddClip(new AnimationClip(name, length), name);
+		if (a.clip == null) a.clip = a.GetClip(name);
+		return a;
+	}
+
+	/// <summary>An action queue of one SendMessageAction: target.SendMessage(function).</summary>
+	static ActionQueue Queue(string name, GameObject target, string function)
+	{
+		return Kit.Obj(name, null, Vector3.zero, g => { g.Add<SendMessageAction>("Target", target, "FunctionName", function); g.Add<ActionQueue>(); }).GetComponent<ActionQueue>();
+	}
+
+	/// <summary>A zoom-up (its content a child); the finish queues of the tests open it.</summary>
+	static Zoomup Zoom(string name)
+	{
+		return Kit.Obj(name, null, Vector3.zero, g => { g.Add<Zoomup>(); Kit.Obj("Content", g.transform); }).GetComponent<Zoomup>();
+	}
+
+	/// <summary>
+	/// A hidden-object scene: two labels with strikeouts, required "Key", optional "Cup", "Cup",
+	/// "Rose", a stray "Decoy" listed nowhere; its finish queue opens the zoom-up "Reward".
+	/// </summary>
+	static HiddenObjectScene HOScene(StateBoolArray found)
+	{
+		Kit.Obj("Lockout", null, Vector3.zero, g => g.Add<SkippableLockout>());
+		Sprite[] strikes = new Sprite[2];
+		HiddenObjectLabel[] labels = new HiddenObjectLabel[2];
+		GameObject list = Kit.Obj("List", null, new Vector3(0, -350, 0), g =>
+		{
+			for (int i = 0; i < 2; i++)
+			{
+				labels[i] = Kit.Obj("Label" + i, g.transform, new Vector3(200 * i, -350, 0), l => l.Add<HiddenObjectLabel>()).GetComponent<HiddenObjectLabel>();
+				strikes[i] = Kit.Obj("Strike" + i, labels[i].transform, new Vector3(200 * i, -350, 0), l => l.Add<Sprite>()).GetComponent<Sprite>();
+			}
+			g.Add<HiddenObjectLabelList>("Labels", labels, "Strikeouts", strikes);
+			Anim(g, "Hide", 0.5f);
+		});
+		Func<string, float, HiddenObject> ho = (n, x) => Kit.Obj(n, null, new Vector3(x, 100, 0), g => { g.Box(40, 40); Anim(g, "Pickup", 0.3f); g.Add<HiddenObject>(); }).GetComponent<HiddenObject>();
+		HiddenObject[] req = { ho("Key", -300) };
+		HiddenObject[] opt = { ho("Cup", -150), ho("Cup", 0), ho("Rose", 150) };
+		ho("Decoy", 300);
+		ActionQueue done = Queue("Done", Zoom("Reward").gameObject, "Open");
+		return Kit.Obj("HOScene", null, Vector3.zero, g => g.Add<HiddenObjectScene>("m_normalLabelList", list.GetComponent<HiddenObjectLabelList>(),
+			"m_requiredObjects", req, "m_optionalObjects", opt, "m_hidingAnimation", list.animation, "m_hoFindingSounds", new[] { new AudioClip("find", 0.2f) },
+			"m_objectsFoundVar", found, "m_actionQueue", done)).GetComponent<HiddenObjectScene>();
+	}
+
+	static HiddenObject[] Chosen(HiddenObjectScene s) { return Kit.Get<HiddenObject[]>(s, "m_chosenObjects"); }
+
+	[Fact]
+	public void J32_FindEveryObjectStrikesLabelsSavesAndFinishes()
+	{
+		Kit.NewScene();
+		ProfileManager.CurrentProfile = ProfileManager.CreateProfile("Ann");
+		StateBoolArray found = Kit.Asset<StateBoolArray>("HO Dock Found");
+		HiddenObjectScene scene = null;
+		Level("HO_Dock", () => scene = HOScene(found));
+		Host.Frame();
+		HiddenObject[] chosen = Chosen(scene);
+		HiddenObjectLabelList list = scene.m_normalLabelList;
+		Assert.Equal("Key", chosen.Single(h => h.name == "Key").PrettyName);
+		Assert.Equal(2, chosen.Length);
+		Assert.Equal(chosen.Select(h => h.name).Distinct().OrderBy(n => n), list.Labels.Select(l => l.Name).OrderBy(n => n));
+		Assert.Equal(chosen.Length, found.Value.Length);
+		Assert.All(Object.FindObjectsOfType<HiddenObject>().Where(h => h.name != "Decoy" && !chosen.Contains(h)), h => Assert.Null(h.collider));
+		Assert.Same(scene, HintStatus.RegisteredHintUser);
+		HiddenObject key = chosen.Single(h => h.name == "Key");
+		Kit.Click(key.gameObject);
+		Host.RunFor(1f);
+		int k = Array.IndexOf(chosen, key), label = Array.FindIndex(list.Labels, l => l.Name == "Key");
+		Assert.True(found.Value[k]);
+		Assert.True(list.Strikeouts[label].renderer.enabled);
+		Assert.Contains("HO Dock Found=" + string.Join(" ", found.Value), File.ReadAllText(Path.Combine(ProfileManager.CurrentProfile.Folder, "state")));
+		foreach (HiddenObject h in chosen.Where(h => h != key)) { Kit.Click(h.gameObject); Host.Frame(); }
+		Host.RunFor(3f);
+		Assert.All(found.Value, Assert.True);
+		Assert.All(chosen, h => Assert.False(h.gameObject.activeSelf));
+		Assert.All(list.Labels, l => Assert.False(l.renderer.enabled));
+		Assert.Equal("Reward", Zoomup.Current.name);
+		Assert.False(SkippableLockout.Active);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J32_RestoredSceneKeepsFindsAndStrayOrRepeatedClicksDoNothing()
+	{
+		Kit.NewScene();
+		ProfileManager.CurrentProfile = ProfileManager.CreateProfile("Ann");
+		StateBoolArray found = Kit.Asset<StateBoolArray>("HO Dock Found");
+		HiddenObjectScene scene = null;
+		Level("HO_Dock", () => scene = HOScene(found));
+		Host.Frame();
+		HiddenObject key = Chosen(scene).Single(h => h.name == "Key");
+		Kit.Click(key.gameObject);
+		Host.Frame();
+		Kit.Click(key.gameObject);
+		Host.RunFor(3f);
+		Assert.Equal(1, found.Value.Count(f => f));
+		Kit.Click(GameObject.Find("Decoy"));
+		Assert.Contains(Host.Logs, l => l.Contains("Decoy is not in the list of findable objects"));
+		found.Value = new bool[0];
+		ProfileManager.CurrentProfile = null;
+		ProfileManager.CurrentProfile = ProfileManager.Profiles[0];
+		Assert.Equal(1, found.Value.Count(f => f));
+		Level("HO_Dock", () => scene = HOScene(found));
+		Host.Frame();
+		HiddenObject[] chosen = Chosen(scene);
+		Assert.False(chosen.Single(h => h.name == "Key").gameObject.activeSelf);
+		Assert.True(found.Value[Array.FindIndex(chosen, h => h.name == "Key")]);
+		Assert.Null(Zoomup.Current);
+		HiddenObjectLabelList list = scene.m_normalLabelList;
+		Assert.True(list.Strikeouts[Array.FindIndex(list.Labels, l => l.Name == "Key")].renderer.enabled);
 		Assert.Empty(Host.Errors);
 	}
 }
