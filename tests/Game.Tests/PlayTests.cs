@@ -291,4 +291,134 @@ public class PlayTests
 		Assert.True(list.Strikeouts[Array.FindIndex(list.Labels, l => l.Name == "Key")].renderer.enabled);
 		Assert.Empty(Host.Errors);
 	}
+
+	/// <summary>
+	/// The in-game HUD that hints need: difficulty (hint refill 10 s, skip 20 s, glints every 5 s),
+	/// lockout, hint meter, hint button, sparkle spawner (its prefab kept under an inactive parent,
+	/// as an asset), instruction line, hint finder with the world map, subtitles and the challenge
+	/// graph.
+	/// </summary>
+	static GameObject Hud()
+	{
+		Kit.Obj("Difficulty", null, Vector3.zero, g => g.Add<DifficultyManager>("m_hintMin", 1f, "m_hintMax", 100f, "m_hintDefault", 10f,
+			"m_minigameMin", 1f, "m_minigameMax", 100f, "m_minigameDefault", 20f, "m_glintMin", 2f, "m_glintMax", 30f, "m_glintDefault", 5f));
+		Kit.Obj("StaticInit", null, Vector3.zero, g => g.Add<StaticInit>("m_challengeGraph", Resources.Load("challengegraph")));
+		Kit.Obj("Lockout", null, Vector3.zero, g => g.Add<SkippableLockout>());
+		Kit.Obj("HintStatus", null, Vector3.zero, g => g.Add<HintStatus>("m_unreadySFX", new AudioClip("unready", 0.3f), "m_readySFX", new AudioClip("ready", 0.3f)));
+		GameObject prefabs = new GameObject("Prefabs");
+		prefabs.SetActive(false);
+		GameObject sparkle = Kit.Obj("Sparkle", prefabs.transform, Vector3.zero, g => { g.tag = "HintParticle"; g.Add<HintParticleController>(); });
+		Kit.Obj("HintHandler", null, Vector3.zero, g => g.Add<HintHandler>("m_hintPrefab", sparkle));
+		Kit.Obj("HintFinder", null, Vector3.zero, g => g.Add<HintFinder>());
+		Kit.Obj("Instruction", null, Vector3.zero, g => { g.AddComponent<MeshRenderer>(); g.Add<HintInstruction>("TextSprite", Kit.Obj("Text", g.transform, Vector3.zero, t => t.Add<PixelCorrectSpriteText>()).GetComponent<PixelCorrectSpriteText>()); });
+		Kit.Obj("Subtitles", null, Vector3.zero, g => { g.Add<Subtitles>("m_characters", new SubtitleCharacter[0], "m_subtitleTransitionTime", 0.2f); g.Add<HintOverlay>(); });
+		return Kit.Obj("HintButton", null, new Vector3(450, -330, 0), g =>
+		{
+			g.Box(80, 80);
+			g.Add<HintButton>("m_label", Kit.Obj("Label", g.transform, Vector3.zero, l => l.Add<SpriteText>()).GetComponent<SpriteText>(),
+				"m_hintText", Kit.Asset<TaggedText>("hint", "text", "Hint"), "m_skipText", Kit.Asset<TaggedText>("skip", "text", "Skip"),
+				"m_skipChargingText", Kit.Asset<TaggedText>("charging", "text", "Charging"), "RefillBar", Kit.Obj("Bar", g.transform, Vector3.zero, b => b.Add<Sprite>()).GetComponent<Sprite>());
+		});
+	}
+
+	static GameObject Marker(string name, float x, float y)
+	{
+		return Kit.Obj(name, null, new Vector3(x, y, 0), g => g.tag = "HintPositions");
+	}
+
+	static Vector3[] Sparkles() { return GameObject.FindGameObjectsWithTag("HintParticle").Select(g => g.transform.position).ToArray(); }
+
+	static bool Played(string clip) { return Object.FindObjectsOfType<AudioSource>().Any(a => a.clip != null && a.clip.name == clip); }
+
+	[Fact]
+	public void J33_FullMeterPointsAtTheChallengeThenAlongTheMapPath()
+	{
+		Kit.NewScene();
+		StateBool rope = Kit.Asset<StateBool>("Dock Rope Found");
+		GameObject button = null;
+		Level("Scene08_Dock", () => { button = Hud(); Kit.Obj("Node", null, Vector3.zero, g => g.Add<Node>()); Marker("Rope", 120, -40); Marker("hint-Scene09_Shack", -300, 10); });
+		Host.RunFor(5f);
+		Assert.InRange(HintStatus.Fullness, 0.4f, 0.6f);
+		Host.RunFor(5.5f);
+		Assert.Equal(1f, HintStatus.Fullness);
+		Kit.Click(button);
+		Assert.Equal(new[] { new Vector3(120, -40, -950) }, Sparkles());
+		Assert.True(HintStatus.Fullness < 0.1f);
+		Host.RunFor(1f);
+		Assert.NotNull(Host.Find("A coil of rope lies among the crates."));
+		rope.Value = true;
+		Host.RunFor(10f);
+		Kit.Click(button);
+		Assert.Contains(new Vector3(-300, 10, -950), Sparkles());
+		Host.RunFor(1.2f);
+		Assert.Equal(1f, HintStatus.Fullness);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J33_EarlyPressOnlyBuzzesAndAHiddenObjectSceneSparklesItsNextObject()
+	{
+		Kit.NewScene();
+		ProfileManager.CurrentProfile = ProfileManager.CreateProfile("Ann");
+		StateBoolArray found = Kit.Asset<StateBoolArray>("HO Dock Found");
+		GameObject button = null;
+		HiddenObjectScene scene = null;
+		Level("HO_Dock", () => { button = Hud(); scene = HOScene(found); });
+		Host.RunFor(3f);
+		Kit.Click(button);
+		Assert.True(Played("unready"));
+		Assert.Empty(Sparkles());
+		Assert.InRange(HintStatus.Fullness, 0.2f, 0.6f);
+		Host.RunFor(8f);
+		Kit.Click(button);
+		HiddenObject next = Kit.Get<HiddenObject[]>(scene, "m_chosenObjects")[0];
+		Assert.Equal(new[] { new Vector3(next.transform.position.x, next.transform.position.y, -950) }, Sparkles());
+		Assert.True(HintStatus.Fullness < 0.1f);
+		Assert.Empty(Host.Errors);
+	}
+
+	/// <summary>The crest minigame in its zoom-up "CrestZoom", one MetaState state.</summary>
+	static CrestController Crest(StateInt count, StateBool done)
+	{
+		Zoomup zoom = Zoom("CrestZoom");
+		return Kit.Obj("Crest", zoom.transform, Vector3.zero, g =>
+		{
+			g.Add<MetaState>("m_states", new[] { new MetaState.StateInfo() });
+			g.Add<CrestController>("m_stateInfo", new[] { new MinigameInfo { ZoomupName = "CrestZoom" } }, "CompleteInt", count, "CompletedBool", done, "Instructions", Kit.Asset<TaggedText>("crest", "text", "Turn the crest."));
+		}).GetComponent<CrestController>();
+	}
+
+	[Fact]
+	public void J34_FullSkipMeterSolvesTheMinigameEarlyPressDoesNot()
+	{
+		Kit.NewScene();
+		StateInt count = Kit.Asset<StateInt>("Crest Count");
+		StateBool done = Kit.Asset<StateBool>("Crest Done");
+		GameObject button = null;
+		Level("Scene08_Dock", () => { button = Hud(); Crest(count, done); });
+		Host.RunFor(10.5f);
+		Assert.Equal(1f, HintStatus.Fullness);
+		GameObject.Find("CrestZoom").GetComponent<Zoomup>().Open();
+		Host.Frames(2);
+		Assert.IsType<CrestController>(HintStatus.RegisteredHintUser);
+		Assert.True(HintInstruction.GetActive());
+		Assert.True(HintStatus.Fullness < 0.1f);
+		Host.RunFor(5f);
+		Kit.Click(button);
+		Assert.True(Played("unready"));
+		Assert.Equal(0, count.Value);
+		Host.RunFor(16f);
+		Assert.Equal(1f, HintStatus.Fullness);
+		Kit.Click(button);
+		Assert.InRange(HintStatus.Fullness, 0.89f, 0.91f); // skip bar used up, the stashed hint fill is back
+		Assert.True(SkippableLockout.Active);
+		Host.RunFor(22f);
+		Assert.Equal(13, count.Value);
+		Assert.True(done.Value);
+		Assert.Null(Zoomup.Current);
+		Assert.False(SkippableLockout.Active);
+		Assert.Null(HintStatus.RegisteredHintUser);
+		Assert.Equal(1f, HintStatus.Fullness);
+		Assert.Empty(Host.Errors);
+	}
 }
