@@ -421,4 +421,71 @@ public class PlayTests
 		Assert.Equal(1f, HintStatus.Fullness);
 		Assert.Empty(Host.Errors);
 	}
+
+	/// <summary>The dialog box (speaking blocks glints).</summary>
+	static void Dialog()
+	{
+		Kit.Obj("Dialog", null, Vector3.zero, g => g.Add<CharacterDialog>("TextSprite", Kit.Obj("Text", g.transform, Vector3.zero, t => { t.Add<SpriteText>(); t.renderer.material = new Material(Shader.Find("Sprite/Text")); }).GetComponent<SpriteText>(),
+			"Blur", Kit.Obj("Blur", g.transform), "BlurCam", Kit.Obj("BlurCam", g.transform, Vector3.zero, c => c.AddComponent<Camera>()).GetComponent<Camera>()));
+	}
+
+	/// <summary>A glint at (100, 50) floating 20 up, enabled in state 0, off once chestOpen is set.</summary>
+	static GameObject GlintScene(StateBool chestOpen)
+	{
+		Hud();
+		Dialog();
+		Kit.Obj("Glints", null, Vector3.zero, g => g.Add<GlintController>());
+		GameObject glint = null;
+		Kit.Obj("Meta", null, Vector3.zero, g =>
+		{
+			g.Add<MetaState>("m_states", new[] { new MetaState.StateInfo { id = 0 }, new MetaState.StateInfo { id = 1, checks = new[] { new StateVariableChecker(chestOpen) } } });
+			glint = Kit.Obj("Glint", g.transform, new Vector3(100, 50, 0), s =>
+			{
+				s.Add<Sprite>();
+				s.Add<SpriteAnimation>("m_sequence", Kit.Asset<SpriteSequence>("sparkle", "sprites", new[] { Kit.Asset<SpriteUV>("a"), Kit.Asset<SpriteUV>("b") }), "m_secondsPerFrame", 0.2f);
+				s.Add<Glint>("m_glintInfo", new[] { new GlintInfo { msiID = 0 }, new GlintInfo { msiID = 1, enabled = false } }, "m_endOffset", new Vector3(0, 20, 0));
+			});
+		});
+		return glint;
+	}
+
+	/// <summary>Glints played in the next seconds (each play restarts the sprite animation).</summary>
+	static int Glints(GameObject glint, float seconds)
+	{
+		SpriteAnimation a = glint.GetComponent<SpriteAnimation>();
+		int before = Kit.Get<int>(a, "m_playID");
+		Host.RunFor(seconds);
+		return Kit.Get<int>(a, "m_playID") - before;
+	}
+
+	[Fact]
+	public void J35_IdleGlintPlaysEveryDelayAndFloats()
+	{
+		Kit.NewScene();
+		GameObject glint = GlintScene(Kit.Asset<StateBool>("Chest Open"));
+		Assert.Equal(3, Glints(glint, 11f));
+		Assert.InRange(glint.transform.position.y, 65f, 70f);
+		GlintController.ShowAllGlints();
+		Assert.Equal(50f, glint.transform.position.y, 2);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J35_NoGlintsAtMaximumDelayInAZoomupOrWhenDisabled()
+	{
+		Kit.NewScene();
+		StateBool chest = Kit.Asset<StateBool>("Chest Open");
+		GameObject glint = GlintScene(chest);
+		Zoomup zoom = Zoom("Zoom");
+		DifficultyManager.s_glintDelay = 30f;
+		Assert.Equal(0, Glints(glint, 40f));
+		DifficultyManager.s_glintDelay = 5f;
+		zoom.Open();
+		Assert.Equal(0, Glints(glint, 12f));
+		zoom.Close();
+		chest.Value = true;
+		GlintController.ShowAllGlints();
+		Assert.Equal(0, Glints(glint, 12f));
+		Assert.Empty(Host.Errors);
+	}
 }
