@@ -488,4 +488,99 @@ public class PlayTests
 		Assert.Equal(0, Glints(glint, 12f));
 		Assert.Empty(Host.Errors);
 	}
+
+	/// <summary>
+	/// The journal: root (fade clips) > book with two pages (letter, map; prefabs kept under an
+	/// inactive parent), page buttons, page number, close button; the HUD's book button.
+	/// </summary>
+	static Book Journal(StateBool letter, StateBool map)
+	{
+		GameObject prefabs = new GameObject("Prefabs");
+		prefabs.SetActive(false);
+		Func<string, GameObject> page = n => Kit.Obj(n, prefabs.transform);
+		Func<string, bool, float, BookPageButton> turn = (n, prev, x) => Kit.Obj(n, null, new Vector3(x, 0, -10), g => { g.Box(40, 40); g.Add<Sprite>(); g.Add<BookPageButton>("m_prevPage", prev, "m_spriteUV", Kit.Asset<SpriteUV>(n)); }).GetComponent<BookPageButton>();
+		Book book = null;
+		Kit.Obj("BookRoot", null, Vector3.zero, root =>
+		{
+			Anim(root, "Fade In", 0.3f);
+			Anim(root, "Fade Out", 0.3f);
+			book = Kit.Obj("Book", root.transform, Vector3.zero, g =>
+			{
+				BookPageButton left = turn("Left", true, -300), right = turn("Right", false, 300);
+				left.transform.parent = right.transform.parent = g.transform;
+				Kit.Obj("Close", g.transform, new Vector3(350, 250, -10), c => { c.Box(40, 40); c.Add<CloseBookButton>(); });
+				g.Add<Book>("m_pageTurnSound", new[] { new AudioClip("turn", 0.2f) }, "m_journalItems", Kit.Obj("Items", g.transform), "m_pageLeftButton", left, "m_pageRightButton", right,
+					"m_pageNumber", Kit.Obj("Number", g.transform, Vector3.zero, n => n.Add<PixelCorrectSpriteText>()).GetComponent<PixelCorrectSpriteText>(),
+					"m_journalPageData", new[] { new JournalPageData { m_name = "Letter", m_prefab = page("LetterPage"), m_var = letter }, new JournalPageData { m_name = "Map", m_prefab = page("MapPage"), m_var = map, m_tiebreakOrder = 1 } });
+			}).GetComponent<Book>();
+		});
+		Kit.Obj("BookButton", null, new Vector3(-450, -330, 0), g => { g.Box(60, 60); Anim(g, "Glow", 0.2f); g.Add<Button3D>(); g.Add<BookButton>(); });
+		return book;
+	}
+
+	static string Shown(Book book) { Transform items = book.m_journalItems.transform; return items.childCount == 0 ? null : items.GetChild(0).name; }
+
+	[Fact]
+	public void J36_JournalOpensOnTheNewestPagePagesAndRemembersRecency()
+	{
+		Kit.NewScene();
+		UserProfile ann = ProfileManager.CurrentProfile = ProfileManager.CreateProfile("Ann");
+		StateBool letter = Kit.Asset<StateBool>("Letter Found"), map = Kit.Asset<StateBool>("Map Found");
+		Book book = Journal(letter, map);
+		Host.Frame();
+		Assert.False(book.gameObject.activeInHierarchy);
+		letter.Value = true;
+		Kit.Click(GameObject.Find("BookButton"));
+		Assert.True(Book.Open);
+		Assert.Equal("LetterPage(Clone)", Shown(book));
+		Assert.Equal("1", book.m_pageNumber.Text);
+		map.Value = true;
+		Kit.Click(GameObject.Find("Close"));
+		Host.RunFor(0.5f);
+		Assert.False(Book.Open);
+		Assert.False(book.gameObject.activeInHierarchy);
+		Kit.Click(GameObject.Find("BookButton"));
+		Host.Frame();
+		Assert.Equal("MapPage(Clone)", Shown(book));
+		Assert.Equal("2", book.m_pageNumber.Text);
+		Kit.Click(GameObject.Find("Left"));
+		Host.Frame();
+		Assert.Equal("LetterPage(Clone)", Shown(book));
+		ann.Save();
+		Assert.Equal(new[] { "0", "1" }, File.ReadAllLines(Path.Combine(ann.Folder, "journal")));
+		File.WriteAllLines(Path.Combine(ann.Folder, "journal"), new[] { "1", "0" });
+		ProfileManager.CurrentProfile = null;
+		ProfileManager.CurrentProfile = ann;
+		Assert.False(book.gameObject.activeInHierarchy);
+		Kit.Click(GameObject.Find("BookButton"));
+		Host.Frame();
+		Assert.Equal("LetterPage(Clone)", Shown(book));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J36_PagingPastTheEndsShowsNothingAndEndButtonsAreHidden()
+	{
+		Kit.NewScene();
+		ProfileManager.CurrentProfile = ProfileManager.CreateProfile("Ann");
+		StateBool letter = Kit.Asset<StateBool>("Letter Found");
+		Book book = Journal(letter, Kit.Asset<StateBool>("Map Found"));
+		Host.Frame();
+		letter.Value = true;
+		Kit.Click(GameObject.Find("BookButton"));
+		Host.Frame();
+		Assert.Equal(2, GameObject.Find("Left").layer);
+		Assert.Equal(2, GameObject.Find("Right").layer);
+		Kit.Click(GameObject.Find("Right"));
+		Assert.Equal("LetterPage(Clone)", Shown(book));
+		Book.NextPage();
+		Host.Frame();
+		Assert.Null(Shown(book));
+		Assert.Equal("", book.m_pageNumber.Text);
+		Assert.Equal(0, GameObject.Find("Left").layer);
+		Kit.Click(GameObject.Find("Left"));
+		Host.Frame();
+		Assert.Equal("LetterPage(Clone)", Shown(book));
+		Assert.Empty(Host.Errors);
+	}
 }
