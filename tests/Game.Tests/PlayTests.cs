@@ -583,4 +583,183 @@ public class PlayTests
 		Assert.Equal("LetterPage(Clone)", Shown(book));
 		Assert.Empty(Host.Errors);
 	}
+
+	static InventoryItem Item(string name, StateBool enabler)
+	{
+		return Kit.Asset<InventoryItem>(name, "m_name", name, "m_icon", Kit.Asset<SpriteUV>(name + " icon"), "m_enablers", new[] { enabler });
+	}
+
+	static PixelCorrectSpriteText Text(string name, Transform parent)
+	{
+		return Kit.Obj(name, parent, Vector3.zero, t => t.Add<PixelCorrectSpriteText>()).GetComponent<PixelCorrectSpriteText>();
+	}
+
+	/// <summary>The inventory bar (one slot per item, at y -340) and the item presentation popup.</summary>
+	static InventoryDisplayItem[] Inventory(params InventoryItem[] items)
+	{
+		InventoryDisplayItem[] slots = new InventoryDisplayItem[items.Length];
+		Kit.Obj("Inventory", null, new Vector3(0, -340, 0), g =>
+		{
+			for (int i = 0; i < items.Length; i++)
+				slots[i] = Kit.Obj("Slot" + i, g.transform, new Vector3(-100 + 60 * i, -340, 0), s => { s.Box(50, 50); s.Add<InventoryDisplayItem>(); }).GetComponent<InventoryDisplayItem>();
+			g.Add<InventoryDisplay>("m_items", items, "m_slots", slots);
+		});
+		Kit.Obj("Presentation", null, new Vector3(0, 0, -50), g =>
+		{
+			GameObject blackout = Kit.Obj("Blackout", g.transform, Vector3.zero, b => b.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Unlit")));
+			GameObject window = Kit.Obj("Window", g.transform, Vector3.zero, w => { w.Add<Sprite>(); Anim(w, "ItemPresentation-Intro", 0.3f); Anim(w, "ItemPresentation-Swap", 0.3f); Anim(w, "ItemPresentation-Outro", 0.3f); });
+			GameObject item = Kit.Obj("Item", window.transform, Vector3.zero, i => { i.Add<Sprite>(); i.Add<SpriteAnimation>(); });
+			g.Add<ItemPresentation>("m_blackout", blackout, "m_window", window, "m_activeItem", item.GetComponent<Sprite>(), "m_itemName", Text("Name", window.transform),
+				"m_altText", Text("Alt", window.transform), "m_defaultAltText", Kit.Asset<TaggedText>("alt", "text", "Tap to continue"));
+		});
+		return slots;
+	}
+
+	static SpriteUV SlotIcon(InventoryDisplayItem slot) { return slot.GetComponent<Sprite>().GetSpriteUV(); }
+
+	/// <summary>A queue that gives item (with its state flag) from the scene sprite "Oar".</summary>
+	static ActionQueue GiveQueue(InventoryItem item, StateBool flag)
+	{
+		Sprite oar = Kit.Obj("Oar", null, new Vector3(200, 100, 0), g => g.Add<Sprite>()).GetComponent<Sprite>();
+		return Kit.Obj("Give", null, Vector3.zero, g => { g.Add<GetItemAction>("m_sprite", oar, "m_item", item, "m_stateVar", flag); g.Add<ActionQueue>(); }).GetComponent<ActionQueue>();
+	}
+
+	[Fact]
+	public void J37_ReceivedItemIsPresentedUntilTappedThenGoesToTheInventory()
+	{
+		Kit.NewScene();
+		StateBool taken = Kit.Asset<StateBool>("Shack Oar Taken");
+		InventoryItem oar = Item("Oar", taken);
+		InventoryDisplayItem[] slots = Inventory(oar);
+		ActionQueue give = GiveQueue(oar, taken);
+		Host.Frame();
+		give.StartActionQueue();
+		Host.RunFor(2f);
+		Assert.True(taken.Value);
+		Assert.True(ItemPresentation.IsRunning());
+		Assert.True(GameObject.Find("Window").activeSelf);
+		Assert.Equal("Oar", GameObject.Find("Name").GetComponent<SpriteText>().Text);
+		Assert.Null(SlotIcon(slots[0]));
+		Host.Click(new Vector2(700, 500));
+		Host.RunFor(1f);
+		Assert.False(ItemPresentation.IsRunning());
+		Assert.Null(GameObject.Find("Window"));
+		Assert.Same(oar.m_icon, SlotIcon(slots[0]));
+		Assert.Null(HybridInput.CurrentInterloper);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J37_FlagThatDoesNotEnableTheItemIsReported()
+	{
+		Kit.NewScene();
+		InventoryItem oar = Item("Oar", Kit.Asset<StateBool>("Shack Oar Taken"));
+		Inventory(oar);
+		ActionQueue give = GiveQueue(oar, Kit.Asset<StateBool>("Dock Rope Found"));
+		Host.Frame();
+		Assert.Contains(Host.Logs, l => l.StartsWith("Error: Action queue Give: Dock Rope Found is not an enabler for Oar"));
+		give.StartActionQueue();
+		Host.Frame();
+		Assert.Contains(Host.Logs, l => l.StartsWith("Error: Variable Dock Rope Found is not an enabler for Oar"));
+		Assert.Empty(Host.Errors);
+	}
+
+	/// <summary>An item parade of the oar, leaving for "Scene09_Shack" and setting done.</summary>
+	static void Parade(InventoryItem oar, StateBool taken, StateBool done)
+	{
+		Kit.Obj("Parade", null, Vector3.zero, g => g.Add<ItemParade>("m_items", new[] { new ItemParadePair { item = oar, m_stateVariable = taken } },
+			"m_setToTrueWhenDone", new[] { done }, "m_exitNode", "Scene09_Shack", "m_exitNodeDelay", 1f, "m_children", new GameObject[0]));
+	}
+
+	[Fact]
+	public void J38_ParadePresentsItsItemsThenSetsFlagsAndLeaves()
+	{
+		Kit.NewScene();
+		StateBool taken = Kit.Asset<StateBool>("Shack Oar Taken"), done = Kit.Asset<StateBool>("Whale Freed");
+		InventoryDisplayItem[] slots = null;
+		Host.RegisterScene("Scene09_Shack", () => { });
+		Level("Scene10_Whale", () => { InventoryItem oar = Item("Oar", taken); slots = Inventory(oar); Parade(oar, taken, done); });
+		Host.RunFor(1f);
+		Assert.True(ItemPresentation.IsRunning());
+		Host.Click(new Vector2(700, 500));
+		Host.RunFor(0.5f);
+		Assert.True(taken.Value);
+		Assert.NotNull(SlotIcon(slots[0]));
+		Host.RunFor(1f);
+		Assert.True(done.Value);
+		Assert.Equal("Scene09_Shack", Application.loadedLevelName);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J38_NoParadeToStartAndNoneOfItsOwnInAHiddenObjectScene()
+	{
+		Kit.NewScene();
+		ItemParade.StartItemParade();
+		Assert.Contains(Host.Logs, l => l == "Error: Asked for Item Parade when there is none.");
+		StateBool taken = Kit.Asset<StateBool>("Shack Oar Taken"), done = Kit.Asset<StateBool>("Whale Freed");
+		ProfileManager.CurrentProfile = ProfileManager.CreateProfile("Ann");
+		Level("HO_Dock", () => { InventoryItem oar = Item("Oar", taken); Inventory(oar); Parade(oar, taken, done); HOScene(Kit.Asset<StateBoolArray>("HO Dock Found")); });
+		Host.RunFor(3f);
+		Assert.False(ItemPresentation.IsRunning());
+		Assert.False(taken.Value);
+		Assert.Empty(Host.Errors);
+	}
+
+	/// <summary>A jigsaw with one piece missing that wants the oar, its item catcher over the board.</summary>
+	static JigsawPiece Jigsaw(InventoryItem oar)
+	{
+		JigsawPiece missing = null;
+		Kit.Obj("Jigsaw", null, Vector3.zero, g =>
+		{
+			JigsawPiece[] pieces = { Kit.Obj("Piece0", g.transform, new Vector3(-50, 0, 0), p => p.Add<JigsawPiece>()).GetComponent<JigsawPiece>(),
+				missing = Kit.Obj("Piece1", g.transform, new Vector3(50, 0, 0), p => p.Add<JigsawPiece>("m_item", oar)).GetComponent<JigsawPiece>() };
+			GameObject catcher = Kit.Obj("Catcher", g.transform, new Vector3(0, 0, 10), c => { c.Box(400, 300); c.Add<ItemCatcher>(); });
+			GameObject dragger = Kit.Obj("Dragger", g.transform, Vector3.zero, d => d.Add<JigsawPieceDragger>());
+			g.Add<JigsawPuzzle>("m_pieces", pieces, "m_dragger", dragger.GetComponent<JigsawPieceDragger>(), "m_catcher", catcher.GetComponent<ItemCatcher>(), "m_state", Kit.Asset<StateString>("Jigsaw State"));
+		});
+		return missing;
+	}
+
+	[Fact]
+	public void J39_SelectedItemUsedOnTheCatcherIsTaken()
+	{
+		Kit.NewScene();
+		StateBool taken = Kit.Asset<StateBool>("Shack Oar Taken");
+		taken.Value = true;
+		InventoryItem oar = Item("Oar", taken);
+		InventoryDisplayItem[] slots = Inventory(oar);
+		JigsawPiece piece = Jigsaw(oar);
+		Host.Frame();
+		Assert.False(piece.Placed);
+		Kit.Click(slots[0].gameObject);
+		Assert.Same(oar, InventoryDisplay.CurrentlySelectedItem);
+		Host.Click(new Vector2(412, 300));
+		Host.RunFor(1f);
+		Assert.True(piece.Placed);
+		Assert.Null(InventoryDisplay.CurrentlySelectedItem);
+		Assert.Equal(Layers.IgnoreRaycast, GameObject.Find("Catcher").layer);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J39_WrongItemIsRefusedAndFliesBack()
+	{
+		Kit.NewScene();
+		StateBool rope = Kit.Asset<StateBool>("Dock Rope Found");
+		rope.Value = true;
+		InventoryItem ropeItem = Item("Rope", rope);
+		InventoryDisplayItem[] slots = Inventory(ropeItem);
+		JigsawPiece piece = Jigsaw(Item("Oar", Kit.Asset<StateBool>("Shack Oar Taken")));
+		Host.Frame();
+		Assert.Equal(Layers.IgnoreRaycast, GameObject.Find("Catcher").layer);
+		Kit.Click(slots[0].gameObject);
+		Assert.Null(SlotIcon(slots[0]));
+		Host.Click(new Vector2(412, 300));
+		Host.RunFor(1f);
+		Assert.False(piece.Placed);
+		Assert.False(InventoryDisplay.UsedSelectedItem);
+		Assert.Same(ropeItem.m_icon, SlotIcon(slots[0]));
+		Assert.Empty(Host.Errors);
+	}
 }
