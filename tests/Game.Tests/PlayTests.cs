@@ -762,4 +762,113 @@ public class PlayTests
 		Assert.Same(ropeItem.m_icon, SlotIcon(slots[0]));
 		Assert.Empty(Host.Errors);
 	}
+
+	/// <summary>
+	/// The travel map: nodes Dock/Shack/Whale (each with its arrival queue opening the zoom-up
+	/// "Arrived at X"), X markers and route pieces "1".."N" (14, 9 and 8 of them) still invisible.
+	/// </summary>
+	static MapController Map()
+	{
+		MapController map = null;
+		Kit.Obj("Map", null, Vector3.zero, g =>
+		{
+			map = g.Add<MapController>();
+			Func<string, float, float, GameObject> node = (n, x, y) => Kit.Obj(n + "AQ", g.transform, new Vector3(x, y, 0), o => { o.Box(60, 60); o.Add<MapMouseDown>("Controller", map, "Queue", Queue(n + " Arrival", Zoom("Arrived at " + n).gameObject, "Open")); });
+			Func<string, int, List<Sprite>> route = (n, count) => Enumerable.Range(1, count).Select(i => Kit.Obj(i.ToString(), g.transform, Vector3.zero, o => o.Add<Sprite>("m_tintColor", new Color(0.5f, 0.5f, 0.5f, 0f))).GetComponent<Sprite>()).ToList();
+			map.DockAQ = node("Dock", -300, -100); map.ShackAQ = node("Shack", 300, -100); map.WhaleAQ = node("Whale", 0, 200);
+			map.DockX = Kit.Obj("DockX", g.transform); map.ShackX = Kit.Obj("ShackX", g.transform); map.WhaleX = Kit.Obj("WhaleX", g.transform);
+			map.DockToShack = route("DockToShack", 14); map.ShackToWhale = route("ShackToWhale", 9); map.DockToWhale = route("DockToWhale", 8);
+		});
+		return map;
+	}
+
+	[Fact]
+	public void J40_TravelShowsTheRouteThenStartsTheDestinationQueue()
+	{
+		Kit.NewScene();
+		MapController map = null;
+		Level("Scene08_Dock", () => map = Map());
+		Host.Frame();
+		Assert.True(map.DockX.activeSelf);
+		Kit.Click(map.ShackAQ);
+		Host.RunFor(2f);
+		Assert.Equal("1", map.DockToShack[0].name);
+		Assert.InRange(map.DockToShack[0].m_tintColor.a, 0.5f, 0.55f);
+		Assert.Equal(0f, map.DockToShack[13].m_tintColor.a);
+		Assert.Null(Zoomup.Current);
+		Host.RunFor(6f);
+		Assert.All(map.DockToShack, p => Assert.InRange(p.m_tintColor.a, 0.5f, 0.55f));
+		Assert.True(map.ShackX.activeSelf);
+		Assert.False(map.DockX.activeSelf);
+		Host.RunFor(1f);
+		Assert.Equal("Arrived at Shack", Zoomup.Current.name);
+		Assert.All(map.DockToWhale, p => Assert.Equal(0f, p.m_tintColor.a));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J40_TheCurrentLocationCannotBeChosen()
+	{
+		Kit.NewScene();
+		MapController map = null;
+		Level("Scene08_Dock", () => map = Map());
+		Host.Frame();
+		Assert.False(map.DockAQ.activeSelf);
+		Kit.Click(map.DockAQ);
+		map.SelectedPosition(map.DockAQ);
+		Host.RunFor(10f);
+		Assert.Null(Zoomup.Current);
+		Assert.True(map.DockX.activeSelf);
+		Assert.All(map.DockToShack.Concat(map.DockToWhale), p => Assert.Equal(0f, p.m_tintColor.a));
+		Assert.Empty(Host.Errors);
+	}
+
+	/// <summary>
+	/// The shack with its back button; its back hotspot is the map's dock node (leading back to the
+	/// dock), and a zoom-up "Chest".
+	/// </summary>
+	static GameObject BackScene(out MapController map, out Zoomup chest)
+	{
+		Kit.Obj("Lockout", null, Vector3.zero, g => g.Add<SkippableLockout>());
+		MapController m = Map();
+		Kit.Obj("Node", null, Vector3.zero, g => g.Add<Node>("m_backHotspot", m.DockAQ));
+		map = m;
+		chest = Zoom("Chest");
+		return Kit.Obj("Back", null, new Vector3(-450, 330, -20), g => { g.Box(60, 60); g.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Unlit")); g.Add<BackButton>(); });
+	}
+
+	[Fact]
+	public void J41_BackClosesTheZoomupThenTakesTheBackHotspot()
+	{
+		Kit.NewScene();
+		GameObject back = null; MapController map = null; Zoomup chest = null;
+		Level("Scene09_Shack", () => back = BackScene(out map, out chest));
+		Host.Frame();
+		chest.Open();
+		Host.RunFor(1f);
+		Kit.Click(back);
+		Assert.Null(Zoomup.Current);
+		Host.RunFor(1f);
+		Assert.Equal(0f, map.DockToShack[13].m_tintColor.a);
+		Kit.Click(back);
+		Host.RunFor(9f);
+		Assert.Equal("Arrived at Dock", Zoomup.Current.name);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J41_BackHotspotOnLayerTwoLeavesTheButtonFadedAndIdle()
+	{
+		Kit.NewScene();
+		GameObject back = null; MapController map = null; Zoomup chest = null;
+		Level("Scene09_Shack", () => back = BackScene(out map, out chest));
+		map.DockAQ.layer = 2;
+		Host.RunFor(1f);
+		Assert.Equal(0f, back.renderer.material.color.a);
+		Kit.Click(back);
+		Host.RunFor(9f);
+		Assert.Null(Zoomup.Current);
+		Assert.Equal(0f, map.DockToShack[0].m_tintColor.a);
+		Assert.Empty(Host.Errors);
+	}
 }
