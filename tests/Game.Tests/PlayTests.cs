@@ -351,6 +351,29 @@ public class PlayTests
 	}
 
 	[Fact]
+	public void J52_GiveDagHintActionPointsAgainAtTheCurrentChallenge()
+	{
+		Kit.NewScene();
+		ActionQueue queue = null;
+		GameObject button = null;
+		Level("Scene08_Dock", () => { button = Hud(); Obj("Node", g => g.Add<Node>()); Marker("Rope", 120, -40); queue = Obj("Dag", g => { g.Add<GiveDagHintAction>(); g.Add<ActionQueue>(); }).GetComponent<ActionQueue>(); });
+		Host.Frame();
+		queue.StartActionQueue();
+		Host.Frame();
+		Assert.Empty(Sparkles());
+		Assert.Contains("Error: Asked for challenge node but got null.", Host.Logs);
+		Host.RunFor(10.5f);
+		Kit.Click(button);
+		HintHandler.KillHint();
+		Host.Frame();
+		queue.StartActionQueue();
+		Host.Frame();
+		Assert.Equal(new[] { new Vector3(120, -40, -950) }, Sparkles());
+		Assert.Equal(2, Host.Logs.Count(l => l.Contains("HogAnalytics.useHint(\"Scene08_Dock\"")));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void J33_EarlyPressOnlyBuzzesAndAHiddenObjectSceneSparklesItsNextObject()
 	{
 		Kit.NewScene();
