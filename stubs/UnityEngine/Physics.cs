@@ -79,9 +79,10 @@ namespace UnityEngine
 
 		public static RaycastHit[] RaycastAll(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
+			// As in Unity, a collider that holds the ray's origin is not hit.
 			var l = new List<RaycastHit>(); RaycastHit h;
 			foreach (var c in Host.AllComponents<Collider>())
-				if (c.m_Enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && c.Raycast(ray, out h, distance)) l.Add(h);
+				if (c.m_Enabled && !c.bounds.Contains(ray.origin) && (layerMask & (1 << c.gameObject.layer)) != 0 && c.Raycast(ray, out h, distance)) l.Add(h);
 			l.Sort((a, b) => a.distance.CompareTo(b.distance));
 			return l.ToArray();
 		}
