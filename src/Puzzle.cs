@@ -3,8 +3,8 @@ using System.Collections;
 
 /// <summary>
 /// Base of the drag-and-drop puzzles (assembly, jigsaw). While Active and enabled it is the hint
-/// button's user: with help available the full hint meter gives the puzzle's help, otherwise the
-/// full skip bar skips it. OnCompleted ends it once.
+/// button's user: with help available the full hint meter first gives the puzzle's help, and from
+/// then on (or with no help to give) the full skip bar skips it. OnCompleted ends it once.
 /// </summary>
 public abstract class Puzzle : PuzzleBase, IHintUser
 {
@@ -17,6 +17,8 @@ public abstract class Puzzle : PuzzleBase, IHintUser
 	/// Started when the puzzle is solved or skipped.
 	/// </summary>
 	public ActionQueue m_onCompleted;
+
+	private bool m_helped;
 
 	public abstract bool HelpAvailable { get; }
 
@@ -57,13 +59,16 @@ public abstract class Puzzle : PuzzleBase, IHintUser
 
 	public HintMode GetHintMode()
 	{
-		return HelpAvailable ? HintMode.HINT : HintMode.SKIP;
+		return HelpAvailable && !m_helped ? HintMode.HINT : HintMode.SKIP;
 	}
 
 	public HintUsageMode OnHintRequest()
 	{
-		if (HelpAvailable)
+		if (GetHintMode() == HintMode.HINT)
+		{
+			m_helped = true;
 			OnHelpRequest();
+		}
 		else
 			Skip();
 		return HintUsageMode.CONSUME;

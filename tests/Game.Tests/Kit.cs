@@ -157,3 +157,11 @@ static class Kit
 		Host.ClickWorld(c != null ? c.bounds.center : go.transform.position);
 	}
 }
+
+/// <summary>A receiver that scene data points at: counts the messages sent to it (Hit, OnInputUp).</summary>
+public class Probe : MonoBehaviour
+{
+	public int Hits;
+	void Hit() { Hits++; }
+	void OnInputUp() { Hits++; }
+}

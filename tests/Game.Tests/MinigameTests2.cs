@@ -4,13 +4,6 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Receives the message a completion queue's SendMessageAction sends: proof that the queue ran.</summary>
-public class QueueProbe : MonoBehaviour
-{
-	public int Hits;
-	void Hit() { Hits++; }
-}
-
 /// <summary>Minigames J62-J69: each played to its end, its mistake, and the hint button's skip.</summary>
 public class MinigameTests2
 {
@@ -33,11 +26,11 @@ public class MinigameTests2
 		return Kit.Obj(name, parent, pos, g => { g.Box(40, 40); Kit.Obj("Art", g.transform, pos, a => Anim(a, 0.25f, "Rise", "Lower")); setup(g); });
 	}
 
-	/// <summary>A completion queue: one SendMessageAction to its own QueueProbe.</summary>
-	static ActionQueue Queue(out QueueProbe probe)
+	/// <summary>A completion queue: one SendMessageAction to its own Probe.</summary>
+	static ActionQueue Queue(out Probe probe)
 	{
-		QueueProbe p = null;
-		GameObject q = Kit.Obj("Complete Queue", null, new Vector3(0, 0, 500), g => { g.Add<ActionQueue>(); p = g.Add<QueueProbe>(); g.Add<SendMessageAction>("Target", g, "FunctionName", "Hit"); });
+		Probe p = null;
+		GameObject q = Kit.Obj("Complete Queue", null, new Vector3(0, 0, 500), g => { g.Add<ActionQueue>(); p = g.Add<Probe>(); g.Add<SendMessageAction>("Target", g, "FunctionName", "Hit"); });
 		probe = p;
 		return q.GetComponent<ActionQueue>();
 	}
@@ -167,7 +160,7 @@ public class MinigameTests2
 	}
 
 	// ---- J64 Egg claw machine ----
-	static QueueProbe s_probe;
+	static Probe s_probe;
 
 	static Pz Egg()
 	{

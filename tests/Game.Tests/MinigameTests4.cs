@@ -3,13 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Receives the message a completion queue's SendMessageAction sends.</summary>
-public class Probe : MonoBehaviour
-{
-	public int Hits;
-	void Hit() { Hits++; }
-}
-
 /// <summary>
 /// Minigames J78-J86 played through the mouse: each scene is built as data, the zoom-up opened,
 /// the moves given as clicks and drags.

@@ -3,13 +3,6 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>A receiver scene data points at: counts the messages sent to it (Ping, OnInputUp).</summary>
-public class Probe : MonoBehaviour
-{
-	public int n;
-	void Ping() { n++; }
-	void OnInputUp() { n++; }
-}
 
 /// <summary>Story jobs J42-J52: dialog, popups, tutorial, wand, flute, mirror, battle, timed and state-driven scene parts, actions.</summary>
 public class StoryTests
@@ -24,10 +17,10 @@ public class StoryTests
 		return Kit.Obj(name, null, default(Vector3), g => { setup(g); g.Add<ActionQueue>(); }).GetComponent<ActionQueue>();
 	}
 
-	/// <summary>A queue whose one action sends Ping to the probe.</summary>
+	/// <summary>A queue whose one action sends Hit to the probe.</summary>
 	static ActionQueue PingQueue(string name, Probe p)
 	{
-		return Queue(name, g => g.Add<SendMessageAction>("Target", p.gameObject, "FunctionName", "Ping"));
+		return Queue(name, g => g.Add<SendMessageAction>("Target", p.gameObject, "FunctionName", "Hit"));
 	}
 
 	static GameObject Animated(string name, params string[] clips)
@@ -209,7 +202,7 @@ public class StoryTests
 		Kit.Obj("HeldStep", null, default(Vector3), g => g.Add<TutorialHeldItem>("m_item", key, "m_statebool", held));
 		Kit.Obj("DropStep", null, default(Vector3), g => g.Add<TutorialDropItem>("m_toggle", toggle, "m_completer", done));
 		Host.Frames(3);
-		Assert.Equal(1, p.n);
+		Assert.Equal(1, p.Hits);
 		Kit.Click(slots[0].gameObject);
 		Host.RunFor(0.6f);
 		Assert.Equal(key, InventoryDisplay.CurrentlySelectedItem);
@@ -237,9 +230,9 @@ public class StoryTests
 		Kit.Click(other.gameObject);
 		Kit.Click(focus.gameObject);
 		Host.Frame();
-		Assert.Equal(0, p.n);
-		Assert.Equal(0, other.n);
-		Assert.Equal(1, focus.n);
+		Assert.Equal(0, p.Hits);
+		Assert.Equal(0, other.Hits);
+		Assert.Equal(1, focus.Hits);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -339,12 +332,12 @@ public class StoryTests
 		Host.MouseDown();
 		Host.RunFor(2.5f);
 		Assert.Equal("Flute5", SoftCursor());
-		Assert.Equal(0, target.n);
+		Assert.Equal(0, target.Hits);
 		Host.MouseUp();
 		Host.Frames(2);
-		Assert.Equal(1, target.n);
+		Assert.Equal(1, target.Hits);
 		Assert.Null(HybridInput.CurrentInterloper);
-		Assert.Equal(0, miss.n);
+		Assert.Equal(0, miss.Hits);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -360,19 +353,19 @@ public class StoryTests
 		Host.Click(at);
 		Host.Frames(2);
 		Assert.Null(HybridInput.CurrentInterloper);
-		Assert.Equal(0, miss.n);
+		Assert.Equal(0, miss.Hits);
 		Flute.StartFlute(SongType.Lift);
 		Host.Click(at);
 		Host.Frames(2);
-		Assert.Equal(1, miss.n);
-		Assert.Equal(0, target.n);
+		Assert.Equal(1, miss.Hits);
+		Assert.Equal(0, target.Hits);
 		Flute.StartFlute(SongType.Lift);
 		Host.MouseDown();
 		Host.RunFor(1f);
 		Host.MouseUp();
 		Host.Frames(2);
 		Assert.Same(flute, HybridInput.CurrentInterloper);
-		Assert.Equal(0, target.n);
+		Assert.Equal(0, target.Hits);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -430,14 +423,14 @@ public class StoryTests
 		Assert.Equal("", button.Counter.Text);
 		Kit.Click(button.gameObject);
 		Host.Frames(2);
-		Assert.Equal(1, look.n);
+		Assert.Equal(1, look.Hits);
 		Assert.Null(button.MirroClone);
 		Object.Destroy(hos);
 		canOpen.Value = false;
 		Host.Frame();
 		Kit.Click(button.gameObject);
 		Host.Frames(2);
-		Assert.Equal(1, look.n);
+		Assert.Equal(1, look.Hits);
 		Assert.Null(button.MirroClone);
 		Assert.Empty(Host.Errors);
 	}
@@ -461,7 +454,7 @@ public class StoryTests
 		Probe reset = NewProbe(), kick = NewProbe(), win = NewProbe();
 		BattleController battle = Battle(ho, complete, SB("Grab"), reset, kick, win);
 		Host.Frames(3);
-		Assert.Equal(1, reset.n);
+		Assert.Equal(1, reset.Hits);
 		bool[] found = new bool[14];
 		for (int i = 0; i < 4; i++) found[i] = true;
 		ho.Value = (bool[])found.Clone();
@@ -480,10 +473,10 @@ public class StoryTests
 		complete.Value = true;
 		Queue("Finale", g => g.Add<SendMessageAction>("Target", battle.gameObject, "FunctionName", "CompleteQueue")).StartActionQueue();
 		Host.Frames(3);
-		Assert.Equal(1, win.n);
+		Assert.Equal(1, win.Hits);
 		Assert.Contains(Host.Logs, l => l.Contains("HogAnalytics.endMainStory()"));
 		Host.RunFor(15f);
-		Assert.Equal(0, kick.n);
+		Assert.Equal(0, kick.Hits);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -505,8 +498,8 @@ public class StoryTests
 		Assert.True(grab.Value);
 		Host.RunFor(12 * 11.7f);
 		Assert.False(battle.GrabItems[11].gameObject.activeSelf);
-		Assert.Equal(1, kick.n);
-		Assert.Equal(0, win.n);
+		Assert.Equal(1, kick.Hits);
+		Assert.Equal(0, win.Hits);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -675,7 +668,7 @@ public class StoryTests
 		Host.RunFor(1f);
 		Assert.True(flag.Value);
 		Assert.Equal(1, count.Value);
-		Assert.Equal(1, p.n);
+		Assert.Equal(1, p.Hits);
 		Assert.Contains("Flag", System.IO.File.ReadAllText(System.IO.Path.Combine(ProfileManager.CurrentProfile.Folder, "state")));
 		Assert.Empty(Host.Errors);
 	}
@@ -739,7 +732,7 @@ public class StoryTests
 		Kit.Obj("Book", bookRoot.transform, default(Vector3), g => g.Add<Book>("m_journalItems", Kit.Obj("JournalItems"), "m_pageTurnSound", new AudioClip[0],
 			"m_pageLeftButton", pageButton("Left"), "m_pageRightButton", pageButton("Right"), "m_journalPageData", new[] { new JournalPageData { m_name = "p1", m_prefab = page, m_var = SB("Note1", true) } }));
 		ActionQueue q = Queue("Story", g => {
-			g.Add<SendMessageAction>("Target", p.gameObject, "FunctionName", "Ping");
+			g.Add<SendMessageAction>("Target", p.gameObject, "FunctionName", "Hit");
 			g.Add<SetSpriteUVAction>("m_target", sign, "m_uv", lit);
 			g.Add<LightningControlAction>("m_lightning", bolt, "m_flashImmediate", true, "m_autoFlash", false);
 			g.Add<JournalEntryAction>();
@@ -751,14 +744,14 @@ public class StoryTests
 		Host.Frame();
 		q.StartActionQueue();
 		Host.RunFor(1.5f);
-		Assert.Equal(1, p.n);
+		Assert.Equal(1, p.Hits);
 		Assert.Equal(lit, sign.GetSpriteUV());
 		Assert.True(Kit.Get<float>(bolt, "m_lastFlashTime") > 0);
 		Assert.False(bolt.m_autoFlash);
 		Assert.True(note.renderer.enabled);
 		Assert.True(Book.Open);
 		Assert.Equal("JournalItems", GameObject.Find("Page1(Clone)").transform.parent.name);
-		Assert.Equal(1, launched.n);
+		Assert.Equal(1, launched.Hits);
 		Assert.True(gem.m_enablers[0].Value);
 		Assert.Equal(gem, slots[0].Item);
 		Assert.NotNull(GameObject.Find("Cutscene(Clone)"));
