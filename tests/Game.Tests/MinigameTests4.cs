@@ -517,6 +517,39 @@ public class MinigameTests4
 		Assert.Empty(Host.Errors);
 	}
 
+	/// <summary>The hint meter and its button.</summary>
+	static void HintButton()
+	{
+		Kit.Obj("Hints", null, default(Vector3), g => g.Add<HintStatus>());
+		Kit.Obj("Hint Button", null, new Vector3(400, -300, 0), g =>
+		{
+			g.Box(60, 60).Add<HintButton>("m_label", Kit.Obj("Label", g.transform).AddComponent<SpriteText>(), "RefillBar", Kit.Obj("Bar", g.transform).AddComponent<Sprite>(),
+				"m_hintText", Kit.Asset<TaggedText>("Hint"), "m_skipText", Kit.Asset<TaggedText>("Skip"), "m_skipChargingText", Kit.Asset<TaggedText>("Charging"));
+		});
+	}
+
+	[Fact]
+	public void Assembly_FullHintMeterGivesHelpThenTheFullSkipBarSolves()
+	{
+		Base();
+		HintButton();
+		Kit.Obj("Subtitles", null, default(Vector3), g => { g.Add<Subtitles>("m_characters", new SubtitleCharacter[0], "m_subtitleTransitionTime", 0.2f); g.Add<HintOverlay>(); });
+		StateBool opened;
+		Func<bool> solved = Assembly(out opened);
+		Kit.Set(UnityEngine.Object.FindObjectOfType<AssemblyPuzzle>().m_reactions[0], "m_hint", Kit.Asset<SubtitledAudio>("hint", "lines", new[] { new SubtitleLine { text = "The key fits the lock.", endTime = 2f } }));
+		Host.RunFor(2f);
+		Kit.Click(O("Hint Button"));
+		Host.RunFor(0.5f);
+		Assert.NotNull(Host.Find("The key fits the lock."));
+		Assert.False(solved());
+		Host.RunFor(2f);
+		Assert.Equal(1f, HintStatus.Fullness);
+		Kit.Click(O("Hint Button"));
+		Host.RunFor(1f);
+		Assert.True(solved() && opened.Value);
+		Assert.Empty(Host.Errors);
+	}
+
 	// ---- J34 skip, for each minigame: the full hint button solves it through its own Skip ----
 
 	[Theory]
@@ -531,12 +564,7 @@ public class MinigameTests4
 	public void HintButton_SkipsTheMinigame(string game)
 	{
 		Base();
-		Kit.Obj("Hints", null, default(Vector3), g => g.Add<HintStatus>());
-		Kit.Obj("Hint Button", null, new Vector3(400, -300, 0), g =>
-		{
-			g.Box(60, 60).Add<HintButton>("m_label", Kit.Obj("Label", g.transform).AddComponent<SpriteText>(), "RefillBar", Kit.Obj("Bar", g.transform).AddComponent<Sprite>(),
-				"m_hintText", Kit.Asset<TaggedText>("Hint"), "m_skipText", Kit.Asset<TaggedText>("Skip"), "m_skipChargingText", Kit.Asset<TaggedText>("Charging"));
-		});
+		HintButton();
 		StateString state;
 		Func<bool> solved =
 			game == "Shuffle" ? Shuffle() :
