@@ -2,11 +2,6 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// Numeric values are fixed at 0, 1 and 2; keep them stable if anything stores or compares the
-/// number.
-/// </summary>
-
-/// <summary>
 /// Singleton that holds the difficulty settings and persists them through the user profile as
 /// "key=value" lines.
 /// </summary>

@@ -2,6 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The available difficulty settings
+/// Numeric values are fixed at 0, 1 and 2; keep them stable if anything stores or compares the
+/// number.
 /// </summary>
 public enum DifficultyType 
 {
