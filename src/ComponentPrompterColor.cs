@@ -5,6 +5,5 @@ using UnityEngine;
 /// </summary>
 public enum ComponentPrompterColor
 {
-	Default,
 	Minigame
 }

@@ -9,8 +9,5 @@ public sealed class PrompterAttribute : Attribute
 {
 	public PrompterAttribute(ComponentPrompterColor color)
 	{
-		Color = color;
 	}
-
-	public ComponentPrompterColor Color { get; private set; }
 }

@@ -9,7 +9,6 @@ public class PuzzleBase : MonoBehaviour
 	private static PuzzleBase s_activePuzzle;
 
 	private bool m_active;
-	private float m_hintFillFactor;
 
 	/// <summary>
 	/// The active puzzle, null (by the engine's test) when none is.
@@ -33,18 +32,16 @@ public class PuzzleBase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The hint meter fill (0 to 1) this puzzle was last given; setting it also fills the meter.
+	/// Fills the hint meter (clamped to 0 to 1).
 	/// </summary>
 	public float HintFillFactor
 	{
-		get { return m_hintFillFactor; }
 		set
 		{
-			m_hintFillFactor = Mathf.Clamp01(value);
 			// Fullness hands its writes to the active puzzle, so the puzzle steps aside for its own.
 			PuzzleBase active = s_activePuzzle;
 			s_activePuzzle = null;
-			HintStatus.Fullness = m_hintFillFactor;
+			HintStatus.Fullness = value;
 			s_activePuzzle = active;
 		}
 	}
