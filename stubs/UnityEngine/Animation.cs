@@ -9,11 +9,8 @@ namespace UnityEngine
 	{
 		internal List<AnimationEvent> m_Events = new List<AnimationEvent>();
 		public float length { get; set; }
-		public float frameRate { get; set; } = 60f;
 		public WrapMode wrapMode { get; set; }
-		public AnimationClip() { }
 		public AnimationClip(string name, float length) { m_Name = name; this.length = length; }
-		public AnimationEvent[] events { get { return m_Events.ToArray(); } set { m_Events = new List<AnimationEvent>(value); } }
 		public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); }
 		internal override void CloneFixup() { m_Events = new List<AnimationEvent>(m_Events); }
 	}
@@ -26,7 +23,6 @@ namespace UnityEngine
 		public string functionName, stringParameter;
 		public Object objectReferenceParameter;
 		public SendMessageOptions messageOptions = SendMessageOptions.RequireReceiver;
-		public AnimationState animationState { get; internal set; }
 	}
 
 	/// <summary>Playback state of one clip in an Animation.</summary>
@@ -36,9 +32,7 @@ namespace UnityEngine
 		public AnimationClip clip { get; internal set; }
 		public bool enabled;
 		public float weight, time, speed = 1f;
-		public int layer;
 		public WrapMode wrapMode;
-		public AnimationBlendMode blendMode;
 		public float length { get { return clip != null ? clip.length : 0f; } }
 		public float normalizedTime { get { return length > 0 ? time / length : 0f; } set { time = value * length; } }
 		internal AnimationState Copy() { return (AnimationState)MemberwiseClone(); }
@@ -50,14 +44,13 @@ namespace UnityEngine
 		List<AnimationState> m_States = new List<AnimationState>();
 		List<string> m_Queue = new List<string>();
 		AnimationClip m_Clip;
-		public bool playAutomatically = true, animatePhysics;
+		public bool playAutomatically = true;
 		public WrapMode wrapMode;
 
 		public AnimationClip clip { get { return m_Clip; } set { m_Clip = value; if (value != null && this[value.name] == null) AddClip(value, value.name); } }
 		public AnimationState this[string name] { get { return m_States.Find(s => s.name == name); } }
 		public bool isPlaying { get { return m_States.Exists(s => s.enabled); } }
 		public bool IsPlaying(string name) { var s = this[name]; return s != null && s.enabled; }
-		public int GetClipCount() { return m_States.Count; }
 		public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
 
 		public void AddClip(AnimationClip clip, string newName)
@@ -66,13 +59,9 @@ namespace UnityEngine
 			if (s == null) m_States.Add(s = new AnimationState { name = newName });
 			s.clip = clip;
 		}
-		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame, bool addLoopFrame = false) { AddClip(clip, newName); }
-		public void RemoveClip(string name) { m_States.RemoveAll(s => s.name == name); }
-		public void RemoveClip(AnimationClip clip) { m_States.RemoveAll(s => s.clip == clip); }
 		public AnimationClip GetClip(string name) { var s = this[name]; return s != null ? s.clip : null; }
 
 		public bool Play() { return m_Clip != null && Play(m_Clip.name); }
-		public bool Play(PlayMode mode) { return Play(); }
 		public bool Play(string name, PlayMode mode = PlayMode.StopSameLayer)
 		{
 			var s = this[name];
@@ -83,22 +72,13 @@ namespace UnityEngine
 			return true;
 		}
 		public void CrossFade(string name, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer) { Play(name, mode); }
-		public void Blend(string name, float targetWeight = 1f, float fadeLength = 0.3f)
-		{
-			var s = this[name];
-			if (s == null) return;
-			if (!s.enabled) s.time = 0f;
-			s.enabled = true; s.weight = targetWeight;
-		}
 		public AnimationState PlayQueued(string name, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer)
 		{
 			if (queue == QueueMode.PlayNow || !isPlaying) Play(name, mode); else m_Queue.Add(name);
 			return this[name];
 		}
 		public void Stop() { foreach (var s in m_States) { s.enabled = false; s.time = 0; } m_Queue.Clear(); }
-		public void Stop(string name) { var s = this[name]; if (s != null) { s.enabled = false; s.time = 0; } }
 		public void Rewind() { foreach (var s in m_States) s.time = 0; }
-		public void Rewind(string name) { var s = this[name]; if (s != null) s.time = 0; }
 		/// <summary>Samples the current state; nothing is drawn, so nothing to do.</summary>
 		public void Sample() { }
 
@@ -133,7 +113,6 @@ namespace UnityEngine
 		void Fire(AnimationState s, AnimationEvent e)
 		{
 			if (m_Destroyed || !gameObject.activeInHierarchy || string.IsNullOrEmpty(e.functionName)) return;
-			e.animationState = s;
 			bool any = false;
 			foreach (var c in gameObject.m_Components.ToArray())
 			{

@@ -17,15 +17,13 @@ namespace UnityEngine
 		public int anisoLevel { get; set; } = 1;
 	}
 
-	/// <summary>A texture with pixels; LoadImage keeps the bytes and reads the PNG size.</summary>
+	/// <summary>A texture with pixels; LoadImage reads the PNG size.</summary>
 	public sealed class Texture2D : Texture
 	{
 		Color[] m_Pixels;
-		byte[] m_Bytes;
-		public TextureFormat format { get; private set; }
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height, format, mipmap, false) { }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) { m_Width = width; m_Height = height; this.format = format; }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) { m_Width = width; m_Height = height; }
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) Pixels()[y * m_Width + x] = c; }
 		public Color GetPixel(int x, int y) { x = Mathf.Clamp(x, 0, m_Width - 1); y = Mathf.Clamp(y, 0, m_Height - 1); return Pixels()[y * m_Width + x]; }
 		Color[] Pixels() { if (m_Pixels == null || m_Pixels.Length != m_Width * m_Height) m_Pixels = new Color[m_Width * m_Height]; return m_Pixels; }
@@ -33,7 +31,7 @@ namespace UnityEngine
 		public void Apply() { }
 		public bool LoadImage(byte[] data)
 		{
-			m_Bytes = data; m_Pixels = null;
+			m_Pixels = null;
 			if (data != null && data.Length >= 24 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
 			{ m_Width = BE(data, 16); m_Height = BE(data, 20); return true; }
 			m_Width = m_Height = 8;
@@ -45,8 +43,7 @@ namespace UnityEngine
 	/// <summary>A render target (nothing is drawn).</summary>
 	public sealed class RenderTexture : Texture
 	{
-		public int depth;
-		public RenderTexture(int width, int height, int depth) { m_Width = width; m_Height = height; this.depth = depth; }
+		public RenderTexture(int width, int height, int depth) { m_Width = width; m_Height = height; }
 	}
 
 	/// <summary>A shader, known by name.</summary>
@@ -62,10 +59,8 @@ namespace UnityEngine
 	{
 		Dictionary<string, object> m_Props = new Dictionary<string, object>();
 		public Shader shader { get; set; }
-		public int renderQueue { get; set; } = 2000;
 		public Material(Shader shader) { this.shader = shader; m_Name = shader != null ? shader.name : ""; }
 		public Material(Material source) { shader = source.shader; m_Name = source.m_Name; m_Props = new Dictionary<string, object>(source.m_Props); }
-		public Material(string contents) { m_Name = contents; }
 		internal override void CloneFixup() { m_Props = new Dictionary<string, object>(m_Props); }
 		internal Material Instance() { var m = new Material(this); m.m_Name = m_Name + " (Instance)"; return m; }
 		T Get<T>(string n, T def) { object v; return m_Props.TryGetValue(n, out v) ? (T)v : def; }
@@ -75,9 +70,6 @@ namespace UnityEngine
 		public void SetColor(string n, Color c) { m_Props[n] = c; }
 		public Texture GetTexture(string n) { return Get<Texture>(n, null); }
 		public void SetTexture(string n, Texture t) { m_Props[n] = t; }
-		public float GetFloat(string n) { return Get(n, 0f); }
-		public void SetFloat(string n, float v) { m_Props[n] = v; }
-		public bool HasProperty(string n) { return m_Props.ContainsKey(n); }
 	}
 
 	/// <summary>Mesh data; bounds from the vertices.</summary>
@@ -85,13 +77,10 @@ namespace UnityEngine
 	{
 		Vector3[] m_Vertices = new Vector3[0];
 		public Vector3[] vertices { get { return (Vector3[])m_Vertices.Clone(); } set { m_Vertices = (Vector3[])value.Clone(); RecalculateBounds(); } }
-		public int vertexCount { get { return m_Vertices.Length; } }
 		public int[] triangles { get; set; } = new int[0];
 		public Vector2[] uv { get; set; } = new Vector2[0];
 		public Vector3[] normals { get; set; } = new Vector3[0];
-		public Color[] colors { get; set; } = new Color[0];
 		public Bounds bounds { get; set; }
-		public void Clear() { m_Vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; normals = new Vector3[0]; colors = new Color[0]; bounds = new Bounds(); }
 		public void RecalculateBounds()
 		{
 			if (m_Vertices.Length == 0) { bounds = new Bounds(); return; }
@@ -115,7 +104,6 @@ namespace UnityEngine
 		bool m_Instanced, m_HasBounds;
 		Bounds m_Bounds;
 		public bool enabled { get; set; } = true;
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		/// <summary>The object's own copy of its material (made on first use, as in Unity).</summary>
 		public Material material
 		{
@@ -123,8 +111,6 @@ namespace UnityEngine
 			set { m_Material = value; m_Instanced = true; }
 		}
 		public Material sharedMaterial { get { return m_Material; } set { m_Material = value; m_Instanced = false; } }
-		public Material[] materials { get { return material != null ? new[] { material } : new Material[0]; } set { material = value.Length > 0 ? value[0] : null; } }
-		public Material[] sharedMaterials { get { return m_Material != null ? new[] { m_Material } : new Material[0]; } set { sharedMaterial = value.Length > 0 ? value[0] : null; } }
 		/// <summary>World bounds: set ones (following the transform position), else the mesh's, else a point.</summary>
 		public Bounds bounds
 		{
@@ -148,11 +134,6 @@ namespace UnityEngine
 	public sealed class TextMesh : Component
 	{
 		public string text = "";
-		public Color color = Color.white;
-		public int fontSize;
-		public TextAnchor anchor;
-		public FontStyle fontStyle;
-		public Font font;
 	}
 
 	/// <summary>A font (only a name).</summary>
@@ -163,12 +144,11 @@ namespace UnityEngine
 	{
 		List<float> m_Deaths = new List<float>();
 		float m_Accum;
-		public bool emit = true, enabled = true, useWorldSpace = true;
-		public float minEmission = 50f, maxEmission = 50f, minEnergy = 3f, maxEnergy = 3f, minSize = 0.1f, maxSize = 0.1f;
+		public bool emit = true, enabled = true;
+		public float minEmission = 50f, maxEmission = 50f, minEnergy = 3f, maxEnergy = 3f;
 		public int particleCount { get { return m_Deaths.Count; } }
 		public void Emit() { Emit(Mathf.RoundToInt(Random.Range(minEmission, maxEmission))); }
 		public void Emit(int count) { for (int i = 0; i < count; i++) m_Deaths.Add(Time.time + Random.Range(minEnergy, maxEnergy)); }
-		public void ClearParticles() { m_Deaths.Clear(); m_Accum = 0; }
 		internal override void CloneFixup() { m_Deaths = new List<float>(); }
 		internal void Tick(float dt)
 		{
@@ -183,11 +163,8 @@ namespace UnityEngine
 	public sealed class TextAsset : Object
 	{
 		byte[] m_Bytes;
-		public TextAsset() : this("") { }
-		public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text); }
 		internal TextAsset(string name, byte[] bytes) { m_Name = name; m_Bytes = bytes; }
 		public string text { get { return Encoding.UTF8.GetString(m_Bytes).TrimStart('\uFEFF'); } }
-		public byte[] bytes { get { return m_Bytes; } }
 		public override string ToString() { return text; }
 	}
 
@@ -209,9 +186,7 @@ namespace UnityEngine
 	/// <summary>Drawing calls; nothing is drawn.</summary>
 	public class Graphics
 	{
-		public static void Blit(Texture source, RenderTexture dest) { }
 		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1) { }
-		public static void DrawTexture(Rect screenRect, Texture texture) { }
 	}
 
 	/// <summary>Loads assets from Host.DataPath/Resources: text (.txt .json .xml .csv .bytes ...) as TextAsset, .png/.jpg as Texture2D, .wav/.ogg as AudioClip.</summary>
@@ -220,7 +195,6 @@ namespace UnityEngine
 		internal static Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
 		static readonly string[] s_Text = { ".txt", ".json", ".xml", ".csv", ".bytes", ".html", ".htm", ".yaml", ".fnt" }, s_Image = { ".png", ".jpg", ".jpeg" }, s_Audio = { ".wav", ".ogg" };
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type type)
 		{
 			var dir = Path.Combine(Host.DataPath, "Resources", Path.GetDirectoryName(path) ?? "");
@@ -241,8 +215,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static void UnloadUnusedAssets() { }
-		public static void UnloadAsset(Object o) { }
 		/// <summary>Seconds of sound: from a WAV header, or an Ogg Vorbis last granule position over its sample rate.</summary>
 		static float AudioLength(byte[] d, string ext)
 		{

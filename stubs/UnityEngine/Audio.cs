@@ -5,14 +5,7 @@ namespace UnityEngine
 	public sealed class AudioClip : Object
 	{
 		public float length { get; set; }
-		public int frequency { get; set; } = 44100;
-		public int channels { get; set; } = 2;
-		public int samples { get { return (int)(length * frequency); } }
-		public bool isReadyToPlay { get { return true; } }
-		public AudioClip() { }
 		public AudioClip(string name, float length) { m_Name = name; this.length = length; }
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
-		{ return new AudioClip(name, lengthSamples / (float)frequency) { channels = channels, frequency = frequency }; }
 	}
 
 	/// <summary>Plays clips: isPlaying until the clip's length of game time has passed (loop keeps playing).</summary>
@@ -20,19 +13,12 @@ namespace UnityEngine
 	{
 		bool m_Playing, m_Paused;
 		public AudioClip clip;
-		public bool loop, mute, playOnAwake = true, ignoreListenerPause;
-		public float volume = 1f, pitch = 1f, panLevel = 1f, minDistance = 1f, maxDistance = 500f;
-		public int priority = 128;
+		public bool loop, playOnAwake = true, ignoreListenerPause;
+		public float volume = 1f, pitch = 1f;
 		public float time { get; set; }
 		public bool isPlaying { get { return m_Playing && !m_Paused; } }
 		public void Play() { m_Playing = clip != null; m_Paused = false; time = 0; }
-		public void Play(ulong delay) { Play(); }
-		public void PlayDelayed(float delay) { Play(); }
-		public void PlayOneShot(AudioClip c, float volumeScale = 1f) { }
 		public void Stop() { m_Playing = m_Paused = false; time = 0; }
-		public void Pause() { m_Paused = true; }
-		public void UnPause() { m_Paused = false; }
-		public static void PlayClipAtPoint(AudioClip c, Vector3 position, float volume = 1f) { }
 		internal override void EngineStart() { if (playOnAwake && clip != null && !m_Playing) Play(); }
 		internal void Tick(float dt)
 		{
@@ -47,6 +33,5 @@ namespace UnityEngine
 	public sealed class AudioListener : Behaviour
 	{
 		public static bool pause { get; set; }
-		public static float volume { get; set; } = 1f;
 	}
 }

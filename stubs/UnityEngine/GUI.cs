@@ -14,10 +14,9 @@ namespace UnityEngine
 		static GUISkin s_DefaultSkin = new GUISkin();
 		internal static Rect s_LastRect;
 
-		public static Color color = Color.white, contentColor = Color.white, backgroundColor = Color.white;
-		public static bool enabled = true, changed;
+		public static Color color = Color.white, contentColor = Color.white;
+		public static bool enabled = true;
 		public static int depth;
-		public static string tooltip = "";
 		public static Matrix4x4 matrix = Matrix4x4.identity;
 		public static GUISkin skin { get { return s_Skin ?? s_DefaultSkin; } set { s_Skin = value; } }
 		static GUISkin s_Skin;
@@ -33,7 +32,7 @@ namespace UnityEngine
 			foreach (var b in behaviours)
 			{
 				if (!Host.IsAlive(b)) continue;
-				color = contentColor = backgroundColor = Color.white; enabled = true; matrix = Matrix4x4.identity; s_Skin = null; changed = false;
+				color = contentColor = Color.white; enabled = true; matrix = Matrix4x4.identity; s_Skin = null;
 				depth = b.m_GuiDepth; s_Offsets.Clear(); s_NextName = null; GUILayout.Begin();
 				Host.Call(b, "OnGUI");
 				b.m_GuiDepth = depth;
@@ -71,32 +70,19 @@ namespace UnityEngine
 		{
 			return c.Enabled && Input.s_Up[0] && s_Hot != null && c.Rect.Contains(Mouse) && s_Hot.Kind == c.Kind && s_Hot.Rect == c.Rect && (s_Hot.Text == c.Text || c.Kind == "Toggle");
 		}
-		static string T(GUIContent c) { return c == null ? "" : !string.IsNullOrEmpty(c.text) ? c.text : c.image != null ? c.image.name : ""; }
 		static string T(Texture t) { return t != null ? t.name : ""; }
 
 		public static void Label(Rect r, string text) { Record("Label", r, text, null, "label"); }
 		public static void Label(Rect r, string text, GUIStyle style) { Record("Label", r, text, style, "label"); }
 		public static void Label(Rect r, Texture image) { Record("Label", r, T(image), null, "label"); }
-		public static void Label(Rect r, Texture image, GUIStyle style) { Record("Label", r, T(image), style, "label"); }
-		public static void Label(Rect r, GUIContent content, GUIStyle style = null) { Record("Label", r, T(content), style, "label"); }
 		public static void Box(Rect r, string text, GUIStyle style = null) { Record("Box", r, text, style, "box"); }
-		public static void Box(Rect r, Texture image, GUIStyle style = null) { Record("Box", r, T(image), style, "box"); }
-		public static void Box(Rect r, GUIContent content, GUIStyle style = null) { Record("Box", r, T(content), style, "box"); }
 		public static void DrawTexture(Rect r, Texture image) { Record("Texture", r, T(image), null, null); }
-		public static void DrawTexture(Rect r, Texture image, ScaleMode scaleMode, bool alphaBlend = true, float imageAspect = 0f) { DrawTexture(r, image); }
 
 		public static bool Button(Rect r, string text) { return Clicked(Record("Button", r, text, null, "button")); }
 		public static bool Button(Rect r, string text, GUIStyle style) { return Clicked(Record("Button", r, text, style, "button")); }
-		public static bool Button(Rect r, Texture image) { return Clicked(Record("Button", r, T(image), null, "button")); }
-		public static bool Button(Rect r, Texture image, GUIStyle style) { return Clicked(Record("Button", r, T(image), style, "button")); }
-		public static bool Button(Rect r, GUIContent content, GUIStyle style = null) { return Clicked(Record("Button", r, T(content), style, "button")); }
-		public static bool Toggle(Rect r, bool value, string text, GUIStyle style = null) { if (Clicked(Record("Toggle", r, text, style, "toggle"))) { value = !value; changed = true; } return value; }
-		public static bool Toggle(Rect r, bool value, GUIContent content, GUIStyle style = null) { return Toggle(r, value, T(content), style); }
-		public static bool Toggle(Rect r, bool value, Texture image, GUIStyle style = null) { return Toggle(r, value, T(image), style); }
+		public static bool Toggle(Rect r, bool value, string text, GUIStyle style = null) { if (Clicked(Record("Toggle", r, text, style, "toggle"))) value = !value; return value; }
 
 		public static string TextField(Rect r, string text) { return TextField(r, text, -1, null); }
-		public static string TextField(Rect r, string text, int maxLength) { return TextField(r, text, maxLength, null); }
-		public static string TextField(Rect r, string text, GUIStyle style) { return TextField(r, text, -1, style); }
 		/// <summary>Returns the text plus what the Host typed, if this is the focused (or else the first) field.</summary>
 		public static string TextField(Rect r, string text, int maxLength, GUIStyle style)
 		{
@@ -108,12 +94,11 @@ namespace UnityEngine
 				foreach (var ch in s_Typed)
 					if (ch == '\b') { if (text.Length > 0) text = text.Substring(0, text.Length - 1); }
 					else if (ch >= ' ' && (maxLength < 0 || text.Length < maxLength)) text += ch;
-				s_Typed = ""; changed = true;
+				s_Typed = "";
 			}
 			Record("TextField", r, text, style, "textfield");
 			return text;
 		}
-		public static string TextArea(Rect r, string text, GUIStyle style = null) { return TextField(r, text, -1, style); }
 
 		public static float HorizontalSlider(Rect r, float value, float left, float right) { return HorizontalSlider(r, value, left, right, null, null); }
 		/// <summary>Takes the value at the mouse x while the button is pressed inside its rect.</summary>
@@ -121,19 +106,16 @@ namespace UnityEngine
 		{
 			var sr = ToScreen(r);
 			if (enabled && (Input.s_Down[0] || Input.s_Held[0] || Input.s_Up[0]) && sr.Contains(Mouse) && sr.width > 0)
-			{ value = Mathf.Lerp(left, right, (Mouse.x - sr.x) / sr.width); changed = true; }
+				value = Mathf.Lerp(left, right, (Mouse.x - sr.x) / sr.width);
 			Record("Slider", r, value.ToString("0.###"), slider, "horizontalslider");
 			return value;
 		}
 
 		public static void BeginGroup(Rect r) { s_Offsets.Add(new Vector2(r.x, r.y)); }
-		public static void BeginGroup(Rect r, GUIStyle style) { BeginGroup(r); }
-		public static void BeginGroup(Rect r, string text, GUIStyle style = null) { if (!string.IsNullOrEmpty(text)) Record("Box", r, text, style, "box"); BeginGroup(r); }
 		public static void EndGroup() { if (s_Offsets.Count > 0) s_Offsets.RemoveAt(s_Offsets.Count - 1); }
 
 		public static void SetNextControlName(string name) { s_NextName = name; }
 		public static void FocusControl(string name) { s_Focus = name; }
-		public static string GetNameOfFocusedControl() { return s_Focus ?? ""; }
 	}
 
 	/// <summary>The current GUI event of the pass: KeyDown for a key pressed this frame, else mouse down/up/drag, else Repaint.</summary>
@@ -144,30 +126,20 @@ namespace UnityEngine
 		public static Event current { get { return s_Current; } set { s_Current = value; } }
 		public EventType type;
 		public KeyCode keyCode;
-		public char character;
 		public Vector2 mousePosition, delta;
-		public int button, clickCount;
 		public Event() { }
 		public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
-		public bool isMouse { get { return type <= EventType.MouseDrag; } }
 		public void Use() { type = EventType.Used; }
 		internal static Event FromInput()
 		{
 			var e = new Event { mousePosition = GUI.Mouse, type = EventType.Repaint };
 			e.delta = e.mousePosition - s_LastMouse; s_LastMouse = e.mousePosition;
-			foreach (var k in Input.s_KeysDown) { e.type = EventType.KeyDown; e.keyCode = k; e.character = Char(k); return e; }
-			for (int b = 0; b < 3; b++) if (Input.s_Down[b]) { e.type = EventType.MouseDown; e.button = b; e.clickCount = 1; return e; }
-			for (int b = 0; b < 3; b++) if (Input.s_Up[b]) { e.type = EventType.MouseUp; e.button = b; return e; }
+			foreach (var k in Input.s_KeysDown) { e.type = EventType.KeyDown; e.keyCode = k; return e; }
+			for (int b = 0; b < 3; b++) if (Input.s_Down[b]) { e.type = EventType.MouseDown; return e; }
+			for (int b = 0; b < 3; b++) if (Input.s_Up[b]) { e.type = EventType.MouseUp; return e; }
 			foreach (var k in Input.s_KeysUp) { e.type = EventType.KeyUp; e.keyCode = k; return e; }
 			if (e.delta != Vector2.zero) e.type = Input.s_Held[0] ? EventType.MouseDrag : EventType.MouseMove;
 			return e;
-		}
-		static char Char(KeyCode k)
-		{
-			int i = (int)k;
-			if (k == KeyCode.Return || k == KeyCode.KeypadEnter) return '\n';
-			if (i >= (int)KeyCode.Keypad0 && i <= (int)KeyCode.Keypad9) return (char)('0' + i - (int)KeyCode.Keypad0);
-			return i >= 32 && i < 127 ? (char)i : '\0';
 		}
 		public override string ToString() { return "Event:" + type + (isKey ? " " + keyCode : ""); }
 	}

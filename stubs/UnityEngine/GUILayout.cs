@@ -1,4 +1,4 @@
-// Part of the engine stand-in (UnityEngine, Unity 4 API): GUILayout (plain row/column layout), GUIStyle, GUISkin, GUIContent.
+// Part of the engine stand-in (UnityEngine, Unity 4 API): GUILayout (plain row/column layout), GUIStyle, GUISkin.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -14,10 +14,10 @@ namespace UnityEngine
 	/// <summary>Automatic layout: controls placed one after another in a plain row or column inside the area; FlexibleSpace adds nothing.</summary>
 	public class GUILayout
 	{
-		class Group { public float X, Y, Used, Cross; public bool Horizontal, Area; public float? W, H, Avail; }
+		class Group { public float X, Y, Used, Cross; public bool Horizontal, Area; public float? W, H; }
 		static List<Group> s_Stack = new List<Group>();
 		static Group Top { get { return s_Stack[s_Stack.Count - 1]; } }
-		internal static void Begin() { s_Stack.Clear(); s_Stack.Add(new Group { Area = true, Avail = Screen.width }); }
+		internal static void Begin() { s_Stack.Clear(); s_Stack.Add(new Group { Area = true }); }
 
 		static float? Opt(GUILayoutOption[] o, GUILayoutOption.Kind k) { float? v = null; if (o != null) foreach (var x in o) if (x.m_Kind == k) v = x.m_Value; return v; }
 		static Rect Place(float w, float h)
@@ -32,32 +32,21 @@ namespace UnityEngine
 		{
 			float w = Opt(o, GUILayoutOption.Kind.Width) ?? (style != null && style.fixedWidth > 0 ? style.fixedWidth : image != null ? image.width : defWidth >= 0 ? defWidth : (text ?? "").Length * 9 + 20);
 			float h = Opt(o, GUILayoutOption.Kind.Height) ?? (style != null && style.fixedHeight > 0 ? style.fixedHeight : image != null ? image.height : 24);
-			if (Opt(o, GUILayoutOption.Kind.ExpandWidth) == 1 && !Top.Horizontal && Top.Avail.HasValue) w = Top.Avail.Value;
-			w = Mathf.Min(Mathf.Max(w, Opt(o, GUILayoutOption.Kind.MinWidth) ?? 0), Opt(o, GUILayoutOption.Kind.MaxWidth) ?? float.MaxValue);
-			h = Mathf.Min(Mathf.Max(h, Opt(o, GUILayoutOption.Kind.MinHeight) ?? 0), Opt(o, GUILayoutOption.Kind.MaxHeight) ?? float.MaxValue);
+			w = Mathf.Max(w, Opt(o, GUILayoutOption.Kind.MinWidth) ?? 0);
 			return Place(w, h);
 		}
-		static string T(GUIContent c) { return c == null ? "" : !string.IsNullOrEmpty(c.text) ? c.text : c.image != null ? c.image.name : ""; }
 
 		public static GUILayoutOption Width(float w) { return new GUILayoutOption(GUILayoutOption.Kind.Width, w); }
 		public static GUILayoutOption Height(float h) { return new GUILayoutOption(GUILayoutOption.Kind.Height, h); }
 		public static GUILayoutOption MinWidth(float w) { return new GUILayoutOption(GUILayoutOption.Kind.MinWidth, w); }
-		public static GUILayoutOption MaxWidth(float w) { return new GUILayoutOption(GUILayoutOption.Kind.MaxWidth, w); }
-		public static GUILayoutOption MinHeight(float h) { return new GUILayoutOption(GUILayoutOption.Kind.MinHeight, h); }
-		public static GUILayoutOption MaxHeight(float h) { return new GUILayoutOption(GUILayoutOption.Kind.MaxHeight, h); }
-		public static GUILayoutOption ExpandWidth(bool e) { return new GUILayoutOption(GUILayoutOption.Kind.ExpandWidth, e ? 1 : 0); }
-		public static GUILayoutOption ExpandHeight(bool e) { return new GUILayoutOption(GUILayoutOption.Kind.ExpandHeight, e ? 1 : 0); }
 
 		public static void BeginArea(Rect r) { BeginArea(r, "", GUIStyle.none); }
 		public static void BeginArea(Rect r, GUIStyle style) { BeginArea(r, "", style); }
-		public static void BeginArea(Rect r, string text) { BeginArea(r, text, GUIStyle.none); }
-		public static void BeginArea(Rect r, Texture image, GUIStyle style = null) { BeginArea(r, image != null ? image.name : "", style ?? GUIStyle.none); }
-		public static void BeginArea(Rect r, GUIContent content, GUIStyle style = null) { BeginArea(r, T(content), style ?? GUIStyle.none); }
 		public static void BeginArea(Rect r, string text, GUIStyle style)
 		{
 			if (!string.IsNullOrEmpty(text)) GUI.Box(r, text, style);
 			GUI.BeginGroup(r);
-			s_Stack.Add(new Group { Area = true, Avail = r.width, W = r.width, H = r.height });
+			s_Stack.Add(new Group { Area = true, W = r.width, H = r.height });
 		}
 		public static void EndArea() { if (s_Stack.Count > 1) s_Stack.RemoveAt(s_Stack.Count - 1); GUI.EndGroup(); }
 
@@ -66,7 +55,7 @@ namespace UnityEngine
 			var p = Top;
 			float? w = Opt(o, GUILayoutOption.Kind.Width) ?? (style != null && style.fixedWidth > 0 ? style.fixedWidth : (float?)null);
 			float? h = Opt(o, GUILayoutOption.Kind.Height) ?? (style != null && style.fixedHeight > 0 ? style.fixedHeight : (float?)null);
-			s_Stack.Add(new Group { X = p.X + (p.Horizontal ? p.Used : 0), Y = p.Y + (p.Horizontal ? 0 : p.Used), Horizontal = horizontal, W = w, H = h, Avail = w ?? (p.Horizontal ? null : p.Avail) });
+			s_Stack.Add(new Group { X = p.X + (p.Horizontal ? p.Used : 0), Y = p.Y + (p.Horizontal ? 0 : p.Used), Horizontal = horizontal, W = w, H = h });
 		}
 		static void EndGroup()
 		{
@@ -75,46 +64,21 @@ namespace UnityEngine
 			GUI.s_LastRect = Place(g.W ?? (g.Horizontal ? g.Used : g.Cross), g.H ?? (g.Horizontal ? g.Cross : g.Used));
 		}
 		public static void BeginHorizontal(params GUILayoutOption[] options) { BeginGroup(true, null, options); }
-		public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { BeginGroup(true, style, options); }
-		public static void BeginHorizontal(string text, GUIStyle style, params GUILayoutOption[] options) { BeginGroup(true, style, options); }
 		public static void EndHorizontal() { EndGroup(); }
 		public static void BeginVertical(params GUILayoutOption[] options) { BeginGroup(false, null, options); }
 		public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { BeginGroup(false, style, options); }
-		public static void BeginVertical(string text, GUIStyle style, params GUILayoutOption[] options) { BeginGroup(false, style, options); }
 		public static void EndVertical() { EndGroup(); }
-		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { BeginGroup(false, null, options); return scrollPosition; }
-		public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style, params GUILayoutOption[] options) { BeginGroup(false, style, options); return scrollPosition; }
-		public static void EndScrollView() { EndGroup(); }
 		public static void Space(float pixels) { Top.Used += pixels; }
 		public static void FlexibleSpace() { }
 
 		public static void Label(string text, params GUILayoutOption[] options) { GUI.Label(Layout(text, null, null, options), text); }
 		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.Label(Layout(text, null, style, options), text, style); }
 		public static void Label(Texture image, params GUILayoutOption[] options) { GUI.Label(Layout(null, image, null, options), image); }
-		public static void Label(Texture image, GUIStyle style, params GUILayoutOption[] options) { GUI.Label(Layout(null, image, style, options), image, style); }
-		public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { GUI.Label(Layout(T(content), content != null ? content.image : null, style, options), content, style); }
-		public static void Label(GUIContent content, params GUILayoutOption[] options) { Label(content, null, options); }
-		public static void Box(string text, params GUILayoutOption[] options) { GUI.Box(Layout(text, null, null, options), text); }
-		public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.Box(Layout(text, null, style, options), text, style); }
-		public static void Box(Texture image, params GUILayoutOption[] options) { GUI.Box(Layout(null, image, null, options), image); }
-		public static void Box(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { GUI.Box(Layout(T(content), null, style, options), content, style); }
 		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Button(Layout(text, null, null, options), text); }
-		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Button(Layout(text, null, style, options), text, style); }
-		public static bool Button(Texture image, params GUILayoutOption[] options) { return GUI.Button(Layout(null, image, null, options), image); }
-		public static bool Button(Texture image, GUIStyle style, params GUILayoutOption[] options) { return GUI.Button(Layout(null, image, style, options), image, style); }
-		public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { return GUI.Button(Layout(T(content), content != null ? content.image : null, style, options), content, style); }
-		public static bool Button(GUIContent content, params GUILayoutOption[] options) { return Button(content, null, options); }
 		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return GUI.Toggle(Layout(text, null, null, options), value, text); }
-		public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Toggle(Layout(text, null, style, options), value, text, style); }
-		public static bool Toggle(bool value, GUIContent content, GUIStyle style, params GUILayoutOption[] options) { return GUI.Toggle(Layout(T(content), null, style, options), value, content, style); }
-		public static bool Toggle(bool value, Texture image, params GUILayoutOption[] options) { return GUI.Toggle(Layout(null, image, null, options), value, image); }
 		public static string TextField(string text, params GUILayoutOption[] options) { return GUI.TextField(Layout(text, null, null, options, 120), text); }
-		public static string TextField(string text, int maxLength, params GUILayoutOption[] options) { return GUI.TextField(Layout(text, null, null, options, 120), text, maxLength); }
-		public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.TextField(Layout(text, null, style, options, 120), text, style); }
-		public static string TextField(string text, int maxLength, GUIStyle style, params GUILayoutOption[] options) { return GUI.TextField(Layout(text, null, style, options, 120), text, maxLength, style); }
 		/// <summary>Slider, 100 pixels wide unless an option or style says otherwise.</summary>
 		public static float HorizontalSlider(float value, float left, float right, params GUILayoutOption[] options) { return GUI.HorizontalSlider(Layout(null, null, null, options, 100), value, left, right); }
-		public static float HorizontalSlider(float value, float left, float right, GUIStyle slider, GUIStyle thumb, params GUILayoutOption[] options) { return GUI.HorizontalSlider(Layout(null, null, slider, options, 100), value, left, right, slider, thumb); }
 	}
 
 	/// <summary>Rects of the layout.</summary>
@@ -129,8 +93,6 @@ namespace UnityEngine
 		public int left, right, top, bottom;
 		public RectOffset() { }
 		public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
-		public int horizontal { get { return left + right; } }
-		public int vertical { get { return top + bottom; } }
 		internal RectOffset Copy() { return new RectOffset(left, right, top, bottom); }
 	}
 
@@ -138,7 +100,6 @@ namespace UnityEngine
 	public sealed class GUIStyleState
 	{
 		public Color textColor = Color.black;
-		public Texture2D background;
 		internal GUIStyleState Copy() { return (GUIStyleState)MemberwiseClone(); }
 	}
 
@@ -166,11 +127,6 @@ namespace UnityEngine
 		}
 		public static GUIStyle none { get { return new GUIStyle { name = "none" }; } }
 		public static implicit operator GUIStyle(string name) { return GUI.skin.GetStyle(name); }
-		public Vector2 CalcSize(GUIContent content)
-		{
-			var t = content != null ? content.text ?? "" : "";
-			return new Vector2(fixedWidth > 0 ? fixedWidth : t.Length * 9 + 20, fixedHeight > 0 ? fixedHeight : 24);
-		}
 		public override string ToString() { return name; }
 	}
 
@@ -178,7 +134,6 @@ namespace UnityEngine
 	public sealed class GUISkin : ScriptableObject
 	{
 		Dictionary<string, GUIStyle> m_Styles = new Dictionary<string, GUIStyle>(System.StringComparer.OrdinalIgnoreCase);
-		public Font font;
 		public GUIStyle[] customStyles = new GUIStyle[0];
 		public GUIStyle GetStyle(string name) { var s = FindStyle(name); if (s == null) m_Styles[name] = s = new GUIStyle { name = name }; return s; }
 		public GUIStyle FindStyle(string name)
@@ -190,28 +145,5 @@ namespace UnityEngine
 		}
 		GUIStyle Set(string name, GUIStyle s) { s.name = name; m_Styles[name] = s; return s; }
 		public GUIStyle box { get { return GetStyle("box"); } set { Set("box", value); } }
-		public GUIStyle label { get { return GetStyle("label"); } set { Set("label", value); } }
-		public GUIStyle button { get { return GetStyle("button"); } set { Set("button", value); } }
-		public GUIStyle textField { get { return GetStyle("textfield"); } set { Set("textfield", value); } }
-		public GUIStyle toggle { get { return GetStyle("toggle"); } set { Set("toggle", value); } }
-		public GUIStyle window { get { return GetStyle("window"); } set { Set("window", value); } }
-		public GUIStyle horizontalSlider { get { return GetStyle("horizontalslider"); } set { Set("horizontalslider", value); } }
-		public GUIStyle horizontalSliderThumb { get { return GetStyle("horizontalsliderthumb"); } set { Set("horizontalsliderthumb", value); } }
-	}
-
-	/// <summary>Text, image and tooltip of a control.</summary>
-	public class GUIContent
-	{
-		public string text = "", tooltip = "";
-		public Texture image;
-		public GUIContent() { }
-		public GUIContent(string text) { this.text = text; }
-		public GUIContent(Texture image) { this.image = image; }
-		public GUIContent(string text, Texture image) { this.text = text; this.image = image; }
-		public GUIContent(string text, string tooltip) { this.text = text; this.tooltip = tooltip; }
-		public GUIContent(Texture image, string tooltip) { this.image = image; this.tooltip = tooltip; }
-		public GUIContent(string text, Texture image, string tooltip) { this.text = text; this.image = image; this.tooltip = tooltip; }
-		public GUIContent(GUIContent src) { text = src.text; image = src.image; tooltip = src.tooltip; }
-		public static GUIContent none { get { return new GUIContent(""); } }
 	}
 }

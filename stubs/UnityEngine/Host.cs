@@ -23,12 +23,10 @@ namespace UnityEngine
 		internal static List<GameObject> s_Objects = new List<GameObject>();
 		internal static List<ScriptableObject> s_Scriptables = new List<ScriptableObject>();
 		internal static List<Coroutine> s_Coroutines = new List<Coroutine>();
-		internal static List<Invocation> s_Invokes = new List<Invocation>();
-		internal class Invocation { public MonoBehaviour Owner; public string Name; public double At; public float Rate; }
 		static List<KeyValuePair<Object, double>> s_PendingDestroy = new List<KeyValuePair<Object, double>>();
 		static List<KeyValuePair<string, Action>> s_Scenes = new List<KeyValuePair<string, Action>>();
 		internal static string s_PendingLevel;
-		internal static double s_Time, s_Unscaled, s_LevelLoadTime;
+		internal static double s_Time, s_Unscaled;
 		static string s_DataPath;
 
 		/// <summary>Game seconds per frame (times Time.timeScale).</summary>
@@ -46,16 +44,10 @@ namespace UnityEngine
 		/// <summary>Touches Input reports (empty: a desktop has none).</summary>
 		public static readonly List<Touch> Touches = new List<Touch>();
 		public static RuntimePlatform Platform = RuntimePlatform.LinuxPlayer;
-		public static string PersistentDataPath = DefaultAppData();
 		public static IList<GUIControl> Drawn { get { return GUI.s_Drawn; } }
 
 		static Host() { ResetLayers(); }
 		static void ResetLayers() { Array.Clear(LayerNames, 0, 32); LayerNames[0] = "Default"; LayerNames[1] = "TransparentFX"; LayerNames[2] = "Ignore Raycast"; LayerNames[4] = "Water"; LayerNames[5] = "UI"; }
-		static string DefaultAppData()
-		{
-			var e = Environment.GetEnvironmentVariable("GAME_APPDATA");
-			return !string.IsNullOrEmpty(e) ? e.TrimEnd('/', '\\') : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "HiddenObjectGame");
-		}
 
 		/// <summary>The repo's data/ folder: walks up from the program's folder to the one holding data/Resources.</summary>
 		public static string DataPath
@@ -75,12 +67,12 @@ namespace UnityEngine
 		{
 			foreach (var g in s_Objects) { g.m_Destroyed = true; foreach (var c in g.m_Components) c.m_Destroyed = true; }
 			foreach (var s in s_Scriptables) s.m_Destroyed = true;
-			s_Objects.Clear(); s_Scriptables.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_PendingDestroy.Clear(); s_Scenes.Clear();
-			s_PendingLevel = null; s_Time = s_Unscaled = s_LevelLoadTime = 0; Time.s_FrameCount = 0; Time.timeScale = 1f; Time.s_DeltaTime = 0;
+			s_Objects.Clear(); s_Scriptables.Clear(); s_Coroutines.Clear(); s_PendingDestroy.Clear(); s_Scenes.Clear();
+			s_PendingLevel = null; s_Time = s_Unscaled = 0; Time.s_FrameCount = 0; Time.timeScale = 1f; Time.s_DeltaTime = 0;
 			Input.Reset(); GUI.Reset(); Touches.Clear(); OpenedUrls.Clear(); QuitRequested = false; Errors.Clear(); Logs.Clear();
 			Screen.Reset(); Application.s_LoadedLevelName = ""; Application.s_LoadedLevel = 0;
 			Resources.s_Cache.Clear(); PlayerPrefs.DeleteAll(); Reachability = NetworkReachability.NotReachable;
-			AudioListener.pause = false; AudioListener.volume = 1f; ResetLayers(); s_TriggerPairs.Clear();
+			AudioListener.pause = false; ResetLayers(); s_TriggerPairs.Clear();
 		}
 
 		// ---- trigger contacts (no Rigidbody in the stand-in: any trigger counts) ----
@@ -112,7 +104,7 @@ namespace UnityEngine
 		{
 			Time.s_FrameCount++;
 			Input.BeginFrame();
-			Time.s_DeltaTime = FrameTime * Time.timeScale; Time.s_UnscaledDelta = FrameTime;
+			Time.s_DeltaTime = FrameTime * Time.timeScale;
 			s_Time += Time.s_DeltaTime; s_Unscaled += FrameTime;
 			foreach (var b in Alive<Behaviour>())
 				if (!b.m_Started && b.m_Awoken && IsAlive(b)) { b.m_Started = true; if (b is MonoBehaviour) Call(b, "Start"); else b.EngineStart(); }
@@ -125,13 +117,6 @@ namespace UnityEngine
 			foreach (var b in Alive<MonoBehaviour>()) if (b.m_Started && IsAlive(b)) Call(b, "LateUpdate");
 			foreach (var cam in Alive<Camera>()) foreach (var b in cam.GetComponents<MonoBehaviour>()) { var m = b.GetType().GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic); if (m != null && b.m_Started && IsAlive(b)) try { m.Invoke(b, new object[] { new RenderTexture(Screen.width, Screen.height, 24), null }); } catch (TargetInvocationException e) { Debug.LogException(e.InnerException); } }
 			GUI.RunPass(Alive<MonoBehaviour>().Where(b => Methods(b.GetType(), "OnGUI").Length > 0).OrderByDescending(b => b.m_GuiDepth).ToList());
-			foreach (var i in s_Invokes.ToArray())
-			{
-				if (i.Owner.m_Destroyed) { s_Invokes.Remove(i); continue; }
-				if (s_Time + 1e-5 < i.At) continue;
-				if (i.Rate > 0) i.At += i.Rate; else s_Invokes.Remove(i);
-				Call(i.Owner, i.Name);
-			}
 			foreach (var d in s_PendingDestroy.ToArray())
 				if (d.Value <= s_Time + 1e-5) { s_PendingDestroy.Remove(d); if (!d.Key.m_Destroyed) DestroyNow(d.Key, true); }
 			if (s_PendingLevel != null) { var l = s_PendingLevel; s_PendingLevel = null; LoadLevelNow(l); }
@@ -237,7 +222,7 @@ namespace UnityEngine
 		static void Kill(Component c)
 		{
 			c.m_Destroyed = true;
-			if (c is MonoBehaviour) { ((MonoBehaviour)c).StopAllCoroutines(); s_Invokes.RemoveAll(i => i.Owner == c); }
+			if (c is MonoBehaviour) ((MonoBehaviour)c).StopAllCoroutines();
 		}
 
 		// ---- messages ----
@@ -359,7 +344,7 @@ namespace UnityEngine
 		public static void KeyUp(KeyCode key) { Input.s_PendingKeys.Add(new KeyValuePair<KeyCode, bool>(key, false)); }
 		public static void Key(KeyCode key) { KeyDown(key); Frame(); KeyUp(key); Frame(); }
 		/// <summary>Text for the focused (or else the first) TextField of the next OnGUI pass; '\b' deletes a character.</summary>
-		public static void Type(string text) { GUI.s_Typed += text; Input.s_PendingString += text; }
+		public static void Type(string text) { GUI.s_Typed += text; }
 
 		// ---- GUI ----
 		public static GUIControl Find(string text) { return GUI.s_Drawn.FirstOrDefault(c => c.Text == text); }
@@ -373,14 +358,13 @@ namespace UnityEngine
 
 		// ---- scenes and application ----
 		public static void RegisterScene(string name, Action build) { s_Scenes.Add(new KeyValuePair<string, Action>(name, build)); }
-		internal static string SceneName(int index) { return index >= 0 && index < s_Scenes.Count ? s_Scenes[index].Key : null; }
 		static void LoadLevelNow(string name)
 		{
 			foreach (var g in s_Objects.ToArray())
 				if (!g.m_Destroyed && g.transform.m_Parent == null && !g.m_DontDestroy) DestroyNow(g, true);
 			int index = s_Scenes.FindIndex(s => s.Key == name);
 			if (index < 0) { Debug.LogWarning("Level '" + name + "' has no registered builder; loading it empty"); s_Scenes.Add(new KeyValuePair<string, Action>(name, null)); index = s_Scenes.Count - 1; }
-			Application.s_LoadedLevelName = name; Application.s_LoadedLevel = index; s_LevelLoadTime = s_Time;
+			Application.s_LoadedLevelName = name; Application.s_LoadedLevel = index;
 			if (s_Scenes[index].Value != null) s_Scenes[index].Value();
 			SendAll("OnLevelWasLoaded", index, true);
 		}

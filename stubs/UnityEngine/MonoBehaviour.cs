@@ -5,10 +5,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	/// <summary>Base of the game's scripts: messages called by the Host's frame loop, coroutines and Invoke.</summary>
+	/// <summary>Base of the game's scripts: messages called by the Host's frame loop, and coroutines.</summary>
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout = true;
 		internal int m_GuiDepth;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine, null); }
@@ -19,20 +18,8 @@ namespace UnityEngine
 			if (e == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!", this); return null; }
 			return Host.StartCoroutine(this, e, methodName);
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public void StopCoroutine(string methodName) { foreach (var c in Host.s_Coroutines) if (c.m_Owner == this && c.m_Name == methodName) c.m_Done = true; }
-		public void StopCoroutine(IEnumerator routine) { foreach (var c in Host.s_Coroutines) if (c.m_Owner == this && c.m_Stack.Count > 0 && c.m_Stack.ToArray()[c.m_Stack.Count - 1] == routine) c.m_Done = true; }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.m_Done = true; }
 		public void StopAllCoroutines() { foreach (var c in Host.s_Coroutines) if (c.m_Owner == this) c.m_Done = true; }
-
-		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Host.s_Invokes.Add(new Host.Invocation { Owner = this, Name = methodName, At = Time.time + time, Rate = repeatRate }); }
-		public void CancelInvoke() { Host.s_Invokes.RemoveAll(i => i.Owner == this); }
-		public void CancelInvoke(string methodName) { Host.s_Invokes.RemoveAll(i => i.Owner == this && i.Name == methodName); }
-		public bool IsInvoking() { return Host.s_Invokes.Exists(i => i.Owner == this); }
-		public bool IsInvoking(string methodName) { return Host.s_Invokes.Exists(i => i.Owner == this && i.Name == methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	/// <summary>Base of what a coroutine can yield.</summary>
@@ -57,9 +44,4 @@ namespace UnityEngine
 		internal float m_Seconds;
 		public WaitForSeconds(float seconds) { m_Seconds = seconds; }
 	}
-
-	/// <summary>Waits a frame.</summary>
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	/// <summary>Waits a frame.</summary>
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 }

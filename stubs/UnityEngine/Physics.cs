@@ -24,7 +24,7 @@ namespace UnityEngine
 		{
 			float d; hit = new RaycastHit();
 			if (!bounds.IntersectRay(ray, out d) || d > distance) return false;
-			hit = new RaycastHit { collider = this, distance = d, point = ray.GetPoint(d), normal = -ray.direction };
+			hit = new RaycastHit { collider = this, distance = d, point = ray.GetPoint(d) };
 			return true;
 		}
 		internal static Vector3 Abs(Vector3 v) { return new Vector3(Mathf.Abs(v.x), Mathf.Abs(v.y), Mathf.Abs(v.z)); }
@@ -38,23 +38,10 @@ namespace UnityEngine
 		internal override Bounds ComputeBounds() { var s = transform.lossyScale; return new Bounds(transform.position + Vector3.Scale(center, s), Abs(Vector3.Scale(size, s))); }
 	}
 
-	/// <summary>Sphere: center and radius scaled by the largest lossyScale axis.</summary>
-	public sealed class SphereCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f;
-		internal override Bounds ComputeBounds()
-		{
-			var s = Abs(transform.lossyScale); float r = radius * Mathf.Max(s.x, s.y, s.z);
-			return new Bounds(transform.position + Vector3.Scale(center, transform.lossyScale), Vector3.one * 2f * r);
-		}
-	}
-
 	/// <summary>Mesh collider: bounds of its mesh (or the renderer's, or set ones).</summary>
 	public sealed class MeshCollider : Collider
 	{
 		public Mesh sharedMesh;
-		public bool convex;
 		internal override Bounds ComputeBounds()
 		{
 			if (sharedMesh == null) return base.ComputeBounds();
@@ -69,13 +56,12 @@ namespace UnityEngine
 		public Collider collider { get; set; }
 		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Vector3 relativeVelocity { get; set; }
 	}
 
 	/// <summary>Ray casts against the world bounds of enabled colliders on active objects.</summary>
 	public class Physics
 	{
-		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = ~IgnoreRaycastLayer, AllLayers = -1;
+		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = ~IgnoreRaycastLayer;
 
 		public static RaycastHit[] RaycastAll(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
@@ -86,25 +72,18 @@ namespace UnityEngine
 			l.Sort((a, b) => a.distance.CompareTo(b.distance));
 			return l.ToArray();
 		}
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return RaycastAll(new Ray(origin, direction), distance, layerMask); }
 		public static bool Raycast(Ray ray, out RaycastHit hit, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
 			var a = RaycastAll(ray, distance, layerMask);
 			hit = a.Length > 0 ? a[0] : new RaycastHit();
 			return a.Length > 0;
 		}
-		public static bool Raycast(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { RaycastHit h; return Raycast(ray, out h, distance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Raycast(new Ray(origin, direction), out hit, distance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, distance, layerMask); }
 	}
 
 	/// <summary>Orthographic camera, 1 world unit = 1 pixel, screen centre = camera x,y; rays go along +z.</summary>
 	public sealed class Camera : Behaviour
 	{
-		public bool orthographic = true;
-		public float orthographicSize = 384f, depth, fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f;
 		public int cullingMask = -1;
-		public Color backgroundColor = Color.black;
 		public static Camera main
 		{
 			get
@@ -114,10 +93,6 @@ namespace UnityEngine
 				return first;
 			}
 		}
-		public static Camera[] allCameras { get { return Host.Alive<Camera>().ToArray(); } }
-		public float pixelWidth { get { return Screen.width; } }
-		public float pixelHeight { get { return Screen.height; } }
-		public float aspect { get { return Screen.width / (float)Screen.height; } }
 		public Vector3 ScreenToWorldPoint(Vector3 p) { var c = transform.position; return new Vector3(c.x + p.x - Screen.width / 2f, c.y + p.y - Screen.height / 2f, c.z + p.z); }
 		public Vector3 WorldToScreenPoint(Vector3 p) { var c = transform.position; return new Vector3(p.x - c.x + Screen.width / 2f, p.y - c.y + Screen.height / 2f, p.z - c.z); }
 		public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0)), Vector3.forward); }
