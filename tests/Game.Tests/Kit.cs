@@ -99,6 +99,23 @@ static class Kit
 		return go;
 	}
 
+	/// <summary>
+	/// The hint button and what it needs in a scene: the difficulty settings (the hint meter fills in
+	/// hintSeconds, a minigame's skip bar in one second), the lockout, the hint meter and the
+	/// instruction text. Returns the button "HintButton" at the lower right.
+	/// </summary>
+	public static GameObject HintButton(float hintSeconds = 1f)
+	{
+		Obj("Difficulty", null, Vector3.zero, g => g.Add<DifficultyManager>("m_minigameDefault", 1f, "m_minigameMax", 60f, "m_hintDefault", hintSeconds, "m_hintMax", 60f));
+		Obj("Lockout", null, Vector3.zero, g => g.AddComponent<SkippableLockout>());
+		Obj("HintStatus", null, Vector3.zero, g => g.AddComponent<HintStatus>());
+		PixelCorrectSpriteText text = Obj("Instruction Text").AddComponent<PixelCorrectSpriteText>();
+		Obj("Instruction", null, Vector3.zero, g => { g.AddComponent<MeshRenderer>(); g.Add<HintInstruction>("TextSprite", text); });
+		TaggedText label = Asset<TaggedText>("Hint", "text", "Hint");
+		return Obj("HintButton", null, new Vector3(450, -330, 0), g => g.Box(60, 40).Add<HintButton>("m_label", Obj("Label", g.transform).AddComponent<SpriteText>(),
+			"RefillBar", Obj("Bar", g.transform).AddComponent<Sprite>(), "m_hintText", label, "m_skipText", label, "m_skipChargingText", label));
+	}
+
 	/// <summary>Adds a component and sets fields by name: Add&lt;T&gt;(go, "m_a", 1, "m_b", x).</summary>
 	public static T Add<T>(this GameObject go, params object[] fields) where T : Component
 	{

@@ -28,17 +28,8 @@ static class MinigameScenes1
 	/// <summary>The PZ frame with controller T (fields by name) on "Game" under "ZU"; pieces builds its pieces; the zoom-up is then opened and its transition run.</summary>
 	public static T PZ<T>(Action<GameObject, T> pieces, params object[] fields) where T : MonoBehaviour
 	{
-		Kit.Obj("Hint", null, default(Vector3), g =>
-		{
-			g.Add<DifficultyManager>("m_minigameDefault", 1f, "m_hintDefault", 1f);
-			g.Add<HintStatus>();
-			g.Add<SkippableLockout>();
-			g.AddComponent<MeshRenderer>();
-			g.Add<HintInstruction>("TextSprite", Kit.Obj("Text", g.transform).AddComponent<PixelCorrectSpriteText>());
-		});
+		Kit.HintButton();
 		TaggedText text = Kit.Asset<TaggedText>("t", "text", "Skip");
-		Kit.Obj("HintButton", null, new Vector3(450, -330, 0), g => g.Box(60, 40).Add<HintButton>("m_label", Kit.Obj("Label", g.transform).AddComponent<SpriteText>(),
-			"RefillBar", Kit.Obj("Bar", g.transform).AddComponent<Sprite>(), "m_hintText", text, "m_skipText", text, "m_skipChargingText", text));
 		T c = null;
 		GameObject zu = Kit.Obj("ZU", null, default(Vector3), z => z.Add<Zoomup>());
 		Kit.Obj("Game", zu.transform, new Vector3(0, 0, 10), g =>

@@ -43,15 +43,9 @@ public class MinigameTests2
 	{
 		Kit.NewScene();
 		ProfileManager.CurrentProfile = ProfileManager.CreateProfile("P");
-		Kit.Obj("Difficulty", null, default, g => g.Add<DifficultyManager>("m_minigameDefault", 1f, "m_minigameMax", 60f, "m_hintDefault", 1f, "m_hintMax", 60f));
-		Kit.Obj("HintStatus", null, default, g => g.Add<HintStatus>());
-		Kit.Obj("Lockout", null, new Vector3(0, 0, 900), g => g.Add<SkippableLockout>());
 		TaggedText t = Kit.Asset<TaggedText>("Text", "text", "Solve it");
-		GameObject label = Kit.Obj("Label", null, new Vector3(0, 0, 900), g => g.Add<SpriteText>());
-		GameObject bar = Kit.Obj("Bar", null, new Vector3(0, 0, 900), g => g.Add<Sprite>());
-		Kit.Obj("Instruction", null, new Vector3(0, 0, 900), g => { g.AddComponent<MeshRenderer>(); g.Add<HintInstruction>("TextSprite", label.AddComponent<PixelCorrectSpriteText>()); });
 		Pz pz = new Pz();
-		pz.Hint = Kit.Obj("Hint", null, new Vector3(450, -330, 0), g => g.Box(60, 40).Add<HintButton>("m_label", label.GetComponent<SpriteText>(), "RefillBar", bar.GetComponent<Sprite>(), "m_hintText", t, "m_skipText", t, "m_skipChargingText", t));
+		pz.Hint = Kit.HintButton();
 		pz.Zu = Kit.Obj("ZU", null, new Vector3(0, 0, 10), g => g.Add<Zoomup>()).GetComponent<Zoomup>();
 		Kit.Obj("PZ", pz.Zu.transform, Vector3.zero, g =>
 		{

@@ -50,15 +50,8 @@ public class MinigameTests3
 		Kit.NewScene();
 		P = new List<GameObject>();
 		S = new Dictionary<string, StateBool>();
-		Kit.Obj("Difficulty", null, default(Vector3), g => g.Add<DifficultyManager>("m_hintDefault", 30f, "m_minigameDefault", 1f));
-		Kit.Obj("Lockout", null, default(Vector3), g => g.Add<SkippableLockout>());
-		Kit.Obj("HintStatus", null, default(Vector3), g => g.Add<HintStatus>());
-		SpriteText text = Kit.Obj("Text", null, default(Vector3), g => g.Add<PixelCorrectSpriteText>()).GetComponent<SpriteText>();
-		Kit.Obj("Instruction", null, default(Vector3), g => { g.AddComponent<MeshRenderer>(); g.Add<HintInstruction>("TextSprite", text); });
+		Hint = Kit.HintButton(30f);
 		TaggedText t = Kit.Asset<TaggedText>("T", "text", "Do it");
-		Sprite bar = Kit.Obj("Bar", null, default(Vector3), g => g.Add<Sprite>()).GetComponent<Sprite>();
-		Hint = Kit.Obj("HintButton", null, new Vector3(450, -340, 0), g => g.Box(60, 40).Add<HintButton>(
-			"m_label", text, "m_hintText", t, "m_skipText", t, "m_skipChargingText", t, "RefillBar", bar));
 		GameObject zoom = Kit.Obj("ZU", null, default(Vector3), g => g.Add<Zoomup>());
 		Func<bool> done = null;
 		Kit.Obj("Puzzle", zoom.transform, default(Vector3), g =>

@@ -11,14 +11,11 @@ public class MinigameTests4
 {
 	// ---- shared scene builders ----
 
-	/// <summary>A fresh scene with the difficulty and the hint instruction the puzzles use.</summary>
+	/// <summary>A fresh scene with the hint button and what it needs.</summary>
 	static void Base()
 	{
 		Kit.NewScene();
-		Kit.Obj("Lockout", null, default(Vector3), g => g.Add<SkippableLockout>());
-		Kit.Obj("Difficulty", null, default(Vector3), g => g.Add<DifficultyManager>("m_minigameDefault", 1f, "m_minigameMax", 10f, "m_hintDefault", 1f, "m_hintMax", 10f));
-		GameObject text = Kit.Obj("InstructionText", null, default(Vector3), g => g.AddComponent<PixelCorrectSpriteText>());
-		Kit.Obj("Instruction", null, default(Vector3), g => { g.AddComponent<MeshRenderer>(); g.Add<HintInstruction>("TextSprite", text.GetComponent<PixelCorrectSpriteText>()); });
+		Kit.HintButton();
 	}
 
 	/// <summary>
@@ -517,34 +514,22 @@ public class MinigameTests4
 		Assert.Empty(Host.Errors);
 	}
 
-	/// <summary>The hint meter and its button.</summary>
-	static void HintButton()
-	{
-		Kit.Obj("Hints", null, default(Vector3), g => g.Add<HintStatus>());
-		Kit.Obj("Hint Button", null, new Vector3(400, -300, 0), g =>
-		{
-			g.Box(60, 60).Add<HintButton>("m_label", Kit.Obj("Label", g.transform).AddComponent<SpriteText>(), "RefillBar", Kit.Obj("Bar", g.transform).AddComponent<Sprite>(),
-				"m_hintText", Kit.Asset<TaggedText>("Hint"), "m_skipText", Kit.Asset<TaggedText>("Skip"), "m_skipChargingText", Kit.Asset<TaggedText>("Charging"));
-		});
-	}
-
 	[Fact]
 	public void Assembly_FullHintMeterGivesHelpThenTheFullSkipBarSolves()
 	{
 		Base();
-		HintButton();
 		Kit.Obj("Subtitles", null, default(Vector3), g => { g.Add<Subtitles>("m_characters", new SubtitleCharacter[0], "m_subtitleTransitionTime", 0.2f); g.Add<HintOverlay>(); });
 		StateBool opened;
 		Func<bool> solved = Assembly(out opened);
 		Kit.Set(UnityEngine.Object.FindObjectOfType<AssemblyPuzzle>().m_reactions[0], "m_hint", Kit.Asset<SubtitledAudio>("hint", "lines", new[] { new SubtitleLine { text = "The key fits the lock.", endTime = 2f } }));
 		Host.RunFor(2f);
-		Kit.Click(O("Hint Button"));
+		Kit.Click(O("HintButton"));
 		Host.RunFor(0.5f);
 		Assert.NotNull(Host.Find("The key fits the lock."));
 		Assert.False(solved());
 		Host.RunFor(2f);
 		Assert.Equal(1f, HintStatus.Fullness);
-		Kit.Click(O("Hint Button"));
+		Kit.Click(O("HintButton"));
 		Host.RunFor(1f);
 		Assert.True(solved() && opened.Value);
 		Assert.Empty(Host.Errors);
@@ -564,7 +549,6 @@ public class MinigameTests4
 	public void HintButton_SkipsTheMinigame(string game)
 	{
 		Base();
-		HintButton();
 		StateString state;
 		Func<bool> solved =
 			game == "Shuffle" ? Shuffle() :
@@ -575,13 +559,13 @@ public class MinigameTests4
 			game == "StringPegs" ? StringPegs() :
 			game == "Tablet" ? Tablet(Bool("CanPlay", true)) :
 			Jigsaw(out state, true);
-		Kit.Click(O("Hint Button"));
+		Kit.Click(O("HintButton"));
 		Host.RunFor(0.5f);
 		Assert.False(solved());
 		Host.RunFor(1.5f);
 		Assert.Equal(1f, HintStatus.Fullness);
-		Kit.Click(O("Hint Button"));
-		Kit.Click(O("Hint Button"));
+		Kit.Click(O("HintButton"));
+		Kit.Click(O("HintButton"));
 		Host.RunFor(12);
 		Assert.True(solved());
 		Assert.Empty(Host.Errors);
