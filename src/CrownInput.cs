@@ -55,9 +55,9 @@ public class CrownInput : MonoBehaviour
 	
 	IEnumerator InputWatch()
 	{
-		// Modulo 24 maps 360 degrees onto 0, so 352.5 degrees (352.5 / 22.5 = 15.67, rounded to
-		// 16) lands on step 16, while 359 degrees rounds to 16 / 24 = 0 after wrap.
-		int DivideValue = Mathf.RoundToInt(CurrAngle / SnapValue) % 24;
+		// A full turn is 16 steps of 22.5 degrees: modulo 16 maps 360 degrees onto 0, so 352.5 and
+		// 359 degrees (rounded to step 16) both land on step 0.
+		int DivideValue = Mathf.RoundToInt(CurrAngle / SnapValue) % 16;
 		
 		CurrPos = HybridInput.LastInputPosition;
 		LastPos = HybridInput.LastInputPosition;
@@ -81,7 +81,7 @@ public class CrownInput : MonoBehaviour
 			// Reads eulerAngles back after the frame, so the angle is in Unity's 0 to 360 range
 			// before snapping.
 			CurrAngle = transform.parent.eulerAngles.z;
-			DivideValue = Mathf.RoundToInt(CurrAngle / SnapValue) % 24;
+			DivideValue = Mathf.RoundToInt(CurrAngle / SnapValue) % 16;
 			
 			if(DivideValue == 0 && !Shown)
 			{

@@ -91,8 +91,8 @@ public class HybridInput : MonoBehaviour
 
 		Camera cam = Camera.main;
 		Vector3 screen = Input.mousePosition;
-		// RaycastAll gives no order, so the hits are sorted nearest first.
-		RaycastHit[] hits = Physics.RaycastAll(cam.ScreenPointToRay(screen), Mathf.Infinity);
+		// Hidden objects take no input. RaycastAll gives no order, so the hits are sorted nearest first.
+		RaycastHit[] hits = Physics.RaycastAll(cam.ScreenPointToRay(screen), Mathf.Infinity, Physics.DefaultRaycastLayers & ~(1 << Layers.Hidden));
 		System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
 
 		// Colliders carrying an interloper are filters in front of the target.

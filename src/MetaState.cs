@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// State machine of a scene object: its State is the last of its States whose checks all pass
 /// (state 0 when none does; a state without checks always passes). It watches the checked
 /// variables, and whenever State changes it calls OnMetaStateChange on every active
-/// IMetaStateControlled below it whose Controller it is (also once at Start).
+/// IMetaStateControlled whose Controller it is, below it or moved away from there (also once at Start).
 /// </summary>
 public class MetaState : MonoBehaviour, IStateListener
 {
@@ -23,6 +23,9 @@ public class MetaState : MonoBehaviour, IStateListener
 	public StateInfo[] m_states = new StateInfo[0];
 
 	protected int m_state = -1;
+
+	/// <summary>The IMetaStateControlled components it has found below it, in the order found.</summary>
+	protected List<MonoBehaviour> m_controlled = new List<MonoBehaviour>();
 
 	public StateInfo[] States { get { return m_states; } }
 
@@ -119,7 +122,13 @@ public class MetaState : MonoBehaviour, IStateListener
 		foreach (MonoBehaviour b in GetComponentsInChildren<MonoBehaviour>())
 		{
 			IMetaStateControlled c = b as IMetaStateControlled;
-			if (c != null && c.Controller == this) c.OnMetaStateChange();
+			if (c != null && c.Controller == this && !m_controlled.Contains(b)) m_controlled.Add(b);
+		}
+		// Told by the list, so a component that moved out from below it (MetastateTransform) still hears.
+		foreach (MonoBehaviour b in m_controlled.ToArray())
+		{
+			if (b && b.gameObject.activeInHierarchy && ((IMetaStateControlled)b).Controller == this)
+				((IMetaStateControlled)b).OnMetaStateChange();
 		}
 	}
 }

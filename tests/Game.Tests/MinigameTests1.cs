@@ -220,7 +220,8 @@ public class MinigameTests1
 		var c = C<CrownController>();
 		for (int i = 0; i < 3; i++)
 		{
-			TurnUpright();
+			// Released at 0, 355 and 350 degrees: each snaps upright.
+			TurnUpright(90 - 5 * i);
 			Assert.True(c.LockBools[i].Value);
 			c.CrownParent.eulerAngles = new Vector3(0, 0, 90);
 		}

@@ -149,6 +149,11 @@ public class StoryTests
 		Assert.Equal(1, called);
 		Assert.False(PopupMessageDisplay.IsOpen);
 		Assert.Null(Host.Find("Find the lantern"));
+		// The idle popup is hidden: a lever behind it gets the click.
+		Probe lever = Kit.Obj("Lever", null, new Vector3(0, 0, 10), g => g.Box()).Add<Probe>();
+		Kit.Click(lever.gameObject);
+		Host.Frame();
+		Assert.Equal(1, lever.Hits);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -645,9 +650,9 @@ public class StoryTests
 		MetaState door = Meta("Door", null, new[] { Check(open) });
 		Sprite sprite = Kit.Obj("DoorSprite", door.transform, default(Vector3), g => { g.Add<SpriteAnimation>();
 			g.Add<SpriteSequenceController>("m_stateInfo", new[] { SeqInfo(0, Seq(shut)), SeqInfo(1, Seq(half, wide)) }); }).GetComponent<Sprite>();
-		Transform hook = Kit.Obj("Hook", null, new Vector3(100, 50, 0)).transform;
+		Transform post = Kit.Obj("Post", null, new Vector3(-100, 50, 0)).transform, hook = Kit.Obj("Hook", null, new Vector3(100, 50, 0)).transform;
 		GameObject key = Kit.Obj("Key", door.transform, new Vector3(-30, 0, 0), g => g.Add<MetastateTransform>("m_stateInfo",
-			new[] { new MetastateTransformInfo { msiID = 0 }, new MetastateTransformInfo { msiID = 1, m_newTransform = hook } }));
+			new[] { new MetastateTransformInfo { msiID = 0, m_newTransform = post }, new MetastateTransformInfo { msiID = 1, m_newTransform = hook } }));
 		GameObject glint = Kit.Obj("Glint", door.transform, default(Vector3), g => { g.Add<SpriteAnimation>("m_sequence", Seq(half, wide));
 			g.Add<Glint>("m_endOffset", new Vector3(0, 10, 0), "m_glintInfo", new[] { new GlintInfo { msiID = 0, enabled = false }, new GlintInfo { msiID = 1 } }); });
 		Probe p = NewProbe();
@@ -657,6 +662,7 @@ public class StoryTests
 			new AnimationEvent { functionName = "StartActionQueue", intParameter = 0, time = 0.3f }), "Open"); });
 		Host.Frame();
 		Assert.Equal(shut, sprite.GetSpriteUV());
+		Assert.Same(post, key.transform.parent);
 		open.Value = true;
 		Host.RunFor(0.5f);
 		Assert.Equal(wide, sprite.GetSpriteUV());
