@@ -26,5 +26,8 @@ public class FreeGamesButton : MonoBehaviour
 			BFGLib.ShowMoreGames();
 		}
 	}
-	protected void Awake() { m_menu.menu.AddButton(new SystemGUIMenu.MenuButtonDrawFunction(Button), m_menu.drawOrder); }
+	protected void Awake()
+	{
+		m_menu.menu.AddButton( new SystemGUIMenu.MenuButtonDrawFunction(Button), m_menu.drawOrder );
+	}
 }

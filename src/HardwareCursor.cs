@@ -14,7 +14,12 @@ public static class HardwareCursor
 	/// <summary>
 	/// Name of the cursor on display.
 	/// </summary>
-	public static string Current { get; private set; } = kSystemCursor;
+	public static string Current
+	{
+		get { return s_current; }
+	}
+
+	static string s_current = kSystemCursor;
 
 	/// <summary>
 	/// Forgets the registered cursors and shows the system cursor.
@@ -23,7 +28,7 @@ public static class HardwareCursor
 	{
 		s_files.Clear();
 		s_files[kSystemCursor] = null;
-		Current = kSystemCursor;
+		s_current = kSystemCursor;
 	}
 
 	/// <summary>
@@ -44,6 +49,6 @@ public static class HardwareCursor
 			Debug.LogWarning("Unknown hardware cursor: " + name);
 			return;
 		}
-		Current = name;
+		s_current = name;
 	}
 }

@@ -16,7 +16,6 @@ public class MetaState : MonoBehaviour, IStateListener
 	public class StateInfo
 	{
 		public int id;
-		public string name;
 		public StateVariableChecker[] checks = new StateVariableChecker[0];
 	}
 

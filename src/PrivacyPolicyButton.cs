@@ -24,6 +24,8 @@ public class PrivacyPolicyButton : MonoBehaviour {
 			BFGLib.ShowPrivacyPolicy();
 		}
 	}
-	protected void Awake() { m_menu.menu.AddButton(new SystemGUIMenu.MenuButtonDrawFunction(Button), m_menu.drawOrder); }
+	protected void Awake() {
+		m_menu.menu.AddButton( new SystemGUIMenu.MenuButtonDrawFunction( Button ), m_menu.drawOrder );
+	}
 	#endregion
 }

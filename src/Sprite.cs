@@ -4,8 +4,8 @@ using System.Collections;
 /// <summary>
 /// The game's atlas sprite: shows one SpriteUV frame as a quad (vertices bottom-left, bottom-right,
 /// top-left, top-right) in its MeshFilter, with the frame's texture and the tint on its renderer's
-/// material. A null frame shows nothing (alpha 0). Borders crop the frame by a fraction of its size
-/// from each side. Frames can be crossfaded; tint changes (e.g. by an animation) reach the material
+/// material. A null frame shows nothing (alpha 0). The right and top borders crop the frame by a
+/// fraction of its size. Frames can be crossfaded; tint changes (e.g. by an animation) reach the material
 /// on the next change of frame, on SyncWithAtlas, or every frame between SyncTintColorStart/Stop.
 /// </summary>
 [RequireComponent(typeof(MeshFilter))]
@@ -35,10 +35,8 @@ public class Sprite : MonoBehaviour
 	/// </summary>
 	public Color m_adjustedColor = Color.white;
 
-	public float m_leftBorder;
 	public float m_rightBorder;
 	public float m_topBorder;
-	public float m_bottomBorder;
 	public CollisionPolygon[] m_collisionPolygons = new CollisionPolygon[0];
 
 	protected SpriteUV m_fadeFromUV;
@@ -145,7 +143,7 @@ public class Sprite : MonoBehaviour
 		Vector2 size = uv != null ? uv.m_size : Vector2.zero;
 		if (m_mesh == null)
 			m_mesh = new Mesh();
-		float x0 = m_leftBorder, x1 = 1f - m_rightBorder, y0 = m_bottomBorder, y1 = 1f - m_topBorder;
+		float x0 = 0f, x1 = 1f - m_rightBorder, y0 = 0f, y1 = 1f - m_topBorder;
 		m_mesh.vertices = new Vector3[] {
 			new Vector3((x0 - 0.5f) * size.x, (y0 - 0.5f) * size.y, 0f), new Vector3((x1 - 0.5f) * size.x, (y0 - 0.5f) * size.y, 0f),
 			new Vector3((x0 - 0.5f) * size.x, (y1 - 0.5f) * size.y, 0f), new Vector3((x1 - 0.5f) * size.x, (y1 - 0.5f) * size.y, 0f) };

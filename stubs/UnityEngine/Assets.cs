@@ -136,9 +136,6 @@ namespace UnityEngine
 		public string text = "";
 	}
 
-	/// <summary>A font (only a name).</summary>
-	public sealed class Font : Object { }
-
 	/// <summary>Legacy particle emitter: counts particles emitted and alive (energy = lifetime in seconds).</summary>
 	public sealed class ParticleEmitter : Component
 	{

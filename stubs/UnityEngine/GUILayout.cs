@@ -87,15 +87,6 @@ namespace UnityEngine
 		public static Rect GetLastRect() { return GUI.s_LastRect; }
 	}
 
-	/// <summary>Offsets of a rect's sides.</summary>
-	public class RectOffset
-	{
-		public int left, right, top, bottom;
-		public RectOffset() { }
-		public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
-		internal RectOffset Copy() { return new RectOffset(left, right, top, bottom); }
-	}
-
 	/// <summary>Text colour and background of a style state.</summary>
 	public sealed class GUIStyleState
 	{
@@ -103,27 +94,17 @@ namespace UnityEngine
 		internal GUIStyleState Copy() { return (GUIStyleState)MemberwiseClone(); }
 	}
 
-	/// <summary>How a control looks: name, fixed size, alignment, font and states.</summary>
+	/// <summary>How a control looks: name, fixed size, alignment and text colour.</summary>
 	public sealed class GUIStyle
 	{
 		public string name = "";
 		public float fixedWidth, fixedHeight;
 		public TextAnchor alignment;
-		public int fontSize;
-		public FontStyle fontStyle;
-		public Font font;
-		public bool wordWrap, richText = true, stretchWidth = true, stretchHeight, clipping;
-		public Vector2 contentOffset;
-		public GUIStyleState normal = new GUIStyleState(), hover = new GUIStyleState(), active = new GUIStyleState(), focused = new GUIStyleState();
-		public RectOffset padding = new RectOffset(), margin = new RectOffset(), border = new RectOffset(), overflow = new RectOffset();
+		public GUIStyleState normal = new GUIStyleState();
 		public GUIStyle() { }
 		public GUIStyle(GUIStyle other)
 		{
-			name = other.name; fixedWidth = other.fixedWidth; fixedHeight = other.fixedHeight; alignment = other.alignment; fontSize = other.fontSize; fontStyle = other.fontStyle;
-			font = other.font; wordWrap = other.wordWrap; richText = other.richText; stretchWidth = other.stretchWidth; stretchHeight = other.stretchHeight; clipping = other.clipping;
-			contentOffset = other.contentOffset;
-			normal = other.normal.Copy(); hover = other.hover.Copy(); active = other.active.Copy(); focused = other.focused.Copy();
-			padding = other.padding.Copy(); margin = other.margin.Copy(); border = other.border.Copy(); overflow = other.overflow.Copy();
+			name = other.name; fixedWidth = other.fixedWidth; fixedHeight = other.fixedHeight; alignment = other.alignment; normal = other.normal.Copy();
 		}
 		public static GUIStyle none { get { return new GUIStyle { name = "none" }; } }
 		public static implicit operator GUIStyle(string name) { return GUI.skin.GetStyle(name); }
@@ -134,15 +115,7 @@ namespace UnityEngine
 	public sealed class GUISkin : ScriptableObject
 	{
 		Dictionary<string, GUIStyle> m_Styles = new Dictionary<string, GUIStyle>(System.StringComparer.OrdinalIgnoreCase);
-		public GUIStyle[] customStyles = new GUIStyle[0];
-		public GUIStyle GetStyle(string name) { var s = FindStyle(name); if (s == null) m_Styles[name] = s = new GUIStyle { name = name }; return s; }
-		public GUIStyle FindStyle(string name)
-		{
-			GUIStyle s;
-			if (m_Styles.TryGetValue(name, out s)) return s;
-			foreach (var c in customStyles) if (c != null && string.Equals(c.name, name, System.StringComparison.OrdinalIgnoreCase)) return c;
-			return null;
-		}
+		public GUIStyle GetStyle(string name) { GUIStyle s; if (!m_Styles.TryGetValue(name, out s)) m_Styles[name] = s = new GUIStyle { name = name }; return s; }
 		GUIStyle Set(string name, GUIStyle s) { s.name = name; m_Styles[name] = s; return s; }
 		public GUIStyle box { get { return GetStyle("box"); } set { Set("box", value); } }
 	}

@@ -511,7 +511,7 @@ public class StoryTests
 	/// <summary>A MetaState whose state i (from 1) holds when checks[i - 1] all pass.</summary>
 	static MetaState Meta(string name, Transform parent, params StateVariableChecker[][] checks)
 	{
-		MetaState.StateInfo[] states = new[] { new StateVariableChecker[0] }.Concat(checks).Select((c, i) => new MetaState.StateInfo { id = i, name = "s" + i, checks = c }).ToArray();
+		MetaState.StateInfo[] states = new[] { new StateVariableChecker[0] }.Concat(checks).Select((c, i) => new MetaState.StateInfo { id = i, checks = c }).ToArray();
 		return Kit.Obj(name, parent, default(Vector3), g => g.Add<MetaState>("m_states", states)).GetComponent<MetaState>();
 	}
 
