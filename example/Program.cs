@@ -4,8 +4,8 @@ using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// The start: does the engine's part for the title scene. It builds the objects the title scene
-/// holds, goes to it the way the game does (Node.LoadNode), runs frames and reads the player's
+/// The start: does the engine's part for the title scene and the credits. It builds the objects
+/// the title scene holds, goes to it the way the game does (Node.LoadNode), runs frames and reads the player's
 /// input from standard input, one command a line:
 ///   click X Y   (screen pixels, origin top-left, like the printed rects)
 ///   key NAME    (a KeyCode name: Escape, Return, ...)
@@ -20,7 +20,7 @@ static class Program
 
 	static int Main()
 	{
-		Host.RegisterScene(kTitleScene, BuildTitleScene);
+		RegisterScenes();
 		Node.LoadNode(kTitleScene);
 		Settle();
 		Print();
@@ -84,7 +84,21 @@ static class Program
 		}
 	}
 
-	// ---- the title scene, as the scene file holds it ----
+	/// <summary>Registers the builders of the scenes the start knows: the title and the credits.</summary>
+	internal static void RegisterScenes()
+	{
+		Host.RegisterScene(kTitleScene, BuildTitleScene);
+		Host.RegisterScene("credits", BuildCreditsScene);
+	}
+
+	// ---- the scenes, as their scene files hold them ----
+
+	/// <summary>The credits: SystemGUI, whose skin the return button draws with, and the return button.</summary>
+	static void BuildCreditsScene()
+	{
+		BuildSystemGUI();
+		Obj("Credits Return", null, g => g.AddComponent<CreditsReturn>());
+	}
 
 	static void BuildTitleScene()
 	{
@@ -95,6 +109,21 @@ static class Program
 			"m_glintAdvanced", 45f, "m_hintMin", 10f, "m_hintMax", 120f, "m_hintDefault", 30f, "m_hintAdvanced", 90f,
 			"m_minigameMin", 30f, "m_minigameMax", 300f, "m_minigameDefault", 60f, "m_minigameAdvanced", 180f,
 			"m_textCluesDefault", true, "m_customCursorDefault", true, "m_tutorialsEnabledDefault", true));
+		// One default cursor each: the soft one's art is a blank placeholder; the hard one names no file (none is read).
+		Obj("CursorController", null, g => Add<CursorController>(g, "m_hardCursors", new[] { new HardCursor { m_name = "Default" } },
+			"m_softCursors", new[] { new SoftCursor { m_name = "Default", m_graphic = new Texture2D(32, 32), m_dimensions = new Vector2(32, 32) } }));
+		BuildSystemGUI();
+		// StaticInit reads prefs.ini, whose fullscreen line asks SystemGUI for a resolution check.
+		Obj("StaticInit", null, g => Add<StaticInit>(g, "m_challengeGraph", Resources.Load("challengegraph") as TextAsset));
+		Obj("FocusWatch", null, g => g.AddComponent<FocusWatch>());
+		Obj("SaveGameSettingsOnExit", null, g => g.AddComponent<SaveGameSettingsOnExit>());
+		// The title's action queue; the scene loader starts it, and the main menu, once the title has loaded.
+		Obj("Title Action Queue", null, g => Add<TitleActionQueue>(g, "m_actionQueue", g.AddComponent<ActionQueue>()));
+	}
+
+	/// <summary>SystemGUI with its input blocker and menu screens, as every scene holds it.</summary>
+	static void BuildSystemGUI()
+	{
 		Obj("SystemGUI", null, g =>
 		{
 			GameObject blocker = Obj("Input Blocker", g.transform, b => b.AddComponent<BoxCollider>().size = new Vector3(1024, 768, 1));
@@ -120,12 +149,6 @@ static class Program
 			Module<DemoLockout>(g, "Demo Lockout");
 			Module<CELockout>(g, "CE Lockout");
 		});
-		// StaticInit reads prefs.ini, whose fullscreen line asks SystemGUI for a resolution check.
-		Obj("StaticInit", null, g => Add<StaticInit>(g, "m_challengeGraph", Resources.Load("challengegraph") as TextAsset));
-		Obj("FocusWatch", null, g => g.AddComponent<FocusWatch>());
-		Obj("SaveGameSettingsOnExit", null, g => g.AddComponent<SaveGameSettingsOnExit>());
-		// The title's action queue; the scene loader starts it, and the main menu, once the title has loaded.
-		Obj("Title Action Queue", null, g => Add<TitleActionQueue>(g, "m_actionQueue", g.AddComponent<ActionQueue>()));
 	}
 
 	static ScriptableRect Rect(float x, float y, float w, float h)

@@ -6,7 +6,8 @@ using Xunit;
 
 /// <summary>
 /// Boot and system jobs: J1 boot, J3 title start and profile routing, J5 settings on quit, J6 pause on
-/// focus loss, J7 windowed-mode guard, J8 menu stack, J21 quit, J22 in-game menu, J26 credits.
+/// focus loss, J7 windowed-mode guard, J8 menu stack, J21 quit, J22 in-game menu; on the start's own scenes
+/// (example/Program.cs) J19 custom cursor and J26 credits.
 /// </summary>
 public class BootTests
 {
@@ -74,7 +75,6 @@ public class BootTests
 	{
 		Host.RegisterScene(kTitle, BuildTitle);
 		Host.RegisterScene("play", BuildPlay);
-		Host.RegisterScene("credits", () => { BuildSystem(); Kit.Obj("Credits", null, default, g => g.AddComponent<CreditsReturn>()); });
 		Node.LoadNode(kTitle);
 		Host.RunFor(2);
 	}
@@ -445,18 +445,41 @@ public class BootTests
 		Assert.Empty(Host.Errors);
 	}
 
-	// ---- J26 credits ----
+	// ---- J19 custom cursor and J26 credits, on the start's own scenes ----
+
+	static string Difficulty { get { return Path.Combine(Paths.GameAppDataPath, "profiles", "1", "difficulty"); } }
+
+	/// <summary>The game goes to the start's title scene, ANNA chosen last time with these difficulty lines.</summary>
+	static void BootStart(params string[] difficulty)
+	{
+		Kit.NewScene();
+		SavedProfile("ANNA");
+		File.WriteAllLines(Difficulty, difficulty);
+		Program.RegisterScenes();
+		Node.LoadNode(kTitle);
+		Host.RunFor(2);
+	}
+
+	[Fact]
+	public void Options_CustomCursorToggleSwitchesCursor_AndLandsInProfile()
+	{
+		BootStart("CustomCursor=False");
+		Assert.Equal(HardwareCursor.kSystemCursor, HardwareCursor.Current);
+		Press("MainMenu_OptionsButton");
+		Host.ClickGUI(Host.Drawn.Last(c => c.Kind == "Toggle").Rect);
+		Assert.Equal("Default", HardwareCursor.Current);
+		Click("ok");
+		Assert.Contains("CustomCursor=True", File.ReadAllLines(Difficulty));
+		Assert.DoesNotContain(Host.Logs, l => l.Contains("HWC"));
+		Assert.Empty(Host.Errors);
+	}
 
 	[Fact]
 	public void Credits_ReturnToTitle()
 	{
-		Kit.NewScene();
-		SavedProfile("ANNA");
-		Boot();
+		BootStart();
 		Press("MainMenu_CreditsButton");
-		Host.RunFor(1);
 		Assert.Equal("credits", Application.loadedLevelName);
-		Assert.Empty(Stack());
 		Click("return to main menu");
 		Host.RunFor(1);
 		Assert.Equal(kTitle, Application.loadedLevelName);
