@@ -306,8 +306,10 @@ namespace UnityEngine
 				if (!more) { c.m_Stack.Pop(); if (c.m_Stack.Count == 0) c.m_Done = true; continue; }
 				var y = top.Current;
 				if (y is IEnumerator) { c.m_Stack.Push((IEnumerator)y); continue; }
-				if (y is Coroutine) { if (!((Coroutine)y).m_Done) c.m_WaitFor = (Coroutine)y; return; }
-				if (y is WaitForSeconds) c.m_ResumeAt = s_Time + ((WaitForSeconds)y).m_Seconds;
+				if (y is Coroutine) { if (!((Coroutine)y).m_Done) c.m_WaitFor = (Coroutine)y; }
+				else if (y is WaitForSeconds) c.m_ResumeAt = s_Time + ((WaitForSeconds)y).m_Seconds;
+				// The list is kept in the order the waits began: due coroutines wake in that order.
+				s_Coroutines.Remove(c); s_Coroutines.Add(c);
 				return;
 			}
 		}

@@ -518,5 +518,6 @@ public class MinigameTests2
 		Host.RunFor(80f);
 		Assert.True(pz.Done(), string.Join("\n", Host.Errors));
 		Assert.Empty(Host.Errors);
+		if (job == "J63") Assert.Equal("Water Water Water Air Air Air Earth Earth Earth Fire Fire Fire", string.Join(" ", ((DoorDialController)pz.C).Tiles.Take(12).Select(t => t.name)));
 	}
 }
