@@ -72,28 +72,30 @@ namespace UnityEngine
 			Input.Reset(); GUI.Reset(); Touches.Clear(); OpenedUrls.Clear(); QuitRequested = false; Errors.Clear(); Logs.Clear();
 			Screen.Reset(); Application.s_LoadedLevelName = ""; Application.s_LoadedLevel = 0;
 			Resources.s_Cache.Clear(); PlayerPrefs.DeleteAll(); Reachability = NetworkReachability.NotReachable;
-			AudioListener.pause = false; ResetLayers(); s_TriggerPairs.Clear();
+			AudioListener.pause = false; ResetLayers(); s_Contacts.Clear();
 		}
 
-		// ---- trigger contacts (no Rigidbody in the stand-in: any trigger counts) ----
-		static HashSet<KeyValuePair<Collider, Collider>> s_TriggerPairs = new HashSet<KeyValuePair<Collider, Collider>>();
-		/// <summary>Overlapping enabled colliders, one a trigger: a new pair gets OnTriggerEnter(other) on both objects,
-		/// a pair that stopped overlapping while both stay enabled gets OnTriggerExit(other).</summary>
-		static void Triggers()
+		// ---- contacts (no Rigidbody in the stand-in: any two colliders touch) ----
+		static HashSet<KeyValuePair<Collider, Collider>> s_Contacts = new HashSet<KeyValuePair<Collider, Collider>>();
+		/// <summary>Overlapping enabled colliders: a new pair gets OnTriggerEnter(other) on both objects if one is a trigger,
+		/// else OnCollisionEnter(Collision naming the other); a pair that stopped overlapping while both stay enabled gets
+		/// OnTriggerExit or OnCollisionExit.</summary>
+		static void Contacts()
 		{
 			var cs = AllComponents<Collider>().FindAll(c => c.m_Enabled);
 			var now = new HashSet<KeyValuePair<Collider, Collider>>();
 			for (int i = 0; i < cs.Count; i++)
 				for (int j = i + 1; j < cs.Count; j++)
-					if ((cs[i].isTrigger || cs[j].isTrigger) && cs[i].bounds.Intersects(cs[j].bounds)) now.Add(new KeyValuePair<Collider, Collider>(cs[i], cs[j]));
-			foreach (var p in now) if (!s_TriggerPairs.Contains(p)) Touch(p, "OnTriggerEnter");
-			foreach (var p in s_TriggerPairs) if (!now.Contains(p) && cs.Contains(p.Key) && cs.Contains(p.Value)) Touch(p, "OnTriggerExit");
-			s_TriggerPairs = now;
+					if (cs[i].bounds.Intersects(cs[j].bounds)) now.Add(new KeyValuePair<Collider, Collider>(cs[i], cs[j]));
+			foreach (var p in now) if (!s_Contacts.Contains(p)) Touch(p, "Enter");
+			foreach (var p in s_Contacts) if (!now.Contains(p) && cs.Contains(p.Key) && cs.Contains(p.Value)) Touch(p, "Exit");
+			s_Contacts = now;
 		}
-		static void Touch(KeyValuePair<Collider, Collider> p, string message)
+		static void Touch(KeyValuePair<Collider, Collider> p, string phase)
 		{
-			Send(new[] { p.Key.gameObject }, message, p.Value, SendMessageOptions.DontRequireReceiver);
-			Send(new[] { p.Value.gameObject }, message, p.Key, SendMessageOptions.DontRequireReceiver);
+			bool t = p.Key.isTrigger || p.Value.isTrigger;
+			Send(new[] { p.Key.gameObject }, (t ? "OnTrigger" : "OnCollision") + phase, t ? (object)p.Value : new Collision { collider = p.Value }, SendMessageOptions.DontRequireReceiver);
+			Send(new[] { p.Value.gameObject }, (t ? "OnTrigger" : "OnCollision") + phase, t ? (object)p.Key : new Collision { collider = p.Key }, SendMessageOptions.DontRequireReceiver);
 		}
 
 		// ---- frames ----
@@ -108,7 +110,7 @@ namespace UnityEngine
 			s_Time += Time.s_DeltaTime; s_Unscaled += FrameTime;
 			foreach (var b in Alive<Behaviour>())
 				if (!b.m_Started && b.m_Awoken && IsAlive(b)) { b.m_Started = true; if (b is MonoBehaviour) Call(b, "Start"); else b.EngineStart(); }
-			Triggers();
+			Contacts();
 			foreach (var b in Alive<MonoBehaviour>()) if (b.m_Started && IsAlive(b)) Call(b, "Update");
 			ResumeCoroutines();
 			foreach (var a in Alive<Animation>()) a.Tick(Time.s_DeltaTime);

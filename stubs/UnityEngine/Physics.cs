@@ -50,7 +50,7 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Information about a collision (never produced: there is no physics simulation).</summary>
+	/// <summary>Information about a collision: the other collider (the Host sends one for overlapping non-trigger colliders).</summary>
 	public class Collision
 	{
 		public Collider collider { get; set; }

@@ -341,6 +341,28 @@ public class MinigameTests4
 		Assert.Empty(Host.Errors);
 	}
 
+	[Fact]
+	public void SliderBars_RodInItsLockZoneHoldsTheLock_BarStopsAtTheBarItRunsInto()
+	{
+		Base();
+		Func<bool> solved = SliderBars();
+		SliderController c = O("Puzzle").GetComponent<SliderController>();
+		O("Block").name = "Rod 3";
+		// The lock zone and a short bar between bar 2's three rays (y 0 and +-19.9) are not seen by the rays.
+		Kit.Obj("Lock 3", c.transform, new Vector3(0, 200, 0), z => { z.layer = 2; z.Box().Add<LockTrigger>("Controller", c); });
+		Kit.Obj("Bar 4", c.transform, new Vector3(100, 10, 0), b => b.Box(20, 10).Add<Bars>("Controller", c));
+		DragW(new Vector3(-200, 100, 0), new Vector3(150, 100, 0));
+		DragW(new Vector3(-200, -100, 0), new Vector3(150, -100, 0));
+		DragW(Vector3.zero, new Vector3(0, 200, 0));
+		DragW(new Vector3(-200, 0, 0), new Vector3(150, 0, 0));
+		// Bar 2 is released at the drag step where it met bar 4; Rod 3 in its zone has set lock 3 again.
+		Assert.InRange(O("Bar 2").transform.position.x, 60f, 92f);
+		Assert.False(solved());
+		DragW(new Vector3(0, 200, 0), Vector3.zero);	// Rod 3 leaves the zone: lock 3 cleared
+		Assert.True(solved());
+		Assert.Empty(Host.Errors);
+	}
+
 	// ---- J81 Stained glass ----
 
 	[Fact]
