@@ -25,7 +25,7 @@ namespace UnityEngine
 		public static void Quit() { Host.Quit(); }
 	}
 
-	/// <summary>The screen (1024x768 windowed at start; desktop 1920x1080).</summary>
+	/// <summary>The screen (1024x768 windowed at start) and the desktop (Host.Desktop).</summary>
 	public sealed class Screen
 	{
 		static int s_W = 1024, s_H = 768;
@@ -35,7 +35,7 @@ namespace UnityEngine
 		public static bool showCursor { get; set; }
 		/// <summary>Dots per inch (96; settable by tests; 0 means unknown as in Unity).</summary>
 		public static float dpi { get; set; } = 96f;
-		public static Resolution currentResolution { get { return new Resolution { width = 1920, height = 1080, refreshRate = 60 }; } }
+		public static Resolution currentResolution { get { return Host.Desktop; } }
 		public static void SetResolution(int w, int h, bool full) { s_W = w; s_H = h; fullScreen = full; }
 		internal static void Reset() { s_W = 1024; s_H = 768; fullScreen = false; showCursor = true; dpi = 96f; }
 	}

@@ -44,6 +44,8 @@ namespace UnityEngine
 		/// <summary>Touches Input reports (empty: a desktop has none).</summary>
 		public static readonly List<Touch> Touches = new List<Touch>();
 		public static RuntimePlatform Platform = RuntimePlatform.LinuxPlayer;
+		/// <summary>The desktop's resolution, which Screen.currentResolution answers (1920x1080 until set; Reset puts it back).</summary>
+		public static Resolution Desktop = new Resolution { width = 1920, height = 1080, refreshRate = 60 };
 		public static IList<GUIControl> Drawn { get { return GUI.s_Drawn; } }
 
 		static Host() { ResetLayers(); }
@@ -70,7 +72,7 @@ namespace UnityEngine
 			s_Objects.Clear(); s_Scriptables.Clear(); s_Coroutines.Clear(); s_PendingDestroy.Clear(); s_Scenes.Clear();
 			s_PendingLevel = null; s_Time = s_Unscaled = 0; Time.s_FrameCount = 0; Time.timeScale = 1f; Time.s_DeltaTime = 0;
 			Input.Reset(); GUI.Reset(); Touches.Clear(); OpenedUrls.Clear(); QuitRequested = false; Errors.Clear(); Logs.Clear();
-			Screen.Reset(); Application.s_LoadedLevelName = ""; Application.s_LoadedLevel = 0;
+			Screen.Reset(); Desktop = new Resolution { width = 1920, height = 1080, refreshRate = 60 }; Application.s_LoadedLevelName = ""; Application.s_LoadedLevel = 0;
 			Resources.s_Cache.Clear(); PlayerPrefs.DeleteAll(); Reachability = NetworkReachability.NotReachable;
 			AudioListener.pause = false; ResetLayers(); s_Contacts.Clear();
 		}

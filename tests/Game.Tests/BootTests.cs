@@ -261,13 +261,16 @@ public class BootTests
 
 	// ---- J7 windowed-mode guard ----
 
-	[Fact]
-	public void Windowed_TooSmallWindowOnAlt_GoesFullscreenAndExplains()
+	[Theory]
+	[InlineData(800, 600, 1920, 1080)]	// a small window
+	[InlineData(1024, 768, 1280, 800)]	// a desktop too small for a window (height at most 768 + 96)
+	public void Windowed_TooSmallWindowOrDesktopOnAlt_GoesFullscreenAndExplains(int w, int h, int desktopW, int desktopH)
 	{
 		Kit.NewScene();
+		Host.Desktop = new Resolution { width = desktopW, height = desktopH };
 		SavedProfile("ANNA");
 		Boot();
-		Screen.SetResolution(800, 600, false);	// the player switches to a small window (Alt+Enter)
+		Screen.SetResolution(w, h, false);	// the player switches to a window (Alt+Enter)
 		Host.Key(KeyCode.LeftAlt);
 		Host.RunFor(1);
 		Assert.True(Screen.fullScreen);
