@@ -44,6 +44,8 @@ namespace UnityEngine
 		/// <summary>Touches Input reports (empty: a desktop has none).</summary>
 		public static readonly List<Touch> Touches = new List<Touch>();
 		public static RuntimePlatform Platform = RuntimePlatform.LinuxPlayer;
+		/// <summary>The desktop's resolution, which Screen.currentResolution answers (1920x1080 until set; Reset puts it back).</summary>
+		public static Resolution Desktop = new Resolution { width = 1920, height = 1080, refreshRate = 60 };
 		public static IList<GUIControl> Drawn { get { return GUI.s_Drawn; } }
 
 		static Host() { ResetLayers(); }
@@ -70,30 +72,32 @@ namespace UnityEngine
 			s_Objects.Clear(); s_Scriptables.Clear(); s_Coroutines.Clear(); s_PendingDestroy.Clear(); s_Scenes.Clear();
 			s_PendingLevel = null; s_Time = s_Unscaled = 0; Time.s_FrameCount = 0; Time.timeScale = 1f; Time.s_DeltaTime = 0;
 			Input.Reset(); GUI.Reset(); Touches.Clear(); OpenedUrls.Clear(); QuitRequested = false; Errors.Clear(); Logs.Clear();
-			Screen.Reset(); Application.s_LoadedLevelName = ""; Application.s_LoadedLevel = 0;
+			Screen.Reset(); Desktop = new Resolution { width = 1920, height = 1080, refreshRate = 60 }; Application.s_LoadedLevelName = ""; Application.s_LoadedLevel = 0;
 			Resources.s_Cache.Clear(); PlayerPrefs.DeleteAll(); Reachability = NetworkReachability.NotReachable;
-			AudioListener.pause = false; ResetLayers(); s_TriggerPairs.Clear();
+			AudioListener.pause = false; ResetLayers(); s_Contacts.Clear();
 		}
 
-		// ---- trigger contacts (no Rigidbody in the stand-in: any trigger counts) ----
-		static HashSet<KeyValuePair<Collider, Collider>> s_TriggerPairs = new HashSet<KeyValuePair<Collider, Collider>>();
-		/// <summary>Overlapping enabled colliders, one a trigger: a new pair gets OnTriggerEnter(other) on both objects,
-		/// a pair that stopped overlapping while both stay enabled gets OnTriggerExit(other).</summary>
-		static void Triggers()
+		// ---- contacts (no Rigidbody in the stand-in: any two colliders touch) ----
+		static HashSet<KeyValuePair<Collider, Collider>> s_Contacts = new HashSet<KeyValuePair<Collider, Collider>>();
+		/// <summary>Overlapping enabled colliders: a new pair gets OnTriggerEnter(other) on both objects if one is a trigger,
+		/// else OnCollisionEnter(Collision naming the other); a pair that stopped overlapping while both stay enabled gets
+		/// OnTriggerExit or OnCollisionExit.</summary>
+		static void Contacts()
 		{
 			var cs = AllComponents<Collider>().FindAll(c => c.m_Enabled);
 			var now = new HashSet<KeyValuePair<Collider, Collider>>();
 			for (int i = 0; i < cs.Count; i++)
 				for (int j = i + 1; j < cs.Count; j++)
-					if ((cs[i].isTrigger || cs[j].isTrigger) && cs[i].bounds.Intersects(cs[j].bounds)) now.Add(new KeyValuePair<Collider, Collider>(cs[i], cs[j]));
-			foreach (var p in now) if (!s_TriggerPairs.Contains(p)) Touch(p, "OnTriggerEnter");
-			foreach (var p in s_TriggerPairs) if (!now.Contains(p) && cs.Contains(p.Key) && cs.Contains(p.Value)) Touch(p, "OnTriggerExit");
-			s_TriggerPairs = now;
+					if (cs[i].bounds.Intersects(cs[j].bounds)) now.Add(new KeyValuePair<Collider, Collider>(cs[i], cs[j]));
+			foreach (var p in now) if (!s_Contacts.Contains(p)) Touch(p, "Enter");
+			foreach (var p in s_Contacts) if (!now.Contains(p) && cs.Contains(p.Key) && cs.Contains(p.Value)) Touch(p, "Exit");
+			s_Contacts = now;
 		}
-		static void Touch(KeyValuePair<Collider, Collider> p, string message)
+		static void Touch(KeyValuePair<Collider, Collider> p, string phase)
 		{
-			Send(new[] { p.Key.gameObject }, message, p.Value, SendMessageOptions.DontRequireReceiver);
-			Send(new[] { p.Value.gameObject }, message, p.Key, SendMessageOptions.DontRequireReceiver);
+			bool t = p.Key.isTrigger || p.Value.isTrigger;
+			Send(new[] { p.Key.gameObject }, (t ? "OnTrigger" : "OnCollision") + phase, t ? (object)p.Value : new Collision { collider = p.Value }, SendMessageOptions.DontRequireReceiver);
+			Send(new[] { p.Value.gameObject }, (t ? "OnTrigger" : "OnCollision") + phase, t ? (object)p.Key : new Collision { collider = p.Key }, SendMessageOptions.DontRequireReceiver);
 		}
 
 		// ---- frames ----
@@ -108,7 +112,7 @@ namespace UnityEngine
 			s_Time += Time.s_DeltaTime; s_Unscaled += FrameTime;
 			foreach (var b in Alive<Behaviour>())
 				if (!b.m_Started && b.m_Awoken && IsAlive(b)) { b.m_Started = true; if (b is MonoBehaviour) Call(b, "Start"); else b.EngineStart(); }
-			Triggers();
+			Contacts();
 			foreach (var b in Alive<MonoBehaviour>()) if (b.m_Started && IsAlive(b)) Call(b, "Update");
 			ResumeCoroutines();
 			foreach (var a in Alive<Animation>()) a.Tick(Time.s_DeltaTime);
@@ -306,8 +310,10 @@ namespace UnityEngine
 				if (!more) { c.m_Stack.Pop(); if (c.m_Stack.Count == 0) c.m_Done = true; continue; }
 				var y = top.Current;
 				if (y is IEnumerator) { c.m_Stack.Push((IEnumerator)y); continue; }
-				if (y is Coroutine) { if (!((Coroutine)y).m_Done) c.m_WaitFor = (Coroutine)y; return; }
-				if (y is WaitForSeconds) c.m_ResumeAt = s_Time + ((WaitForSeconds)y).m_Seconds;
+				if (y is Coroutine) { if (!((Coroutine)y).m_Done) c.m_WaitFor = (Coroutine)y; }
+				else if (y is WaitForSeconds) c.m_ResumeAt = s_Time + ((WaitForSeconds)y).m_Seconds;
+				// The list is kept in the order the waits began: due coroutines wake in that order.
+				s_Coroutines.Remove(c); s_Coroutines.Add(c);
 				return;
 			}
 		}
