@@ -40,16 +40,12 @@ namespace UnityEngine
 		public static readonly List<string> Logs = new List<string>();
 		/// <summary>When true Debug output is only kept in Logs, not written to standard error.</summary>
 		public static bool Quiet;
-		public static readonly string[] LayerNames = new string[32];
 		/// <summary>Touches Input reports (empty: a desktop has none).</summary>
 		public static readonly List<Touch> Touches = new List<Touch>();
 		public static RuntimePlatform Platform = RuntimePlatform.LinuxPlayer;
 		/// <summary>The desktop's resolution, which Screen.currentResolution answers (1920x1080 until set; Reset puts it back).</summary>
 		public static Resolution Desktop = new Resolution { width = 1920, height = 1080, refreshRate = 60 };
 		public static IList<GUIControl> Drawn { get { return GUI.s_Drawn; } }
-
-		static Host() { ResetLayers(); }
-		static void ResetLayers() { Array.Clear(LayerNames, 0, 32); LayerNames[0] = "Default"; LayerNames[1] = "TransparentFX"; LayerNames[2] = "Ignore Raycast"; LayerNames[4] = "Water"; LayerNames[5] = "UI"; }
 
 		/// <summary>The repo's data/ folder: walks up from the program's folder to the one holding data/Resources.</summary>
 		public static string DataPath
@@ -74,7 +70,7 @@ namespace UnityEngine
 			Input.Reset(); GUI.Reset(); Touches.Clear(); OpenedUrls.Clear(); QuitRequested = false; Errors.Clear(); Logs.Clear();
 			Screen.Reset(); Desktop = new Resolution { width = 1920, height = 1080, refreshRate = 60 }; Application.s_LoadedLevelName = ""; Application.s_LoadedLevel = 0;
 			Resources.s_Cache.Clear(); PlayerPrefs.DeleteAll(); Reachability = NetworkReachability.NotReachable;
-			AudioListener.pause = false; ResetLayers(); s_Contacts.Clear();
+			AudioListener.pause = false; s_Contacts.Clear();
 		}
 
 		// ---- contacts (no Rigidbody in the stand-in: any two colliders touch) ----
