@@ -81,10 +81,11 @@ namespace UnityEngine
 		static void Contacts()
 		{
 			var cs = AllComponents<Collider>().FindAll(c => c.m_Enabled);
+			var bs = cs.ConvertAll(c => c.bounds);
 			var now = new HashSet<KeyValuePair<Collider, Collider>>();
 			for (int i = 0; i < cs.Count; i++)
 				for (int j = i + 1; j < cs.Count; j++)
-					if (cs[i].bounds.Intersects(cs[j].bounds)) now.Add(new KeyValuePair<Collider, Collider>(cs[i], cs[j]));
+					if (bs[i].Intersects(bs[j])) now.Add(new KeyValuePair<Collider, Collider>(cs[i], cs[j]));
 			foreach (var p in now) if (!s_Contacts.Contains(p)) Touch(p, "Enter");
 			foreach (var p in s_Contacts) if (!now.Contains(p) && cs.Contains(p.Key) && cs.Contains(p.Value)) Touch(p, "Exit");
 			s_Contacts = now;
@@ -92,8 +93,9 @@ namespace UnityEngine
 		static void Touch(KeyValuePair<Collider, Collider> p, string phase)
 		{
 			bool t = p.Key.isTrigger || p.Value.isTrigger;
-			Send(new[] { p.Key.gameObject }, (t ? "OnTrigger" : "OnCollision") + phase, t ? (object)p.Value : new Collision { collider = p.Value }, SendMessageOptions.DontRequireReceiver);
-			Send(new[] { p.Value.gameObject }, (t ? "OnTrigger" : "OnCollision") + phase, t ? (object)p.Key : new Collision { collider = p.Key }, SendMessageOptions.DontRequireReceiver);
+			string message = (t ? "OnTrigger" : "OnCollision") + phase;
+			Send(new[] { p.Key.gameObject }, message, t ? (object)p.Value : new Collision { collider = p.Value }, SendMessageOptions.DontRequireReceiver);
+			Send(new[] { p.Value.gameObject }, message, t ? (object)p.Key : new Collision { collider = p.Key }, SendMessageOptions.DontRequireReceiver);
 		}
 
 		// ---- frames ----
