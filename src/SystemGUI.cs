@@ -520,10 +520,10 @@ public class SystemGUI : MonoBehaviour
 		Debug.Log("Waiting for window check 1");
 		yield return StartCoroutine(_WindowedCheck());
 		Debug.Log("Done Waiting for window check 1 ("+(Time.time - t)+")");
-		// Keeps rechecking until Alt is released. Each pass can wait up to the five-second
-		// timeout.
-		while(Input.GetKeyUp(KeyCode.LeftAlt) == false
-			&& Input.GetKeyUp(KeyCode.RightAlt) == false)
+		// Keeps rechecking while Alt is held; the key is read as held, not as its one-frame
+		// release, since each pass can wait up to the five-second timeout.
+		while(Input.GetKey(KeyCode.LeftAlt)
+			|| Input.GetKey(KeyCode.RightAlt))
 		{
 			var t2 = Time.time;
 			Debug.Log("Waiting for window check 2");

@@ -56,13 +56,14 @@ namespace UnityEngine
 	{
 		internal static Vector3 s_MousePosition;
 		internal static bool[] s_Held = new bool[3], s_Down = new bool[3], s_Up = new bool[3], s_PendingDown = new bool[3], s_PendingUp = new bool[3];
-		internal static HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>(), s_KeysUp = new HashSet<KeyCode>();
+		internal static HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>(), s_KeysUp = new HashSet<KeyCode>(), s_KeysHeld = new HashSet<KeyCode>();
 		internal static List<KeyValuePair<KeyCode, bool>> s_PendingKeys = new List<KeyValuePair<KeyCode, bool>>();
 		public static Vector3 mousePosition { get { return s_MousePosition; } }
 		public static bool GetMouseButtonDown(int b) { return s_Down[b]; }
 		public static bool GetMouseButtonUp(int b) { return s_Up[b]; }
 		public static bool GetKeyDown(KeyCode k) { return s_KeysDown.Contains(k); }
 		public static bool GetKeyUp(KeyCode k) { return s_KeysUp.Contains(k); }
+		public static bool GetKey(KeyCode k) { return s_KeysHeld.Contains(k); }
 		/// <summary>Touches the Host set (Host.Touches); none on the desktop.</summary>
 		public static int touchCount { get { return Host.Touches.Count; } }
 		public static Touch GetTouch(int index) { return Host.Touches[index]; }
@@ -75,11 +76,11 @@ namespace UnityEngine
 				s_PendingDown[i] = s_PendingUp[i] = false;
 			}
 			foreach (var k in s_PendingKeys)
-				if (k.Value) s_KeysDown.Add(k.Key); else s_KeysUp.Add(k.Key);
+				if (k.Value) { s_KeysDown.Add(k.Key); s_KeysHeld.Add(k.Key); } else { s_KeysUp.Add(k.Key); s_KeysHeld.Remove(k.Key); }
 			s_PendingKeys.Clear();
 		}
 		internal static void EndFrame() { Array.Clear(s_Down, 0, 3); Array.Clear(s_Up, 0, 3); s_KeysDown.Clear(); s_KeysUp.Clear(); }
-		internal static void Reset() { EndFrame(); Array.Clear(s_Held, 0, 3); Array.Clear(s_PendingDown, 0, 3); Array.Clear(s_PendingUp, 0, 3); s_PendingKeys.Clear(); s_MousePosition = Vector3.zero; }
+		internal static void Reset() { EndFrame(); Array.Clear(s_Held, 0, 3); Array.Clear(s_PendingDown, 0, 3); Array.Clear(s_PendingUp, 0, 3); s_KeysHeld.Clear(); s_PendingKeys.Clear(); s_MousePosition = Vector3.zero; }
 	}
 
 	/// <summary>A finger on a touch screen.</summary>

@@ -303,6 +303,21 @@ public class BootTests
 		Assert.Empty(Host.Errors);
 	}
 
+	[Fact]
+	public void Windowed_AltTapInFullscreenEndsItsCheck_SoTheNextAltChecksAgain()
+	{
+		Kit.NewScene();
+		SavedProfile("ANNA");
+		Boot();
+		Screen.SetResolution(1920, 1080, true);	// fullscreen at the desktop's size: each check waits out its timeout
+		Host.Key(KeyCode.LeftAlt);
+		Host.RunFor(6);
+		Host.Key(KeyCode.LeftAlt);
+		Host.RunFor(6);
+		Assert.Equal(2, Host.Logs.Count(l => l == "Log: Waiting for window check 1"));
+		Assert.DoesNotContain("Log: Waiting for window check 2", Host.Logs);
+	}
+
 	// ---- J8 menu stack, fades, Escape routing, input blocker ----
 
 	[Fact]
