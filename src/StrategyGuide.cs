@@ -25,9 +25,8 @@ public class StrategyGuide : MonoBehaviour
 					AudioManager.PlaySFX(s_instance.m_closeSounds);	
 				}
 				
-				// This runs only when the guide was already closed, so a redundant close is what
-				// reports to analytics, while a real close does not.
-				if (s_open == false)
+				// Only a real close reports to analytics, as only a real open does.
+				if (s_open)
 				{
 					Debug.Log("### Close Strategy Guide (" + Application.loadedLevelName + ") ###");
 					Veltalia.HogAnalytics.closeStrategyGuide(Application.loadedLevelName);
