@@ -6,6 +6,7 @@ public class ExternalPNGController : MonoBehaviour
     protected bool m_update = false;
     protected string[] m_filePaths;
     protected int m_currentFileIdx = 0;
+    protected Texture2D m_texture;
 
     [SerializeField]
     protected Renderer m_renderer;
@@ -30,8 +31,7 @@ public class ExternalPNGController : MonoBehaviour
             m_filePaths = Directory.GetFiles(directory, "*.jpg");
         }
 
-        // The last path is left out of this loop, so it keeps its backslashes.
-        for (int i = 0; i < (NumOfImages - 1); i++)
+        for (int i = 0; i < NumOfImages; i++)
         {
             m_filePaths[i] = m_filePaths[i].Replace("\\", "/");
             Debug.Log(m_filePaths[i]);
@@ -69,10 +69,12 @@ public class ExternalPNGController : MonoBehaviour
             Debug.Log("Found File!");
             Texture2D tex;
             // The 2x2 size only starts the texture off, since LoadImage resizes it to the decoded
-            // image. Each call makes a new texture and does not destroy the one before it.
+            // image. Each call makes a new texture and destroys the one it made before.
             tex = new Texture2D(2, 2, TextureFormat.ARGB32, false);
             tex.LoadImage(File.ReadAllBytes(m_filePaths[m_currentFileIdx])); 
             tex.wrapMode = TextureWrapMode.Clamp;
+            if (m_texture != null) Destroy(m_texture);
+            m_texture = tex;
             m_renderer.material.mainTexture = tex;
         }
     }
@@ -82,7 +84,7 @@ public class ExternalPNGController : MonoBehaviour
         m_currentFileIdx++;
         
         // Paging past the last image wraps to index 0, and PreviousPage wraps the other way. With
-        // no images PreviousPage gives -1, which DisplayImage's upper-bound check does not catch.
+        // no images both give 0, which DisplayImage's upper-bound check catches.
         if (m_currentFileIdx > NumOfImages - 1)
         {
             m_currentFileIdx = 0;
@@ -96,7 +98,7 @@ public class ExternalPNGController : MonoBehaviour
         m_currentFileIdx--;
         if (m_currentFileIdx < 0)
         {
-            m_currentFileIdx = (NumOfImages - 1);
+            m_currentFileIdx = System.Math.Max(NumOfImages - 1, 0);
         }
 
         m_update = true;
