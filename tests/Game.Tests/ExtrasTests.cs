@@ -292,6 +292,7 @@ public class ExtrasTests
 		Kit.Click(GameObject.Find("Next"));
 		Assert.Equal(1, Kit.Get<int>(c, "m_currentFileIdx"));
 		Assert.NotSame(first, c.GetComponent<Renderer>().material.mainTexture);
+		Assert.True(first == null);	// the image paged away from is destroyed
 		Kit.Set(c, "m_currentFileIdx", 7);
 		Kit.Set(c, "m_update", true);
 		Host.Frame();
@@ -393,6 +394,9 @@ public class ExtrasTests
 		Assert.Equal("The Dock", Shown("Chapter"));
 		Assert.False(GameObject.Find("Next").collider.enabled);
 		Assert.Contains("GuidePage=2", File.ReadAllText(Path.Combine(ProfileManager.CurrentProfile.Folder, "state")));
+		Kit.Click(Kit.Obj("Close", null, new Vector3(400, 300, 0), g => g.Box().Add<StrategyGuideButton>("m_buttonType", StrategyGuideButtonType.Close)));
+		Assert.Null(GameObject.Find("Page C(Clone)"));
+		Assert.True(Logged("HogAnalytics.closeStrategyGuide("));
 		Assert.Empty(Host.Errors);
 	}
 
