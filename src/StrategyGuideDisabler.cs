@@ -29,6 +29,10 @@ public class StrategyGuideDisabler : MonoBehaviour, IOptionListener
 	{
 		OptionManager.Unsubscribe(m_isCE,this);	
 	}
+	void OnEnable()
+	{
+		OptionManager.Subscribe(m_isCE, this);
+	}
 	void OnDisable()
 	{
 		OptionManager.Unsubscribe(m_isCE,this);	

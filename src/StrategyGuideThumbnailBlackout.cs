@@ -22,10 +22,11 @@ public class StrategyGuideThumbnailBlackout : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The generated mesh is not an asset, so it is destroyed with the blackout.
+	/// The generated mesh and material are not assets, so they are destroyed with the blackout.
 	/// </summary>
 	protected void OnDestroy()
 	{
+		Destroy(renderer.material);
 		if (renderer.GetComponent<MeshFilter>().mesh != null)
 		{
 			Destroy(renderer.GetComponent<MeshFilter>().mesh);

@@ -24,6 +24,7 @@ public class VeltaliaCameraBrightness : ImageEffectBase
 		{
 			// The ramp is rebuilt only when the offset or the invert flag changes.
 			if (m_brightnessRamp == null || m_prevBrightnessOffset != m_brightnessOffset || m_prevInvert != m_invert) {
+				if (m_brightnessRamp != null) DestroyImmediate(m_brightnessRamp);
 				m_brightnessRamp = new Texture2D(256, 2, TextureFormat.RGB24, false, false);
 				m_brightnessRamp.name = "Brightness";
 				m_brightnessRamp.filterMode = FilterMode.Point;

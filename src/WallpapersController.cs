@@ -16,8 +16,8 @@ public class WallpapersController : ExternalPNGController
 
     private string _ppath = string.Empty;
     /// <summary>
-    /// The Pictures folder path is looked up once and kept, with forward slashes and a trailing
-    /// separator.
+    /// The folder the wallpapers are copied to (the product's folder in Pictures) is looked up
+    /// once and kept, with forward slashes and a trailing separator.
     /// </summary>
     private string PicturePath
     {
@@ -25,7 +25,7 @@ public class WallpapersController : ExternalPNGController
         {
             if (_ppath == string.Empty)
             {
-                _ppath = (System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures) + Path.DirectorySeparatorChar).Replace("\\", "/");
+                _ppath = (System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures) + Path.DirectorySeparatorChar + VersionInfo.ProductName + Path.DirectorySeparatorChar).Replace("\\", "/");
             }
             return _ppath;
         }
