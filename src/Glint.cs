@@ -32,15 +32,15 @@ public class Glint : MonoBehaviour, IMetaStateControlled
 	}
 	
 	/// <summary>
-	/// Registers with GlintController once per enable. On disable, the controller drops every glint
-	/// whose current state is disabled.
+	/// Registers with GlintController in each enabled state (it is listed once). On disable, the
+	/// controller drops every glint whose current state is disabled.
 	/// </summary>
 	public void OnMetaStateChange()
 	{
 		if (Controller == null) return;
 
 		GlintInfo metaStateInfo = m_glintInfo[Controller.State];
-        if (metaStateInfo.enabled && !metaStateInfo.managed)
+        if (metaStateInfo.enabled)
         {
 			GlintController.AddGlint(this, Application.loadedLevel);
 			metaStateInfo.managed = true;

@@ -36,7 +36,8 @@ public class GlintController : MonoBehaviour
             s_glints.Clear();
             s_curLevelIndex = l;
         }
-        s_glints.Add(g);
+        if (!s_glints.Contains(g))
+            s_glints.Add(g);
     }
 
     public static void RemoveGlints()
