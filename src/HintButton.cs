@@ -52,7 +52,7 @@ public class HintButton : Button3D
             RefillBar.m_rightBorder = 1f - HintStatus.GetHintBarValue();
             RefillBar.SyncWithAtlas();
         }
-        else if (RefillBar.m_topBorder != 0f)
+        else if (RefillBar.m_rightBorder != 0f)
         { // it hasn't refilled yet
             RefillBar.m_rightBorder = 0f;
             RefillBar.SyncWithAtlas();
