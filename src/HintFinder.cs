@@ -136,7 +136,7 @@ public class HintFinder : MonoBehaviour
 			m_currentChallengeNode = tempChallengeNode;
 			m_currentChallengeNodeCost = true;
 		}
-        else
+        else if (m_currentChallengeNode.Name != "PathCN")
         {
             m_currentChallengeNodeCost = false;
 		}
