@@ -96,9 +96,9 @@ public class InventoryTab : MonoBehaviour
 		{
 			if( m_tooltipFadeOutTime <= 0 )
 			{
-				// With no fade-out time the tooltip is cleared at once, but its alpha is left
-				// where it was.
+				// With no fade-out time the tooltip is cleared and hidden at once.
 				SetTooltip( null );
+				m_tooltipAlpha = 0;
 			}
 			else
 			{
