@@ -153,23 +153,24 @@ public class ItemPresentation : MonoBehaviour, IInputInterloper
 		// too.
 		while(s_items.Count > 0) {
 			
-			if (s_items[0].m_grabSound != null) {
+			if (s_items[0] && s_items[0].m_grabSound != null) {
 				AudioManager.PlaySFX(s_items[0].m_grabSound);
 			} else if (m_itemPickup != null) {
 				AudioManager.PlaySFX(m_itemPickup);
 			}
 			
 			// we want to set the sprite UV to the current item
-			if (s_items[0].m_largeIcon != null) {
+			if (s_items[0] && s_items[0].m_largeIcon != null) {
 				m_activeItem.SetSpriteUV(s_items[0].m_largeIcon);
 			} else {
-				m_activeItem.SetSpriteUV(s_items[0].m_icon);
+				m_activeItem.SetSpriteUV(s_items[0] ? s_items[0].m_icon : null);
 			}
 			
-			m_itemName.Text = LocalText.Get(s_items[0].m_name);
+			m_itemName.Text = s_items[0] ? LocalText.Get(s_items[0].m_name) : string.Empty;
 			
-			// An empty presentation text falls back to the default alt text.
-			if (s_items[0].m_presentationText == string.Empty) {
+			// An empty presentation text, or no item (a journal page), falls back to the default alt
+			// text.
+			if (!s_items[0] || s_items[0].m_presentationText == string.Empty) {
 				m_altText.Text = LocalText.Get(m_defaultAltText.text);
 			} else {
 				m_altText.Text = LocalText.Get(s_items[0].m_presentationText);	
@@ -182,7 +183,7 @@ public class ItemPresentation : MonoBehaviour, IInputInterloper
 			}
 			
 			// activate the icon animation
-			if (s_items[0].m_iconAnimation != null) {
+			if (s_items[0] && s_items[0].m_iconAnimation != null) {
 				m_activeItem.gameObject.GetComponent<SpriteAnimation>().m_sequence = s_items[0].m_iconAnimation;
 				m_activeItem.gameObject.GetComponent<SpriteAnimation>().m_secondsPerFrame = s_items[0].m_secondsPerFrame;
 				m_activeItem.gameObject.GetComponent<SpriteAnimation>().m_loop = s_items[0].m_loop;
@@ -258,7 +259,7 @@ public class ItemPresentation : MonoBehaviour, IInputInterloper
 		noAlpha.a = 0.0f;
 		m_activeItem.m_tintColor = noAlpha;
 		
-		if (s_items[0].m_recieveSound != null) {
+		if (s_items[0] && s_items[0].m_recieveSound != null) {
 			AudioManager.PlaySFX(s_items[0].m_recieveSound);
 		} else if (m_itemToHud != null) {
 			AudioManager.PlaySFX(m_itemToHud);
@@ -267,12 +268,11 @@ public class ItemPresentation : MonoBehaviour, IInputInterloper
 		
 		if (s_items[0]){
 			InventoryDisplay.AnimateItemAcquisition(s_items[0], m_activeItem.transform, uv, mat, s_stateBools[0]);
+			Debug.Log("### Get Item (" + s_items[0].m_name + ") ###");
+			Veltalia.HogAnalytics.earnItem(s_items[0].m_name);
 		}else{
 			BookButton.CollectJournalItem(m_activeItem.transform, uv, mat);
 		}
-		
-		Debug.Log("### Get Item (" + s_items[0].m_name + ") ###");
-		Veltalia.HogAnalytics.earnItem(s_items[0].m_name);
 		
 		// The item is dequeued only after it is awarded, so index 0 stays the item on display
 		// throughout.
@@ -292,6 +292,12 @@ public class ItemPresentation : MonoBehaviour, IInputInterloper
 		// Clears input capture if this popup is destroyed mid-presentation.
 		if (HybridInput.CurrentInterloper != null && HybridInput.CurrentInterloper == s_instance) {
 			HybridInput.RegisterInterloper(null); // fallback
+		}
+		// The running presentation dies with the popup, so its queue and flag are let go too.
+		if (s_instance == this) {
+			s_items.Clear();
+			s_stateBools.Clear();
+			s_runningPresentation = false;
 		}
 	}
 	
