@@ -151,7 +151,7 @@ public class Book : MonoBehaviour, IStateListener, IProfileData
 
 
 	/// <summary>
-	/// Recency 0 means there is no flag and the page is never shown, and -1 means not yet
+	/// Recency -2 means there is no flag and the page is never shown, and -1 means not yet
 	/// collected. A page collected for the first time gets m_maxPage+1, so it sorts last: with
 	/// pages 0..2 shown, the next one gets 3.
 	/// </summary>
@@ -162,7 +162,7 @@ public class Book : MonoBehaviour, IStateListener, IProfileData
 			JournalPageData data = m_journalPageData[i];
 			if (!data.m_var)
 			{
-				data.Recency = 0; // Never display
+				data.Recency = -2; // Never display
 			}
 			else if (!data.m_var.Value)
 			{

@@ -22,11 +22,11 @@ public class JournalPageData
     /// </summary>
     public int CompareTo(JournalPageData other)
     {
-        if (Recency < 0)
+        if (Recency < 0 && other.Recency >= 0)
         {
             return 1;
         }
-        if (other.Recency < 0)
+        if (other.Recency < 0 && Recency >= 0)
         {
             return -1;
         }
