@@ -242,7 +242,7 @@ public class HiddenObjectScene : MonoBehaviour, IHintUser
 			
 			foreach (HiddenObject obj in currentOptional)
 			{
-				if (currentNames >= maxNames)
+				if (currentNames >= maxNames && obj.PrettyName != lastPrettyName)
 				{
 					break;
 					
