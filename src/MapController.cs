@@ -72,6 +72,7 @@ public class MapController : MonoBehaviour
 	/// </summary>
 	public void SelectedPosition(GameObject ClickedObject) 
 	{
+		StopCoroutine("FadeIn");
 		SelectedObject = ClickedObject;
 		if(DockAQ == ClickedObject && DockAQ.active) 
 		{
@@ -82,7 +83,8 @@ public class MapController : MonoBehaviour
 				// repeated clicks from flipping it back the wrong way.
 				if(DockToShack[0].name == "1")
 					DockToShack.Reverse();
-				// Started by string name so StopCoroutine("FadeIn") could cancel it.
+				// Started by string name so that StopCoroutine("FadeIn") above cancels it when
+				// another destination is clicked.
 				StartCoroutine("FadeIn",DockToShack);
 			}
 			else if(!WhaleAQ.active) 
@@ -162,7 +164,7 @@ public class MapController : MonoBehaviour
 		yield return new WaitForSeconds(0.5f);
 		
 		// The receiver is the destination node's MapMouseDown.StartAQ. SelectedObject is cleared
-		// afterwards, and a click made during the fade replaces it.
+		// afterwards; a click made during the fade stops this fade and starts its own.
 		SelectedObject.SendMessage("StartAQ", SendMessageOptions.DontRequireReceiver);
 		SelectedObject = null;
 		
