@@ -31,8 +31,9 @@ public class BookButton : MonoBehaviour
 	{
 		// The setter starts the open sound and the show, and Fade In is then queued after whatever
 		// the animation is already playing.
-		Book.Open = !Book.Open;
-		if (Book.Open)
+		bool open = !Book.Open;
+		Book.Open = open;
+		if (open)
 		{
 			Book.InstanceTransform.parent.animation.PlayQueued("Fade In");
         }
