@@ -290,6 +290,21 @@ public class PlayTests
 		Assert.Empty(Host.Errors);
 	}
 
+	[Fact]
+	public void J32_ReduxDropsEveryObjectOfTheFirstNames()
+	{
+		Kit.NewScene();
+		ProfileManager.CurrentProfile = ProfileManager.CreateProfile("Ann");
+		Kit.Asset<StateInt>(StateManager.kSeedVarName, "m_value", 1); // "Cup" first: both cups go
+		HiddenObjectScene scene = null;
+		Level("HO_Dock", () => { scene = HOScene(Kit.Asset<StateBoolArray>("HO Dock Found")); scene.m_isRedux = true; });
+		Host.Frame();
+		HiddenObject[] chosen = Chosen(scene);
+		Assert.Equal(2, chosen.Select(h => h.name).Distinct().Count());
+		Assert.All(Object.FindObjectsOfType<HiddenObject>().Where(h => h.name != "Decoy"), h => Assert.Contains(h, chosen));
+		Assert.Empty(Host.Errors);
+	}
+
 	/// <summary>
 	/// The in-game HUD that hints need: difficulty (hint refill 10 s, skip 20 s, glints every 5 s),
 	/// lockout, hint meter, hint button, sparkle spawner (its prefab kept under an inactive parent,
@@ -331,11 +346,13 @@ public class PlayTests
 		Kit.NewScene();
 		StateBool rope = Kit.Asset<StateBool>("Dock Rope Found");
 		GameObject button = null;
-		Level("Scene08_Dock", () => { button = Hud(); Obj("Node", g => g.Add<Node>()); Marker("Rope", 120, -40); Marker("hint-Scene09_Shack", -300, 10); });
+		Zoomup whale = null;
+		Level("Scene08_Dock", () => { button = Hud(); Obj("Node", g => g.Add<Node>()); Marker("Rope", 120, -40); Marker("hint-Scene09_Shack", -300, 10); Marker("hint-EndGame", 60, 80); whale = Zoom("Scene10_Whale"); whale.m_isWorldNode = true; });
 		Host.RunFor(5f);
 		Assert.InRange(HintStatus.Fullness, 0.4f, 0.6f);
 		Host.RunFor(5.5f);
 		Assert.Equal(1f, HintStatus.Fullness);
+		Assert.Equal(0f, button.GetComponent<HintButton>().RefillBar.m_rightBorder);
 		Kit.Click(button);
 		Assert.Equal(new[] { new Vector3(120, -40, -950) }, Sparkles());
 		Assert.True(HintStatus.Fullness < 0.1f);
@@ -345,6 +362,11 @@ public class PlayTests
 		Host.RunFor(10f);
 		Kit.Click(button);
 		Assert.Contains(new Vector3(-300, 10, -950), Sparkles());
+		Host.RunFor(1.2f);
+		Assert.Equal(1f, HintStatus.Fullness);
+		whale.Open();
+		Kit.Click(button);
+		Assert.Contains(new Vector3(60, 80, -2700), Sparkles());
 		Host.RunFor(1.2f);
 		Assert.Equal(1f, HintStatus.Fullness);
 		Assert.Empty(Host.Errors);
@@ -504,6 +526,25 @@ public class PlayTests
 		chest.Value = true;
 		GlintController.ShowAllGlints();
 		Assert.Equal(0, Glints(glint, 12f));
+		chest.Value = false;
+		Assert.InRange(Glints(glint, 12f), 2, 3);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J35_GlintEnabledInTwoStatesIsListedOnce()
+	{
+		Kit.NewScene();
+		StateBool chest = Kit.Asset<StateBool>("Chest Open");
+		GameObject glint = GlintScene(chest);
+		glint.GetComponent<Glint>().m_glintInfo[1].enabled = true;
+		Host.Frame();
+		chest.Value = true;
+		Host.Frame();
+		SpriteAnimation a = glint.GetComponent<SpriteAnimation>();
+		int before = Kit.Get<int>(a, "m_playID");
+		GlintController.ShowAllGlints();
+		Assert.Equal(before + 1, Kit.Get<int>(a, "m_playID"));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -599,6 +640,24 @@ public class PlayTests
 		Kit.Click(GameObject.Find("Left"));
 		Host.Frame();
 		Assert.Equal("LetterPage(Clone)", Shown(book));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J36_PageWithoutAFlagIsNeverShown()
+	{
+		Kit.NewScene();
+		ProfileManager.CurrentProfile = ProfileManager.CreateProfile("Ann");
+		StateBool letter = Kit.Asset<StateBool>("Letter Found");
+		Book book = Journal(letter, null);
+		Host.Frame();
+		letter.Value = true;
+		Kit.Click(GameObject.Find("BookButton"));
+		Host.Frame();
+		Assert.Equal("LetterPage(Clone)", Shown(book));
+		Assert.Equal("1", book.m_pageNumber.Text);
+		Assert.Equal(2, GameObject.Find("Left").layer);
+		Assert.Equal(2, GameObject.Find("Right").layer);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -724,6 +783,31 @@ public class PlayTests
 		Assert.Empty(Host.Errors);
 	}
 
+	[Fact]
+	public void J38_ParadePairWithoutAnItemPresentsAJournalPage()
+	{
+		Kit.NewScene();
+		StateBool letter = Kit.Asset<StateBool>("Letter Found"), done = Kit.Asset<StateBool>("Whale Freed");
+		Host.RegisterScene("Scene09_Shack", () => { });
+		Level("Scene10_Whale", () =>
+		{
+			Inventory();
+			Kit.Obj("BookButton", null, new Vector3(-450, -330, 0), g => { Anim(g, "Glow", 0.2f); g.Add<BookButton>("m_attractRate", 400f); });
+			Obj("Parade", g => g.Add<ItemParade>("m_items", new[] { new ItemParadePair { m_stateVariable = letter } }, "m_setToTrueWhenDone", new[] { done },
+				"m_exitNode", "Scene09_Shack", "m_exitNodeDelay", 1f, "m_children", new GameObject[0]));
+		});
+		Host.RunFor(1f);
+		Assert.True(ItemPresentation.IsRunning());
+		Host.Click(new Vector2(700, 500));
+		Host.RunFor(0.5f);
+		Assert.True(letter.Value);
+		Assert.NotNull(GameObject.Find("Journal Pickup Actor"));
+		Host.RunFor(1.5f);
+		Assert.True(done.Value);
+		Assert.Equal("Scene09_Shack", Application.loadedLevelName);
+		Assert.Empty(Host.Errors);
+	}
+
 	/// <summary>A jigsaw with one piece missing that wants the oar, its item catcher over the board.</summary>
 	static JigsawPiece Jigsaw(InventoryItem oar)
 	{
@@ -778,6 +862,29 @@ public class PlayTests
 		Assert.False(piece.Placed);
 		Assert.False(InventoryDisplay.UsedSelectedItem);
 		Assert.Same(ropeItem.m_icon, SlotIcon(slots[0]));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J39_TooltipWithoutFadeTimesGoesWhenThePointerLeavesTheItem()
+	{
+		Kit.NewScene();
+		StateBool rope = Kit.Asset<StateBool>("Dock Rope Found");
+		rope.Value = true;
+		InventoryDisplayItem[] slots = Inventory(Item("Rope", rope));
+		Sprite backing = Kit.Obj("Backing", null, new Vector3(0, -280, 0), g => g.Add<Sprite>()).GetComponent<Sprite>();
+		PixelCorrectSpriteText tip = null;
+		Obj("Tab", g => { g.AddComponent<MeshRenderer>(); g.Add<GameGUIItem>(); g.Add<InventoryTab>("m_tooltipBacking", backing, "m_tooltipTextMesh", tip = Text("Tip", g.transform)); });
+		Host.Frame();
+		Host.MouseMove(Camera.main.WorldToScreenPoint(slots[0].transform.position));
+		Host.Frames(3);
+		Assert.Equal("Rope", tip.Text);
+		Assert.Equal(0.5f, backing.renderer.material.color.a);
+		Host.MouseMove(new Vector2(700, 500));
+		Host.Frames(3);
+		Assert.Equal("", tip.Text);
+		Assert.Equal(0f, backing.renderer.material.color.a);
+		Assert.Equal(0f, tip.renderer.material.color.a);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -838,6 +945,24 @@ public class PlayTests
 		Assert.Null(Zoomup.Current);
 		Assert.True(map.DockX.activeSelf);
 		Assert.All(map.DockToShack.Concat(map.DockToWhale), p => Assert.Equal(0f, p.m_tintColor.a));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J40_ADestinationChosenMidRouteIsTheOnlyOneTravelledTo()
+	{
+		Kit.NewScene();
+		MapController map = null;
+		Level("Scene08_Dock", () => map = Map());
+		Host.Frame();
+		Kit.Click(map.ShackAQ);
+		Host.RunFor(1f);
+		Kit.Click(map.WhaleAQ);
+		Host.RunFor(10f);
+		Assert.Equal("Arrived at Whale", Zoomup.Current.name);
+		Assert.True(map.WhaleX.activeSelf);
+		Assert.False(map.ShackX.activeSelf);
+		Assert.Equal(0f, map.DockToShack[13].m_tintColor.a);
 		Assert.Empty(Host.Errors);
 	}
 
