@@ -207,6 +207,9 @@ public class Subtitles : MonoBehaviour
 			
 			if(s_instance.m_currentTicket != myTicket) {
 				m_activeSubtitleCount--;
+				HintOverlay.Close();
+				CharacterDialog.Hide(sta.HideBars,true);
+				Displaying = false;
 				yield break;
 			}
 			if(sta.lines[i].Clip != null) {
