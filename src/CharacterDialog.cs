@@ -165,7 +165,9 @@ public class CharacterDialog : MonoBehaviour
         s_instance.Displaying = true;
 
         s_instance.BroadcastMessage("StartLine", SendMessageOptions.DontRequireReceiver);
-        s_instance.StartCoroutine(s_instance.Speak(ClipTime));
+        // The previous line's Speak is stopped, so its EndLine cannot end this line's talk.
+        s_instance.StopCoroutine("Speak");
+        s_instance.StartCoroutine("Speak", ClipTime);
     }
 
     public static void DisplayLine(string Text, Color Colour)

@@ -117,6 +117,44 @@ public class StoryTests
 		Assert.Equal("Two", dialog.TextSprite.Text);
 		Host.RunFor(2f);
 		Assert.False(Subtitles.IsPlaying);
+
+		// A caption during a dialog ends the dialog at its next line, and the dialog closes.
+		Subtitles.PlayDialog(Lines("Bella", "Hello.", 0f, 1f, "Bella", "Follow me.", 1f, 2f));
+		Host.RunFor(1f);
+		Subtitles.PlaySubtitle(new[] { Lines("Bella", "Psst", 0f, 0.5f) });
+		Kit.Click(dialog.gameObject);
+		Host.RunFor(1.5f);
+		Assert.NotEqual("Follow me.", dialog.TextSprite.Text);
+		Assert.False(CharacterDialog.Speaking());
+		Assert.False(dialog.collider.enabled);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J42_NextLineTalksUntilItsOwnClipEnds()
+	{
+		Kit.NewScene();
+		CharacterDialog dialog = DialogScene();
+		dialog.CharacterTwo.transform.parent = dialog.transform;
+		dialog.CharacterList = new List<GameObject> { Kit.Prefab("Bella", g => { g.AddComponent<Animation>();
+			GameObject mouth = Animated("Mouth", "talk");
+			mouth.animation.clip = mouth.animation.GetClip("talk");
+			mouth.transform.parent = g.transform;
+			g.Add<DialogCharacterController>("Talk", mouth.animation, "Talk_Name", "talk"); }) };
+		Host.Frame();
+		SubtitledAudio sta = Lines("Bella", "Hello.", 0f, 1f, "Bella", "Follow me.", 1f, 2f);
+		sta.lines[0].Clip = new AudioClip("vo1", 3f);
+		sta.lines[1].Clip = new AudioClip("vo2", 3f);
+		Subtitles.PlayDialog(sta);
+		Host.RunFor(1f);
+		Animation talk = dialog.CharacterTwo.transform.GetChild(0).Find("Mouth").animation;
+		Assert.True(talk.isPlaying);
+		Kit.Click(dialog.gameObject);
+		Host.RunFor(1.6f);
+		Assert.Equal("Follow me.", dialog.TextSprite.Text);
+		Assert.True(talk.isPlaying);
+		Host.RunFor(1.5f);
+		Assert.False(talk.isPlaying);
 		Assert.Empty(Host.Errors);
 	}
 
