@@ -444,13 +444,16 @@ public class SpawnObjectAction : Action {
 
 	public override void SkipPostPlay (ActionProcessor processor) {
 		m_skipping = true;
-		// The spawned object must answer SpawnedObjectSkip; SendMessage here requires a receiver.
-		m_spawnedObject.SendMessage("SpawnedObjectSkip");
+		// A spawned object still there must answer SpawnedObjectSkip; SendMessage here requires a
+		// receiver. One that has already destroyed itself needs no skip.
+		if (m_spawnedObject != null)
+			m_spawnedObject.SendMessage("SpawnedObjectSkip");
 	}
 
 	public override void SkipWhilePlaying(ActionProcessor processor) {
 		m_skipping = true;
-		m_spawnedObject.SendMessage("SpawnedObjectSkip");
+		if (m_spawnedObject != null)
+			m_spawnedObject.SendMessage("SpawnedObjectSkip");
 	}
 
 }

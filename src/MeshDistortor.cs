@@ -5,6 +5,7 @@ using System.Collections;
 public class MeshDistortor : MonoBehaviour
 {
     private float m_time;
+    private Vector3[] m_originalVertices;
     [SerializeField] private float m_distance = 10f;
     [SerializeField] private float m_speed = 0.2f;
 
@@ -14,14 +15,16 @@ public class MeshDistortor : MonoBehaviour
     }
 
     /// <summary>
-    /// The original vertex positions are kept, so offsets never accumulate. Each vertex moves by up
-    /// to m_distance on each axis.
+    /// The original vertex positions are kept, also across a restart from OnEnable, so offsets
+    /// never accumulate. Each vertex moves by up to m_distance on each axis.
     /// </summary>
     private IEnumerator Distort()
     {
         Mesh mesh = GetComponent<MeshFilter>().mesh;
         Vector3[] vertices = mesh.vertices;
-        Vector3[] originalVertices = mesh.vertices;
+        if (m_originalVertices == null)
+            m_originalVertices = mesh.vertices;
+        Vector3[] originalVertices = m_originalVertices;
 
         while (true)
         {

@@ -100,10 +100,11 @@ public class SpriteSequenceController : MonoBehaviour, IMetaStateControlled
             m_spriteAnimation.Play();
 
             // A looping animation synced to an Animation clip needs a watcher to restart it
-            // whenever that clip starts again.
+            // whenever that clip starts again; the previous slot's watcher is stopped first.
             if (m_spriteAnimation.m_loop && m_spriteAnimation.m_syncAnim != null && m_spriteAnimation.m_syncClip != null)
             {
-                StartCoroutine(_LoopWatch());
+                StopCoroutine("_LoopWatch");
+                StartCoroutine("_LoopWatch");
             }
         }
     }
@@ -224,9 +225,11 @@ public class SpriteSequenceController : MonoBehaviour, IMetaStateControlled
             return;
         }
 
-        // The previous sequence asked to delay; the change is queued instead of played now.
+        // The previous sequence asked to delay; the change is queued instead of played now, and
+        // the running sequence goes no further.
         if(m_delayTransition)
         {
+            GetNewCoroutineID();
             StartCoroutine(_DelayTransition());
             return;
         }
@@ -237,8 +240,10 @@ public class SpriteSequenceController : MonoBehaviour, IMetaStateControlled
         {
             SpriteSequenceControllerInfo ssci = CurrentStateInfo();
             int index = (ssci.TotalSpriteSequences - 1);
-            setCurrentSpriteAnimationState(index);
-            if (ssci.m_spriteSequences[index] != null && !ssci.m_loop[index])
+            // A state with no sequences leaves the sprite as it is.
+            if (index >= 0)
+                setCurrentSpriteAnimationState(index);
+            if (index >= 0 && ssci.m_spriteSequences[index] != null && !ssci.m_loop[index])
             {
                 m_spriteAnimation.Stop();
                 if (ssci.m_useOffsets[index])

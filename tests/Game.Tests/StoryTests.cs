@@ -688,6 +688,8 @@ public class StoryTests
 		MetaState door = Meta("Door", null, new[] { Check(open) });
 		Sprite sprite = Kit.Obj("DoorSprite", door.transform, default(Vector3), g => { g.Add<SpriteAnimation>();
 			g.Add<SpriteSequenceController>("m_stateInfo", new[] { SeqInfo(0, Seq(shut)), SeqInfo(1, Seq(half, wide)) }); }).GetComponent<Sprite>();
+		Sprite shadow = Kit.Obj("Shadow", door.transform, default(Vector3), g => { g.Add<SpriteAnimation>();
+			g.Add<SpriteSequenceController>("m_stateInfo", new[] { new SpriteSequenceControllerInfo(), SeqInfo(1, Seq(half)) }); }).GetComponent<Sprite>();
 		Transform post = Kit.Obj("Post", null, new Vector3(-100, 50, 0)).transform, hook = Kit.Obj("Hook", null, new Vector3(100, 50, 0)).transform;
 		GameObject key = Kit.Obj("Key", door.transform, new Vector3(-30, 0, 0), g => g.Add<MetastateTransform>("m_stateInfo",
 			new[] { new MetastateTransformInfo { msiID = 0, m_newTransform = post }, new MetastateTransformInfo { msiID = 1, m_newTransform = hook } }));
@@ -704,6 +706,7 @@ public class StoryTests
 		open.Value = true;
 		Host.RunFor(0.5f);
 		Assert.Equal(wide, sprite.GetSpriteUV());
+		Assert.Equal(half, shadow.GetSpriteUV());
 		Assert.Same(hook, key.transform.parent);
 		Assert.Equal(hook.position, key.transform.position);
 		Host.RunFor(2f);
@@ -724,10 +727,14 @@ public class StoryTests
 		ProfileManager.CurrentProfile = ProfileManager.CreateProfile("Ann");
 		StateBool open = SB("DoorOpen", true);
 		StateInt count = SI("Count");
-		SpriteUV shut = Uv("shut"), wide = Uv("wide");
+		SpriteUV shut = Uv("shut"), half = Uv("half"), wide = Uv("wide");
 		MetaState door = Meta("Door", null, new[] { Check(open) });
+		SpriteSequenceControllerInfo opening = SeqInfo(1, Seq(half, half, half), true);
+		opening.TotalSpriteSequences = 2;
+		opening.m_spriteSequences[1] = Seq(wide);
+		opening.m_delayTransition[1] = true;
 		Sprite sprite = Kit.Obj("DoorSprite", door.transform, default(Vector3), g => { g.Add<SpriteAnimation>();
-			g.Add<SpriteSequenceController>("m_stateInfo", new[] { SeqInfo(0, Seq(shut)), SeqInfo(1, Seq(wide), true) }); }).GetComponent<Sprite>();
+			g.Add<SpriteSequenceController>("m_stateInfo", new[] { SeqInfo(0, Seq(shut)), opening }); }).GetComponent<Sprite>();
 		door.gameObject.Add<AnimEvents>();
 		door.gameObject.AddComponent<Animation>().AddClip(Events("Release", new AnimationEvent { functionName = "DecrementStateInt", objectReferenceParameter = count, time = 0.1f },
 			new AnimationEvent { functionName = "AllowTransitions", time = 0.2f }), "Release");
@@ -740,6 +747,62 @@ public class StoryTests
 		Host.RunFor(1f);
 		Assert.Equal(shut, sprite.GetSpriteUV());
 		Assert.Equal(0, count.Value);
+		// Closing while the opening's first (delayed) slot plays: held too, and the opening goes no further.
+		open.Value = true;
+		Host.Frame();
+		open.Value = false;
+		Host.RunFor(1f);
+		Assert.Equal(half, sprite.GetSpriteUV());
+		door.animation.Play("Release");
+		Host.RunFor(1f);
+		Assert.Equal(shut, sprite.GetSpriteUV());
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J51_LoopSyncedToAClipRestartsOnlyWithItsOwnClip()
+	{
+		Kit.NewScene();
+		StateBool windy = SB("Windy");
+		GameObject rig = Animated("Rig", "sway", "gust");
+		SpriteSequenceControllerInfo calm = SeqInfo(0, Seq(Uv("still"))), wind = SeqInfo(1, Seq(Uv("bend"), Uv("whip")));
+		calm.m_loop[0] = wind.m_loop[0] = true;
+		calm.m_syncAnim[0] = wind.m_syncAnim[0] = rig.animation;
+		calm.m_syncClip[0] = rig.animation.GetClip("sway");
+		wind.m_syncClip[0] = rig.animation.GetClip("gust");
+		MetaState tree = Meta("Tree", null, new[] { Check(windy) });
+		Sprite sprite = Kit.Obj("TreeSprite", tree.transform, default(Vector3), g => { g.Add<SpriteAnimation>();
+			g.Add<SpriteSequenceController>("m_stateInfo", new[] { calm, wind }); }).GetComponent<Sprite>();
+		Host.Frame();
+		windy.Value = true;
+		Host.Frame();
+		rig.animation.Play("gust");
+		Host.RunFor(0.6f);
+		rig.animation.Play("sway");
+		Host.RunFor(0.3f);
+		SpriteUV seen = sprite.GetSpriteUV();
+		Host.RunFor(0.1f);
+		Assert.NotEqual(seen, sprite.GetSpriteUV());
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J51_DistortedMeshKeepsItsShapeWhenSwitchedOffAndOn()
+	{
+		Kit.NewScene();
+		Vector3[] quad = { new Vector3(-50, -50, 0), new Vector3(50, -50, 0), new Vector3(-50, 50, 0), new Vector3(50, 50, 0) };
+		GameObject flag = Kit.Obj("Flag", null, default(Vector3), g => { g.AddComponent<MeshRenderer>(); g.AddComponent<MeshFilter>().mesh.vertices = quad; g.Add<MeshDistortor>("m_speed", 2f); });
+		Host.RunFor(1f);
+		flag.SetActive(false);
+		Host.Frame();
+		flag.SetActive(true);
+		for (int f = 0; f < 80; f++)
+		{
+			Host.Frame();
+			Vector3[] now = flag.GetComponent<MeshFilter>().mesh.vertices;
+			for (int i = 0; i < quad.Length; i++)
+				Assert.True(Mathf.Abs(now[i].x - quad[i].x) <= 10.01f && Mathf.Abs(now[i].y - quad[i].y) <= 10.01f && Mathf.Abs(now[i].z) <= 10.01f);
+		}
 		Assert.Empty(Host.Errors);
 	}
 
@@ -805,6 +868,28 @@ public class StoryTests
 		Host.Click(new Vector2(900, 600));
 		Host.Frames(3);
 		Assert.Equal(ring, InventoryDisplay.CurrentlySelectedItem);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J52_SkipJustAfterTheSpawnedObjectEndedItself()
+	{
+		Kit.NewScene();
+		SpriteUV lit = Uv("lit");
+		Sprite sign = Kit.Obj("Sign", null, default(Vector3), g => g.Add<Sprite>()).GetComponent<Sprite>();
+		GameObject cut = Cutscene(0.5f);
+		ActionQueue q = Queue("Story", g => {
+			g.Add<SpawnObjectAction>("m_objectToSpawn", cut);
+			g.Add<SetSpriteUVAction>("m_target", sign, "m_uv", lit, "m_time", 2f); });
+		Host.Frame();
+		q.StartActionQueue();
+		Host.Frame();
+		while (GameObject.Find("Cutscene(Clone)") != null)
+			Host.Frame();
+		ActionProcessor.SkipAll();
+		Host.Frames(3);
+		Assert.Equal(lit, sign.GetSpriteUV());
+		Assert.DoesNotContain(Host.Logs, l => l.StartsWith("Error"));
 		Assert.Empty(Host.Errors);
 	}
 
