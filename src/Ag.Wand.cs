@@ -82,15 +82,18 @@ public class Wand : MonoBehaviour
                     // Set before the deselect reaches the monitor, so the monitor skips Fail for
                     // this use; the monitor clears it again after each selection change.
                     m_dontFail = true;
-                    GameObject g = (GameObject)Instantiate(ws.m_UseEffect);
-                    Vector3 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-                    // The effect's depth depends on whether a zoomup is open, so it is drawn in
-                    // front of whichever view is current.
-                    if (Zoomup.Current == null)
-                        pos.z = -2450f;
-                    else
-                        pos.z = -2750f;
-                    g.transform.position = pos;
+                    if (ws.m_UseEffect != null)
+                    {
+                        GameObject g = (GameObject)Instantiate(ws.m_UseEffect);
+                        Vector3 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                        // The effect's depth depends on whether a zoomup is open, so it is drawn in
+                        // front of whichever view is current.
+                        if (Zoomup.Current == null)
+                            pos.z = -2450f;
+                        else
+                            pos.z = -2750f;
+                        g.transform.position = pos;
+                    }
                     if (ws.m_UseSFX != null)
                         AudioManager.PlaySFX(ws.m_UseSFX);
                 }

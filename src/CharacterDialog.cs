@@ -143,6 +143,9 @@ public class CharacterDialog : MonoBehaviour
         {
             yield return null;
         }
+        // A Show during the fade-out has played FadeIn; the blur it shows stays on.
+        if (Blur.animation.IsPlaying("FadeIn"))
+            yield break;
 
         Blur.active = false;
         BlurCam.gameObject.active = false;

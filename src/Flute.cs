@@ -235,16 +235,19 @@ public class Flute : MonoBehaviour, IInputInterloper
 			yield return null;
 		}
 		
-		CursorController.PopCursor();
-		CursorController.PushCursor(null,"Flute");
-		
-		
-		// Only a short or full hold gives up input capture; the extra pop removes the flute cursor
-		// pushed just above.
-		if(m_releaseInput)
+		// A loop ended by a newer press leaves the cursor, input capture and charge to that press.
+		if(id == CurrentCoroutineID)
 		{
-			HybridInput.RegisterInterloper(null);
 			CursorController.PopCursor();
+			CursorController.PushCursor(null,"Flute");
+			
+			// Only a short or full hold gives up input capture; the extra pop removes the flute
+			// cursor pushed just above.
+			if(m_releaseInput)
+			{
+				HybridInput.RegisterInterloper(null);
+				CursorController.PopCursor();
+			}
 		}
 		
 		if(song != null)
@@ -254,7 +257,8 @@ public class Flute : MonoBehaviour, IInputInterloper
 			// is cleaned up.
 			UnityEngine.Object.Destroy(song.gameObject, 5.0f);
 		}
-		m_currentCharge = 0.0f;
+		if(id == CurrentCoroutineID)
+			m_currentCharge = 0.0f;
 	}
 	
 	#endregion

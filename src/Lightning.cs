@@ -61,7 +61,7 @@ public class Lightning : MonoBehaviour
 		while( t < m_fadeTime)
 		{
             Color color = renderer.material.color;
-            color.a = 0.5f - t / m_fadeTime;
+            color.a = 0.5f * (1f - t / m_fadeTime);
             renderer.material.color = color;
 			yield return 1;
 			if( m_currentID != id ) yield break;

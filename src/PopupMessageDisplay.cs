@@ -115,7 +115,9 @@ public class PopupMessageDisplay : MonoBehaviour
         // Show the "tap to continue" sprite.
         m_continueText.renderer.enabled = true;
         m_dismissable = true;
-        m_dismissed = false;
+        // A Clear during the wait above has already dismissed the message; only a showing one
+        // drops the taps made before the prompt.
+        if (m_showing) m_dismissed = false;
 
         // Wait for a dismiss
         while(!m_dismissed) yield return 1;

@@ -78,12 +78,12 @@ public class SFXController : MonoBehaviour, IMetaStateControlled
                 }
                 break;
             case AudioType.AMB:
-                // Assumes TotalClips is at least 1; a state with zero clips throws here.
-                if (sfxci.m_clips[(sfxci.TotalClips - 1)] != null)
+                // A state with zero clips has nothing to cancel.
+                if (sfxci.TotalClips > 0 && sfxci.m_clips[(sfxci.TotalClips - 1)] != null)
                 { AudioManager.CancelAmb((int)AudioManager.Layer.ZOOMUP); }
                 break;
             case AudioType.BGM:
-                if (sfxci.m_clips[(sfxci.TotalClips - 1)] != null)
+                if (sfxci.TotalClips > 0 && sfxci.m_clips[(sfxci.TotalClips - 1)] != null)
                 { AudioManager.CancelBGM((int)AudioManager.Layer.ZOOMUP); }
                 break;
         }
@@ -111,6 +111,9 @@ public class SFXController : MonoBehaviour, IMetaStateControlled
     private IEnumerator _PlayLastClip()
     {
         SFXControllerInfo sfxci = CurrentStateInfo();
+        // A state with zero clips plays nothing, as in _PlayClips.
+        if (sfxci.TotalClips == 0)
+            yield break;
         if (sfxci.m_clips[(sfxci.TotalClips - 1)] != null && sfxci.m_loop[(sfxci.TotalClips - 1)])
         {
             switch (audioType)

@@ -59,9 +59,10 @@ public class VeltaliaSpriteDistorter : MonoBehaviour
 			
 			m_time += Time.deltaTime;
 			
+			// A destroyed mesh has nothing left to restore.
 			if (mesh == null) {
 				StopDistortion();
-				break;
+				yield break;
 			}
 			
 			
