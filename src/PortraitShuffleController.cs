@@ -98,6 +98,10 @@ public class PortraitShuffleController : MonoBehaviour, IMetaStateControlled, IH
 		// Set before any simulated taps so CheckComplete ignores them and completion is reported
 		// once, at the end of this coroutine.
 		SkipGame = true;
+		// A piece still sliding from the player's tap stops; the reset below places it.
+		for(int i = 0; i < Pieces.Count; i++) {
+			Pieces[i].StopCoroutine("Move");
+		}
    		
    		PieceArray[0,0] = Pieces[0];
    		PieceArray[0,0].AdjustPos(0,0);
@@ -319,11 +323,11 @@ public class PortraitShuffleController : MonoBehaviour, IMetaStateControlled, IH
    		PortWork.AdjustPos(OpenPosX, OpenPosY);
    		
    		// Uses the same row-major numbering as CheckComplete, counting from 0 here, to pick the
-   		// parent for the vacated cell: (1,2) gives 7.
+   		// parent for the cell the piece now fills: (1,2) gives 7.
    		int ParentCount = 0;
    		for(int y = 0; y < 3; y++) {
    			for(int x = 0; x < 3; x++) {
-   				if(x == XArrayPos && y == YArrayPos) {
+   				if(x == OpenPosX && y == OpenPosY) {
    					PortWork.transform.parent = PieceParents[ParentCount];
    				}
    				ParentCount++;

@@ -45,9 +45,15 @@ public class PortraitSliderInput : MonoBehaviour {
     }
     
     void OnInputUp() {
-    	// Clicks are ignored until the controller's ItemUsed flag is set, and Skip goes through
-    	// the same check.
-    	if(!Locked && Controller.ItemUsed.Value) {
+    	// Clicks are ignored until the controller's ItemUsed flag is set; Skip moves without
+    	// that check.
+    	if(Controller.ItemUsed.Value) {
+    		Skip();
+    	}
+    }
+    
+    public void Skip() {
+    	if(!Locked) {
             if (Click != null) {
                 AudioManager.PlaySFX(Click);
             }
@@ -55,10 +61,6 @@ public class PortraitSliderInput : MonoBehaviour {
     		Transitioning = true;
     		StartCoroutine("MoveToNext");
     	}
-    }
-    
-    public void Skip() {
-    	OnInputUp();
     }
     
     public bool IsTransitioning() {
