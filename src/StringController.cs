@@ -95,9 +95,9 @@ public class StringController : MonoBehaviour, IMetaStateControlled, IHintUser {
 
     /// <summary>
     /// Hint skip clicks every peg from index 2 onward at 0.25 second steps; indices 0 and 1 are
-    /// skipped because the opening string from 0 to 1 is already laid. The SkipGame guard stops a
-    /// second hint from starting a parallel run, and the lockout is held until the final 2.5 second
-    /// wait ends.
+    /// skipped because the opening string from 0 to 1 is already laid; links the player made are
+    /// reset first. The SkipGame guard stops a second hint from starting a parallel run, and the
+    /// lockout is held until the final 2.5 second wait ends.
     /// </summary>
     IEnumerator Skip() {
         if (SkipGame) {
@@ -106,6 +106,10 @@ public class StringController : MonoBehaviour, IMetaStateControlled, IHintUser {
         SkippableLockout.Add();
         HintStatus.RegisteredHintUser = null;
         SkipGame = true;
+        if (PegCount > 0) {
+            SkippableLockout.Add();
+            yield return StartCoroutine(ResetGame());
+        }
         for (var i = 2; i < Pegs.Count; ++i) {
             Pegs[i].Skip();
             yield return new WaitForSeconds(0.25f);
@@ -223,9 +227,8 @@ public class StringController : MonoBehaviour, IMetaStateControlled, IHintUser {
 		for(int tempcount = 0; tempcount < Pegs.Count; tempcount ++) {
 			Pegs[tempcount].Reset();
 		}
-		// Loop stops above index 0, so the first string is never destroyed; Clear then only drops
-		// it from the list. Strings vanish one every 0.1 seconds, newest first.
-		for(int tempcount = (Strings.Count - 1); tempcount > 0; tempcount --) {
+		// Strings vanish one every 0.1 seconds, newest first, the opening string too.
+		for(int tempcount = (Strings.Count - 1); tempcount >= 0; tempcount --) {
 			yield return new WaitForSeconds(0.1f);
 			Destroy(Strings[tempcount]);
 		}
@@ -264,7 +267,8 @@ public class StringController : MonoBehaviour, IMetaStateControlled, IHintUser {
 
     void Update() {
         // Setup runs once per opening of the matching zoomup while the state is enabled and not
-        // complete; isRegistered blocks repeats until the zoomup closes or the state changes.
+        // complete; isRegistered blocks repeats until the zoomup closes or the state changes. The
+        // opening string is laid only on the first opening, so later openings keep the links made.
         if (Zoomup.Current != null && !isRegistered && Zoomup.Current.name == CurrentStateInfo().ZoomupName && CurrentStateInfo().enabled && ! CurrentStateInfo().completed) {
             HintStatus.RegisteredHintUser = this;
             HintInstruction.ShowText(Instructions);
@@ -273,6 +277,7 @@ public class StringController : MonoBehaviour, IMetaStateControlled, IHintUser {
             Debug.Log("### Start Minigame ( String, "+DifficultyManager.GetDifficultyString()+") ###");
             HogAnalytics.startMinigame(MinigameName, DifficultyManager.GetDifficultyString());
 
+        if (Strings.Count == 0) {
         CurrentPeg = 1;
         LastPeg = 0;
         for (var i = 0; i < Pegs.Count; ++i) {
@@ -292,6 +297,7 @@ public class StringController : MonoBehaviour, IMetaStateControlled, IHintUser {
         Strings.Add(tempstring);
         tempstring.transform.parent = transform;
         Strings[TempCount].transform.localScale = new Vector3(length, 1, 1);
+        }
         }
         else if (isRegistered) {
             // Leaving the zoomup, or the state becoming disabled or complete, drops the hint
