@@ -91,6 +91,11 @@ public class TabletController : MonoBehaviour, IMetaStateControlled, IHintUser {
 		SkippableLockout.Add();
         HintStatus.RegisteredHintUser = null;
 		SkipGame = true;
+		// A swap the player started ends first, and a tile the player holds is put back down.
+		while(Tablet2 != null) {
+			yield return 0;
+		}
+		OnInputUp();
 		for(int i=0; i<Tiles.Count; i++) {
 		switch(i) {
 		case 0:
@@ -170,7 +175,7 @@ public class TabletController : MonoBehaviour, IMetaStateControlled, IHintUser {
 
 	/// <summary>
 	/// Selection state machine: first pick lifts the tile, picking the same tile again lowers it,
-	/// and a second, different tile starts the swap. A third tile chosen while two are held is
+	/// and a second, different tile starts the swap. Any tile chosen while two are held is
 	/// ignored.
 	/// </summary>
 	public void SetTablet(Transform Tablet) {
@@ -184,7 +189,7 @@ public class TabletController : MonoBehaviour, IMetaStateControlled, IHintUser {
 			Tablet1 = Tablet;
 	        StartCoroutine(GlowOut(Tablet1));
 		} else 
-		if(Tablet1 == Tablet) {
+		if(Tablet1 == Tablet && Tablet2 == null) {
 			if(PlaceSound != null){
 			AudioManager.PlaySFX(PlaceSound);
 			}
@@ -206,13 +211,12 @@ public class TabletController : MonoBehaviour, IMetaStateControlled, IHintUser {
 	}
 
 	IEnumerator GlowOut(Transform Tablet) {
-		// The 0.25 s delay means the swap check below runs after both picks are set, whichever
-		// pick triggers it.
+		// The 0.25 s delay lets the tile rise before the swap check below.
 		yield return new WaitForSeconds(0.25f);
 		Tablet.GetChild(0).GetChild(0).gameObject.SetActiveRecursively(true);
 		Tablet.GetChild(0).animation.Play("Rise");
-		// Only the second tile's GlowOut finds both tiles set, so the swap starts once.
-		if(Tablet1 != null && Tablet2 != null) {
+		// Only the second tile's GlowOut starts the swap, so it starts once.
+		if(Tablet1 != null && Tablet2 == Tablet) {
 			SkippableLockout.Add();
 			StartCoroutine("SwapTiles");
 		}
@@ -444,8 +448,9 @@ public class TabletController : MonoBehaviour, IMetaStateControlled, IHintUser {
 				case 4:
 				    break;
 				}
-				// If slot i was already correct, Tablet1 and Tablet2 hold the previous pick and
-				// temp still has its positions, so that pair is moved and swapped in Tiles again.
+				// Only a slot that was wrong picked a pair; it is cleared once swapped.
+				if(Tablet1 == null)
+					continue;
 				Tablet1.position = temp[1];
 				Tablet2.position = temp[0];
 		        for(int j=0; j<Tiles.Count; j++) {
@@ -456,6 +461,8 @@ public class TabletController : MonoBehaviour, IMetaStateControlled, IHintUser {
 				        Tiles[j] = Tablet1;
 			        }
 		        }		
+				Tablet1 = null;
+				Tablet2 = null;
 			}
 		    LetterParents[0].SendMessage("UpdateLetter", 'H', SendMessageOptions.DontRequireReceiver);
 		    LetterParents[1].SendMessage("UpdateLetter", 'U', SendMessageOptions.DontRequireReceiver);
