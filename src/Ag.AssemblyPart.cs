@@ -72,7 +72,7 @@ public class AssemblyPart : MonoBehaviour, IStateListener
 		OnStateChange();
 	}
 
-	protected void OnDisable()
+	protected void OnDestroy()
 	{
 		//Unsubscribe
 		foreach (PartState state in m_states)

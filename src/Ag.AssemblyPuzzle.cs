@@ -224,8 +224,8 @@ public class AssemblyReaction
 		if (m_effect != null)
 		{
 			// Keeps the text from the last space onward, including the space; a name with no space
-			// gets the whole name, since LastIndexOf returns -1 which is passed as is.
-			name = m_effect.name.Substring(m_effect.name.LastIndexOf(" "));
+			// gets the whole name.
+			name = m_effect.name.Substring(Math.Max(0, m_effect.name.LastIndexOf(" ")));
 		}
 		else
 		{
