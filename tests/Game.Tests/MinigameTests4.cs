@@ -190,15 +190,15 @@ public class MinigameTests4
 		return () => probe.Hits == 1;
 	}
 
-	// J84: five blocks with A and B swapped; six letter groups.
-	static Func<bool> Tablet(StateBool canPlay)
+	// J84: five blocks, by default with A and B swapped; six letter groups.
+	static Func<bool> Tablet(StateBool canPlay, string order = "BACDE", bool done = false)
 	{
 		Probe probe;
 		ActionQueue queue = Queue(out probe);
 		Pz<TabletController>((g, c) =>
 		{
 			var tiles = new List<Transform>();
-			foreach (string n in new[] { "B", "A", "C", "D", "E" })
+			foreach (char n in order)
 			{
 				GameObject block = Piece("Block " + n, g.transform, -200 + 100 * tiles.Count, 0, 80);
 				GameObject stone = Kit.Obj("Stone", block.transform, block.transform.position, s =>
@@ -214,20 +214,22 @@ public class MinigameTests4
 			var letters = new List<GameObject>();
 			for (int i = 0; i < 6; i++)
 				letters.Add(Kit.Obj("Letters " + i, g.transform, default(Vector3), l => l.Add<LetterParent>("LetterChars", new List<string>(), "LetterGameObjects", new List<GameObject>())));
-			g.Add<TabletController>("Tiles", tiles, "LetterParents", letters, "CanPlay", canPlay, "Complete", Bool("TabletDone"), "CompleteQueue", queue);
+			g.Add<TabletController>("Tiles", tiles, "LetterParents", letters, "CanPlay", canPlay, "Complete", Bool("TabletDone", done), "CompleteQueue", queue);
 		});
 		return () => probe.Hits == 1;
 	}
 
-	// J85: a liftable key opens a lock; a vase is a wrong target.
-	static Func<bool> Assembly(out StateBool opened)
+	// J85: a liftable key opens a lock (shown open, and no more a target, once opened); a vase is a wrong target.
+	static Func<bool> Assembly(out StateBool opened, Transform parent = null)
 	{
 		StateBool done = Bool("AssemblyDone"), effect = Bool("LockOpened");
 		opened = effect;
-		Kit.Obj("Assembly", null, default(Vector3), g =>
+		Kit.Obj("Assembly", parent, default(Vector3), g =>
 		{
 			Func<string, float, float, bool, AssemblyPart> part = (n, x, y, lift) => Piece(n, g.transform, x, y).Add<AssemblyPart>("m_states", new PartState[0], "m_canLift", lift);
 			AssemblyPart key = part("Key", -200, 0, true), lck = part("Lock", 100, 0, false), vase = part("Vase", 100, 150, false);
+			lck.gameObject.AddComponent<Sprite>();
+			lck.m_states = new[] { new PartState { m_requirements = new StateBool[0] }, new PartState { m_requirements = new[] { effect }, m_disabled = true, m_appearance = Kit.Asset<SpriteUV>("Lock Open") } };
 			var reaction = new AssemblyReaction { m_activatedPart = lck, m_heldPart = key, m_requirements = new StateBool[0], m_effect = effect };
 			g.Add<AssemblyPuzzle>("m_parts", new[] { key, lck, vase }, "m_reactions", new[] { reaction }, "m_completed", done);
 		});
@@ -266,6 +268,7 @@ public class MinigameTests4
 		Clicks("Piece 9");
 		Assert.True(solved());
 		Assert.Equal(new Vector3(165, -165, 0), O("Piece 9").transform.position, new V3());
+		Assert.Same(O("Cell 9").transform, O("Piece 9").transform.parent);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -278,6 +281,19 @@ public class MinigameTests4
 		Assert.Equal(new Vector3(-165, 165, 0), O("Piece 1").transform.position);
 		Assert.Equal(Vector3.zero, O("Piece 5").transform.position);
 		Assert.False(solved());
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void Shuffle_HintWhileAPieceSlidesStillSolves()
+	{
+		Base();
+		Func<bool> solved = Shuffle();
+		Host.RunFor(2);
+		Kit.Click(O("Piece 9"));
+		Kit.Click(O("HintButton"));
+		Host.RunFor(12);
+		Assert.True(solved());
 		Assert.Empty(Host.Errors);
 	}
 
@@ -431,6 +447,37 @@ public class MinigameTests4
 	}
 
 	[Fact]
+	public void StringPegs_LeavingAndReopeningTheZoomupKeepsTheLinks()
+	{
+		Base();
+		Func<bool> solved = StringPegs();
+		Clicks("Peg 2", "Peg 3");
+		Zoomup zoom = O("Zoom").GetComponent<Zoomup>();
+		zoom.Close();
+		Host.RunFor(1);
+		zoom.Open();
+		Host.RunFor(1);
+		for (int i = 4; i < 28; i++)
+			Kit.Click(O("Peg " + i));
+		Host.RunFor(0.5f);
+		Assert.True(solved());
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void StringPegs_SkipAfterSomeLinksCompletes()
+	{
+		Base();
+		Func<bool> solved = StringPegs();
+		Clicks("Peg 2", "Peg 3");
+		Assert.Equal(1f, HintStatus.Fullness);
+		Kit.Click(O("HintButton"));
+		Host.RunFor(12);
+		Assert.True(solved());
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void StringPegs_OnlyUnusedNeighboursAreClickable()
 	{
 		Base();
@@ -446,15 +493,47 @@ public class MinigameTests4
 
 	// ---- J84 Tablet letters ----
 
-	[Fact]
-	public void Tablet_SwappingAIntoPlaceCompletes()
+	[Theory]
+	[InlineData(1.5f, false)]
+	[InlineData(0f, false)]		// both picks within the rise delay: one swap
+	[InlineData(0.5f, true)]	// the first block picked again before the swap: ignored
+	public void Tablet_SwappingAIntoPlaceCompletes(float pause, bool repick)
 	{
 		Base();
 		Func<bool> solved = Tablet(Bool("CanPlay", true));
-		Clicks("Block B", "Block A");
-		Host.RunFor(2);
+		Kit.Click(O("Block B"));
+		Host.RunFor(pause);
+		Kit.Click(O("Block A"));
+		if (repick)
+			Kit.Click(O("Block B"));
+		Host.RunFor(3.5f);
 		Assert.True(solved());
 		Assert.Equal(-200f, O("Block A").transform.position.x, 0);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void Tablet_HintWhileABlockIsHeldStillSolves()
+	{
+		Base();
+		Func<bool> solved = Tablet(Bool("CanPlay", true));
+		Host.RunFor(2);
+		Kit.Click(O("Block C"));
+		Host.RunFor(0.5f);
+		Kit.Click(O("HintButton"));
+		Host.RunFor(12);
+		Assert.True(solved());
+		Assert.Equal(0f, O("Block C").transform.position.x, 0);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void Tablet_LoadedCompleteSetsTheBlocksInOrder()
+	{
+		Base();
+		Tablet(Bool("CanPlay", true), "ACBDE", true);
+		Assert.Equal(-100f, O("Block B").transform.position.x);
+		Assert.Equal("Block A Block B Block C Block D Block E", string.Join(" ", Kit.Get<List<Transform>>(O("Puzzle").GetComponent<TabletController>(), "Tiles").ConvertAll(t => t.name)));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -497,6 +576,25 @@ public class MinigameTests4
 		Assert.Equal(new Vector3(-200, 0, 0), O("Key").transform.position);
 		Assert.False(opened.Value);
 		Assert.False(solved());
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void Assembly_LockOpensAfterTheZoomupIsClosedAndOpenedAgain()
+	{
+		Base();
+		Zoomup zoom = Kit.Obj("Zoom", null, default(Vector3), g => g.Add<Zoomup>()).GetComponent<Zoomup>();
+		zoom.Open();
+		StateBool opened;
+		Func<bool> solved = Assembly(out opened, zoom.transform);
+		zoom.Close();
+		Host.RunFor(1);
+		zoom.Open();
+		Host.RunFor(1);
+		DragW(new Vector3(-200, 0, 0), new Vector3(100, 0, 0));
+		Assert.True(solved());
+		AssemblyPart lck = O("Lock").GetComponent<AssemblyPart>();
+		Assert.Same(lck.m_states[1].m_appearance, lck.GetComponent<Sprite>().GetSpriteUV());
 		Assert.Empty(Host.Errors);
 	}
 
@@ -562,6 +660,7 @@ public class MinigameTests4
 	[Theory]
 	[InlineData("Shuffle")]
 	[InlineData("PortraitSliders")]
+	[InlineData("PortraitSlidersBeforeItem")]
 	[InlineData("SliderBars")]
 	[InlineData("StainedGlass")]
 	[InlineData("Stretch")]
@@ -575,6 +674,7 @@ public class MinigameTests4
 		Func<bool> solved =
 			game == "Shuffle" ? Shuffle() :
 			game == "PortraitSliders" ? PortraitSliders(Bool("Used", true)) :
+			game == "PortraitSlidersBeforeItem" ? PortraitSliders(Bool("Used")) :
 			game == "SliderBars" ? SliderBars() :
 			game == "StainedGlass" ? StainedGlass() :
 			game == "Stretch" ? Stretch() :
