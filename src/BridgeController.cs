@@ -95,6 +95,8 @@ public class BridgeController : MonoBehaviour, IMetaStateControlled, IHintUser {
 		SkippableLockout.Add();
 		isRegistered = false;
 		HintStatus.RegisteredHintUser = null;
+		// A held piece is let go, so Update stops pinning it to the input while it slides in.
+		CurrentID = -1;
 		
 		SkipGame = true;
 		
@@ -129,9 +131,9 @@ public class BridgeController : MonoBehaviour, IMetaStateControlled, IHintUser {
     // Update is called once per frame.
     private void Update() {
         // Registers as the hint user once per entry into the matching zoomup, re-enabling all
-        // plank colliders; the else branch drops registration when the zoomup closes or the state
-        // completes.
-        if(Zoomup.Current != null && !isRegistered && Zoomup.Current.name == CurrentStateInfo().ZoomupName && CurrentStateInfo().enabled && !CurrentStateInfo().completed) {
+        // plank colliders, but not while a skip runs; the else branch drops registration when the
+        // zoomup closes or the state completes.
+        if(!SkipGame && Zoomup.Current != null && !isRegistered && Zoomup.Current.name == CurrentStateInfo().ZoomupName && CurrentStateInfo().enabled && !CurrentStateInfo().completed) {
             HintStatus.RegisteredHintUser = this;
             HintInstruction.ShowText(Instructions);
             for(int i = 0; i < PlacedBools.Count; i++) {

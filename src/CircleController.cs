@@ -180,9 +180,9 @@ public class CircleController : MonoBehaviour, IMetaStateControlled, IHintUser {
         
         yield return 0;
         
-        // Steps 5 degrees a frame until within 1 degree of the target; steps landing exactly on
-        // multiples of 5 keep the band reachable.
-        while(Spinners[ID].rotation.eulerAngles.z < TargetZ - 1 || Spinners[ID].rotation.eulerAngles.z > TargetZ + 1) {
+        // Steps 5 degrees a frame until within 1 degree of the target, measured around the circle
+        // so that a reading just below 360 counts as near a target of 0.
+        while(Mathf.Repeat(Spinners[ID].rotation.eulerAngles.z - TargetZ + 1, 360) > 2) {
             Spinners[ID].Rotate(0, 0, 5);
             yield return 0;
         }

@@ -136,11 +136,16 @@ public class CrowController : MonoBehaviour, IMetaStateControlled, IHintUser
             Sprite1 = null;
         }
 
-        // Waits for any player swap in flight to finish, since SwapTiles reads and clears the
-        // selection fields.
+        // Waits for any player swap in flight to finish, since SwapTiles reads the selection
+        // fields and its CheckTiles clears them; a swap that solved the puzzle ends the skip.
         while (Translating)
         {
             yield return 1;
+        }
+        if (Complete.Value)
+        {
+            SkippableLockout.Subtract();
+            yield break;
         }
 
         // Set only after the wait so CheckTiles from the player's last swap does not see the
@@ -175,20 +180,21 @@ public class CrowController : MonoBehaviour, IMetaStateControlled, IHintUser
 
                 // If the piece that belongs in slot i sits next to it, one swap fixes slot i. Slot
                 // i is picked first, then the neighbour; the 0.2s gap lets the first pick register
-                // before the second starts SwapTiles.
+                // before the second starts SwapTiles, and the 0.8s pause outlasts SwapTiles and the
+                // CheckTiles that clears the selection before the next pick.
                 if (SpriteTransformsLayer1[Plus1].CurrentPosition == SpriteTransformsLayer1[i].FinalPosition)
                 {
                     SpriteTransformsLayer1[i].Swap();
                     yield return new WaitForSeconds(0.2f);
                     SpriteTransformsLayer1[Plus1].Swap();
-                    yield return new WaitForSeconds(0.5f);
+                    yield return new WaitForSeconds(0.8f);
                 }
                 if (SpriteTransformsLayer1[Minus1].CurrentPosition == SpriteTransformsLayer1[i].FinalPosition)
                 {
                     SpriteTransformsLayer1[i].Swap();
                     yield return new WaitForSeconds(0.2f);
                     SpriteTransformsLayer1[Minus1].Swap();
-                    yield return new WaitForSeconds(0.5f);
+                    yield return new WaitForSeconds(0.8f);
                 }
                 // A piece across the ring cannot be swapped straight in, so it is first moved to a
                 // neighbour, preferring the Minus1 side unless that slot is already solved; a
@@ -200,14 +206,14 @@ public class CrowController : MonoBehaviour, IMetaStateControlled, IHintUser
                         SpriteTransformsLayer1[Minus1].Swap();
                         yield return new WaitForSeconds(0.2f);
                         SpriteTransformsLayer1[Opposite].Swap();
-                        yield return new WaitForSeconds(0.5f);
+                        yield return new WaitForSeconds(0.8f);
                     }
                     else
                     {
                         SpriteTransformsLayer1[Plus1].Swap();
                         yield return new WaitForSeconds(0.2f);
                         SpriteTransformsLayer1[Opposite].Swap();
-                        yield return new WaitForSeconds(0.5f);
+                        yield return new WaitForSeconds(0.8f);
                     }
                 }
             }
@@ -243,14 +249,14 @@ public class CrowController : MonoBehaviour, IMetaStateControlled, IHintUser
                     SpriteTransformsLayer2[i].Swap();
                     yield return new WaitForSeconds(0.2f);
                     SpriteTransformsLayer2[Plus1].Swap();
-                    yield return new WaitForSeconds(0.5f);
+                    yield return new WaitForSeconds(0.8f);
                 }
                 if (SpriteTransformsLayer2[Minus1].CurrentPosition == SpriteTransformsLayer2[i].FinalPosition)
                 {
                     SpriteTransformsLayer2[i].Swap();
                     yield return new WaitForSeconds(0.2f);
                     SpriteTransformsLayer2[Minus1].Swap();
-                    yield return new WaitForSeconds(0.5f);
+                    yield return new WaitForSeconds(0.8f);
                 }
                 if (SpriteTransformsLayer2[Opposite].CurrentPosition == SpriteTransformsLayer2[i].FinalPosition)
                 {
@@ -259,14 +265,14 @@ public class CrowController : MonoBehaviour, IMetaStateControlled, IHintUser
                         SpriteTransformsLayer2[Minus1].Swap();
                         yield return new WaitForSeconds(0.2f);
                         SpriteTransformsLayer2[Opposite].Swap();
-                        yield return new WaitForSeconds(0.5f);
+                        yield return new WaitForSeconds(0.8f);
                     }
                     else
                     {
                         SpriteTransformsLayer2[Plus1].Swap();
                         yield return new WaitForSeconds(0.2f);
                         SpriteTransformsLayer2[Opposite].Swap();
-                        yield return new WaitForSeconds(0.5f);
+                        yield return new WaitForSeconds(0.8f);
                     }
                 }
             }
@@ -303,14 +309,14 @@ public class CrowController : MonoBehaviour, IMetaStateControlled, IHintUser
                     SpriteTransformsLayer3[i].Swap();
                     yield return new WaitForSeconds(0.2f);
                     SpriteTransformsLayer3[Plus1].Swap();
-                    yield return new WaitForSeconds(0.5f);
+                    yield return new WaitForSeconds(0.8f);
                 }
                 if (SpriteTransformsLayer3[Minus1].CurrentPosition == SpriteTransformsLayer3[i].FinalPosition)
                 {
                     SpriteTransformsLayer3[i].Swap();
                     yield return new WaitForSeconds(0.2f);
                     SpriteTransformsLayer3[Minus1].Swap();
-                    yield return new WaitForSeconds(0.5f);
+                    yield return new WaitForSeconds(0.8f);
                 }
                 if (SpriteTransformsLayer3[Opposite].CurrentPosition == SpriteTransformsLayer3[i].FinalPosition)
                 {
@@ -319,14 +325,14 @@ public class CrowController : MonoBehaviour, IMetaStateControlled, IHintUser
                         SpriteTransformsLayer3[Minus1].Swap();
                         yield return new WaitForSeconds(0.2f);
                         SpriteTransformsLayer3[Opposite].Swap();
-                        yield return new WaitForSeconds(0.5f);
+                        yield return new WaitForSeconds(0.8f);
                     }
                     else
                     {
                         SpriteTransformsLayer3[Plus1].Swap();
                         yield return new WaitForSeconds(0.2f);
                         SpriteTransformsLayer3[Opposite].Swap();
-                        yield return new WaitForSeconds(0.5f);
+                        yield return new WaitForSeconds(0.8f);
                     }
                 }
             }
@@ -583,7 +589,7 @@ public class CrowController : MonoBehaviour, IMetaStateControlled, IHintUser
 
         yield return new WaitForSeconds(0.3f);
 
-        StartCoroutine("CheckTiles");
+        yield return StartCoroutine("CheckTiles");
 
         Translating = false;
     }

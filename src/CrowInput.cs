@@ -71,6 +71,7 @@ public class CrowInput : MonoBehaviour
         Controller.SetSprite(transform, CurrentSprite.GetSpriteUV(), CurrentPosition, Circle, FinalPosition);
 
         Glows.enabled = true;
+        Glows.FadeToSpriteUV(GlowUV, 0.1f);
     }
 
     public void SwapSprite(SpriteUV ChangeSprite, int NewPos)

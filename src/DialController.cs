@@ -132,6 +132,13 @@ public class DialController : MonoBehaviour, IMetaStateControlled, IHintUser
 	{
 		if ( SkipGame ) yield break;
 
+		// Waits for a rise or swap already in motion to finish (it releases the player's lockout
+		// and may clear the selection) before the skip takes its lockout and looks at the selection.
+		while ( Translating )
+		{
+			yield return 1;
+		}
+
 		// Holds one lockout for the whole skip, released only at the end. GlowIn, GlowOut and
 		// CheckTiles leave it alone while SkipGame is set.
 		if ( SkippableLockout.Count == 0 )
@@ -150,11 +157,6 @@ public class DialController : MonoBehaviour, IMetaStateControlled, IHintUser
 			Dial1.GetChild( 0 ).animation.Play( "Lower" );
 			yield return new WaitForSeconds( Dial1.GetChild( 0 ).animation.GetClip( "Lower" ).length );
 			Dial1 = null;
-		}
-
-		while ( Translating )
-		{
-			yield return 1;
 		}
 
 		SkipGame = true;

@@ -119,8 +119,9 @@ public class DialThroneController : MonoBehaviour, IMetaStateControlled, IHintUs
 		
 		for(int i = 0; i < Tiles.Count; i++) { Tiles[i].SendMessage("Lock", SendMessageOptions.DontRequireReceiver); }
 		
-		// A lone raised dial is lowered and cleared first, so the scripted swaps start from an
-		// empty selection.
+		// A lone raised dial is lowered and cleared first, once its rise has ended, so the scripted
+		// swaps start from an empty selection.
+		while(GlowLock) { yield return 1; }
 		if(Dial1 != null && Dial2 == null && !Translating) { Dial1.GetChild(0).animation.Play("Lower"); yield return new WaitForSeconds(Dial1.GetChild(0).animation.GetClip("Lower").length); Dial1 = null; }
 		// Waits for a swap already in motion to finish, since SwapTiles rewrites Tiles when it
 		// ends.
@@ -224,8 +225,8 @@ public class DialThroneController : MonoBehaviour, IMetaStateControlled, IHintUs
 		if(Complete.Value) { return; }
 		if(!ItemUsed.Value) { return; }
 		
-		// GlowLock drops clicks while a rise or lower is still animating.
-		if(GlowLock) { return; }
+		// GlowLock drops clicks while a rise or lower is still animating, Translating while a swap runs.
+		if(GlowLock || Translating) { return; }
 			
 		if(SkipGame == true)
 		{

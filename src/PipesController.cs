@@ -167,7 +167,7 @@ public class PipesController : MonoBehaviour, IMetaStateControlled, IHintUser {
                 if (Pipes[i].name != ("Pipe " + ID))
                 {
                     Pipe1 = Pipes[i];
-                    Pipe1Position = ID;
+                    Pipe1Position = i + 1;
                     StartCoroutine("GlowOut", 1);
                     Debug.Log("Pipe 1 Remove " + Pipes[i]);
                     yield return new WaitForSeconds(1.5f);
@@ -240,9 +240,9 @@ public class PipesController : MonoBehaviour, IMetaStateControlled, IHintUser {
 
     public void SetPipe(Transform Pipe, int Position)
     {
-        // While a glow animation is running, input is refused, but during skip playback clicks are
-        // accepted.
-        if ((PipesComplete.Value || GlowLock) && !SkipGame)
+        // While a glow animation or a swap is running, input is refused, but during skip playback
+        // clicks are accepted.
+        if ((PipesComplete.Value || GlowLock || Translating) && !SkipGame)
         {
             return;
         }

@@ -101,10 +101,11 @@ static class MinigameScenes1
 		return () => c.Completed.Value && Closed;
 	}
 
-	public static Func<bool> Circles(bool used = true)
+	/// <summary>Six spinners, each laid tilt degrees off its rest angle in the scene.</summary>
+	public static Func<bool> Circles(bool used = true, float tilt = 0)
 	{
 		PZ<CircleController>((g, cc) => cc.Spinners = Enumerable.Range(0, 6).Select(i => Kit.Obj("Spinner " + i, g.transform,
-			new Vector3(-250 + 100 * i, 0, 0), s => s.Box(60, 60).Add<CircleInput>("Controller", cc, "ID", i)).transform).ToList(),
+			new Vector3(-250 + 100 * i, 0, 0), s => { s.transform.eulerAngles = new Vector3(0, 0, tilt); s.Box(60, 60).Add<CircleInput>("Controller", cc, "ID", i); }).transform).ToList(),
 			"SpinnerBools", Bs(6), "CompletedBool", Queue(), "UsedBool", B("Used", used), "PlaySound", B("Play"));
 		return () => Closed;
 	}

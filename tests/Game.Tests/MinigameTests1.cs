@@ -28,8 +28,11 @@ public class MinigameTests1
 		Func<bool> done = Pipes();
 		var c = C<PipesController>();
 		Assert.Same(c, HintStatus.RegisteredHintUser);
-		Click(c.Pipes[2]);
-		Click(c.Pipes[5], 4);
+		Transform first = c.Pipes[2];
+		Click(first);
+		Click(c.Pipes[5], 1.5f);
+		// The first pipe clicked again while the two slide: ignored.
+		Click(first, 2.5f);
 		Assert.Equal("Pipe 3", c.Pipes[2].name);
 		Assert.True(done());
 		NoErrors();
@@ -121,10 +124,30 @@ public class MinigameTests1
 	}
 
 	[Fact]
-	public void J56_CirclesTurnedToZeroComplete()
+	public void J55_BridgeHintWhileHoldingAPlankSkipsOnce()
 	{
 		Kit.NewScene();
-		Func<bool> done = Circles();
+		Func<bool> done = Bridge();
+		var c = C<BridgeController>();
+		Host.RunFor(1.2f);
+		Click(c.PlankSections[0], 0.1f);
+		Kit.Click(GameObject.Find("HintButton"));
+		Host.RunFor(1);
+		Assert.Null(HintStatus.RegisteredHintUser);
+		Host.RunFor(30);
+		Assert.True(done());
+		Assert.False(SkippableLockout.Active);
+		Assert.Single(Host.Logs, l => l.Contains("### Start Minigame"));
+		NoErrors();
+	}
+
+	[Theory]
+	[InlineData(0f)]
+	[InlineData(-0.5f)] // turning toward 0 ends just below 360, as float drift leaves it
+	public void J56_CirclesTurnedToZeroComplete(float tilt)
+	{
+		Kit.NewScene();
+		Func<bool> done = Circles(true, tilt);
 		var c = C<CircleController>();
 		for (int round = 0; round < 3; round++)
 		{
@@ -202,6 +225,21 @@ public class MinigameTests1
 		Click(b, 1);
 		Assert.Equal(new[] { 1, 2 }, new[] { a.CurrentPosition, b.CurrentPosition });
 		Assert.False(done());
+		NoErrors();
+	}
+
+	[Fact]
+	public void J58_CrowHintSkipPicksInPairsAndLeavesNoGlow()
+	{
+		Kit.NewScene();
+		Func<bool> done = Crow();
+		var c = C<CrowController>();
+		Host.RunFor(1.2f);
+		Kit.Click(GameObject.Find("HintButton"));
+		Host.RunFor(15);
+		Assert.True(done());
+		Assert.All(c.SpriteTransformsLayer1.Concat(c.SpriteTransformsLayer2).Concat(c.SpriteTransformsLayer3),
+			p => Assert.Null(p.transform.GetChild(0).GetChild(0).GetComponent<Sprite>().GetSpriteUV()));
 		NoErrors();
 	}
 
@@ -289,12 +327,32 @@ public class MinigameTests1
 	}
 
 	[Fact]
+	public void J60_DialHintWhileAStoneRisesSkips()
+	{
+		Kit.NewScene();
+		Func<bool> done = Dial();
+		var c = C<DialController>();
+		Host.RunFor(1.2f);
+		Click(c.Tiles[1], 0.1f);
+		Kit.Click(GameObject.Find("HintButton"));
+		Host.RunFor(60);
+		Assert.Equal(s_rows.SelectMany(r => new[] { r, r, r }), c.Tiles.Select(t => t.name));
+		Assert.True(done());
+		Assert.Equal(0, SkippableLockout.Count);
+		NoErrors();
+	}
+
+	[Fact]
 	public void J61_ThroneChessPiecesOrdered()
 	{
 		Kit.NewScene();
 		Func<bool> done = Throne();
 		var c = C<DialThroneController>();
-		Swap(c.Tiles, 0, 1);
+		Transform first = c.Tiles[0];
+		Click(first, 0.8f);
+		Click(c.Tiles[1], 1.5f);
+		// The first tile clicked again while the two slide: ignored.
+		Click(first, 2);
 		Swap(c.Tiles, 3, 4);
 		Assert.Equal(s_chess, c.Tiles.Select(t => t.name));
 		Assert.True(done());
@@ -315,6 +373,22 @@ public class MinigameTests1
 		Click(c.Tiles[1], 3);
 		Assert.Equal(before, c.Tiles.Select(t => t.name));
 		Assert.False(done());
+		NoErrors();
+	}
+
+	[Fact]
+	public void J61_ThroneHintWhileATileRisesSkips()
+	{
+		Kit.NewScene();
+		Func<bool> done = Throne();
+		var c = C<DialThroneController>();
+		Host.RunFor(1.2f);
+		Click(c.Tiles[2], 0.1f);
+		Kit.Click(GameObject.Find("HintButton"));
+		Host.RunFor(30);
+		Assert.Equal(s_chess, c.Tiles.Select(t => t.name));
+		Assert.True(done());
+		Assert.False(SkippableLockout.Active);
 		NoErrors();
 	}
 
