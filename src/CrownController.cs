@@ -194,7 +194,7 @@ public class CrownController : MonoBehaviour, IMetaStateControlled, IHintUser
 
     void Update()
     {
-        if (Zoomup.Current != null && !isRegistered && Zoomup.Current.name == CurrentStateInfo().ZoomupName && CurrentStateInfo().enabled && !CurrentStateInfo().completed)
+        if (!SkipGame && Zoomup.Current != null && !isRegistered && Zoomup.Current.name == CurrentStateInfo().ZoomupName && CurrentStateInfo().enabled && !CurrentStateInfo().completed)
         {
             // Condition already requires enabled, so this assignment changes nothing.
             CurrentStateInfo().enabled = true;

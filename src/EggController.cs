@@ -383,7 +383,8 @@ public class EggController : MonoBehaviour, IMetaStateControlled, IHintUser
 		}
 	}
 	/// <summary>
-	/// Completion runs here only when the third egg lands, after the basket clip ends.
+	/// Completion runs here only when the third egg lands, after the basket clip ends, and not
+	/// during a skip, which runs it itself.
 	/// </summary>
 	IEnumerator EggPlace()
 	{
@@ -404,7 +405,7 @@ public class EggController : MonoBehaviour, IMetaStateControlled, IHintUser
 		{
 			AudioManager.PlaySFX (EggPlaceSFX);
 		}
-		if(GotEgg1 && GotEgg2 && GotEgg3)
+		if(GotEgg1 && GotEgg2 && GotEgg3 && !SkipGame)
 		{
 			if(CompleteQueue != null)
 			{
@@ -425,8 +426,8 @@ public class EggController : MonoBehaviour, IMetaStateControlled, IHintUser
 	void Update ()
     {
         // Registers as hint user only while this state's zoom-up is open, enabled and not
-        // completed; drops registration when any of these stops holding.
-        if (Zoomup.Current != null && !isRegistered && Zoomup.Current.name == CurrentStateInfo().ZoomupName && CurrentStateInfo().enabled 
+        // completed, unless a skip has started; drops registration when any of these stops holding.
+        if (!SkipGame && Zoomup.Current != null && !isRegistered && Zoomup.Current.name == CurrentStateInfo().ZoomupName && CurrentStateInfo().enabled 
             && !CurrentStateInfo().completed)
         {
         	HintStatus.RegisteredHintUser = this;

@@ -102,8 +102,8 @@ public class FaceController : MonoBehaviour, IMetaStateControlled, IHintUser
       
       HintStatus.RegisteredHintUser = null;
 	  
-	  // Setting SkipGame first makes Awwww and ShowMe exit at once, and it leaves UpdateMinigame
-	  // accepting input.
+	  // Setting SkipGame first makes Awwww and ShowMe exit at once, and UpdateMinigame refuses
+	  // input.
 	  SkipGame = true;
       isRegistered = false;
       yield return null;
@@ -118,7 +118,7 @@ public class FaceController : MonoBehaviour, IMetaStateControlled, IHintUser
 	
 	void Update()
 	{
-		if (Zoomup.Current != null && !isRegistered && Zoomup.Current.name == CurrentStateInfo().ZoomupName && CurrentStateInfo().enabled && !CurrentStateInfo().completed)
+		if (!SkipGame && Zoomup.Current != null && !isRegistered && Zoomup.Current.name == CurrentStateInfo().ZoomupName && CurrentStateInfo().enabled && !CurrentStateInfo().completed)
         {
 			//Need static reference so zoomup can find it :/
 			HintStatus.RegisteredHintUser = this;
@@ -156,7 +156,7 @@ public class FaceController : MonoBehaviour, IMetaStateControlled, IHintUser
 	public void UpdateMinigame(GameObject Face)
 	{
 		//Lock inputs if completed or skipping
-		if(!EnabledBool.Value && !SkipGame)
+		if(!EnabledBool.Value || SkipGame)
 		{
 			return;
 		}

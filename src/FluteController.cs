@@ -192,8 +192,8 @@ public class FluteController : MonoBehaviour,IMetaStateControlled,IHintUser {
 	
 	
 	/// <summary>
-	/// Puts all five pieces back on pole 1 and snaps them to their stacked heights, then waits 1
-	/// second before the solver starts moving them.
+	/// Puts all five pieces back on pole 1, clears their completion bools and snaps them to their
+	/// stacked heights, then waits 1 second before the solver starts moving them.
 	/// </summary>
 	private IEnumerator Reset()
 	{
@@ -223,6 +223,7 @@ public class FluteController : MonoBehaviour,IMetaStateControlled,IHintUser {
 			// Children must be named Flute_1 to Flute_5 in stacking order; a missing child fails
 			// here.
 			poleData[0].FlutePieces.Add(transform.Find("Flute_" + (i+1)).GetComponent<FlutePiece>());
+			FluteStateBools[i].Value = false;
 			switch(i)
 			{
 				case 0:
@@ -463,9 +464,9 @@ public class FluteController : MonoBehaviour,IMetaStateControlled,IHintUser {
 	void Update () {
 		
 		// Registers for hints and logs the start once, when this puzzle's zoom-up opens while the
-		// puzzle is enabled and not completed; registration is dropped when any of those stops
-		// being true.
-		if(Zoomup.Current != null && !isRegistered && Zoomup.Current.name == CurrentStateInfo().ZoomupName && CurrentStateInfo().enabled && !CurrentStateInfo().completed)
+		// puzzle is enabled and not completed, unless a skip has started; registration is dropped
+		// when any of those stops being true.
+		if(!SkipGame && Zoomup.Current != null && !isRegistered && Zoomup.Current.name == CurrentStateInfo().ZoomupName && CurrentStateInfo().enabled && !CurrentStateInfo().completed)
 		{ 
 			HintStatus.RegisteredHintUser = this;
 			isRegistered = true; 

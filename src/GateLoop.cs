@@ -22,8 +22,8 @@ public class GateLoop : MonoBehaviour {
 		if(Other.name.Contains("Body")||Other.name.Contains("Mask"))
 		{
 			LockedCount--;
-			// Reports unlocked on any exit, even if LockedCount is still above zero.
-			Controller.UpdateLocks(ID, false);
+			// Stays locked while another body is still inside.
+			Controller.UpdateLocks(ID, LockedCount > 0);
 		}
 	}
 }

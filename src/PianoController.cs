@@ -126,9 +126,9 @@ public class PianoController : MonoBehaviour, IMetaStateControlled, IHintUser {
         // mismatch and does not start CompleteGame a second time.
         SkipGame = true;
 
-        // SkipOrder must list the keys in the same order as KeyIDs; each Skip goes through the
-        // normal input path, and the pauses are one second apart.
-        for (int i = 0; i < SkipOrder.Count; i++)
+        // SkipOrder must list the keys in the same order as KeyIDs; the keys from KeyIndex on (those
+        // not yet played) go through the normal input path, and the pauses are one second apart.
+        for (int i = KeyIndex; i < SkipOrder.Count; i++)
         {
             SkipOrder[i].Skip();
             yield return new WaitForSeconds(1f);

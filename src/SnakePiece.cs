@@ -225,6 +225,8 @@ public class SnakePiece : MonoBehaviour {
 		{
 			Controller.Deselcted();
 			Selected = false;
+			// Update stops tending the sliding sound once released, so its loop ends here.
+			this.audio.loop = false;
 		}
 	}
 	

@@ -77,7 +77,8 @@ static class MinigameScenes1
 
 	public static Func<bool> Pipes() { return Pipes(1, 2, 6, 4, 5, 3, 5, 4, 3, 2, 1); }
 
-	public static Func<bool> Piano(bool itemUsed = true)
+	/// <summary>Keys 1-4; the tune is keyIds, or 3, 1, 4, 2.</summary>
+	public static Func<bool> Piano(bool itemUsed = true, params int[] keyIds)
 	{
 		PianoController c = PZ<PianoController>((g, pc) =>
 		{
@@ -87,7 +88,7 @@ static class MinigameScenes1
 				Art(o, Kit.Asset<SpriteUV>("key"));
 			}).GetComponent<PianoInput>()).ToList();
 			pc.SkipOrder = pc.KeyIDs.Select(k => keys[k - 1]).ToList();
-		}, "ItemUsed", B("ItemUsed", itemUsed), "Complete", B("Complete"), "CountState", Kit.Asset<StateInt>("Count"), "KeyIDs", new List<int> { 3, 1, 4, 2 });
+		}, "ItemUsed", B("ItemUsed", itemUsed), "Complete", B("Complete"), "CountState", Kit.Asset<StateInt>("Count"), "KeyIDs", keyIds.Length > 0 ? keyIds.ToList() : new List<int> { 3, 1, 4, 2 });
 		return () => c.Complete.Value && Closed;
 	}
 

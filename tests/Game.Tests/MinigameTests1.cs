@@ -87,6 +87,22 @@ public class MinigameTests1
 	}
 
 	[Fact]
+	public void J54_PianoHintAfterSomeKeysPlaysTheRest()
+	{
+		Kit.NewScene();
+		Func<bool> done = Piano(true, 1, 2, 1, 2);
+		var c = C<PianoController>();
+		Key(1);
+		Key(2);
+		Kit.Click(GameObject.Find("HintButton"));
+		Host.RunFor(10);
+		Assert.Equal(4, c.CountState.Value);
+		Assert.True(done());
+		Assert.False(SkippableLockout.Active);
+		NoErrors();
+	}
+
+	[Fact]
 	public void J55_BridgePlanksDroppedInTheirWindowsComplete()
 	{
 		Kit.NewScene();
@@ -243,6 +259,21 @@ public class MinigameTests1
 		Assert.Equal(315, Mathf.RoundToInt(c.CrownParent.eulerAngles.z));
 		Assert.False(c.LightBools[0].Value || c.LockBools[0].Value);
 		Assert.False(done());
+		NoErrors();
+	}
+
+	[Fact]
+	public void J59_CrownSkipKeepsTheHintUserUnregistered()
+	{
+		Kit.NewScene();
+		Func<bool> done = CrownOneTurnDone();
+		Host.RunFor(1.2f);
+		Kit.Click(GameObject.Find("HintButton"));
+		Host.RunFor(1);
+		Assert.Null(HintStatus.RegisteredHintUser);
+		Host.RunFor(40);
+		Assert.True(done());
+		Assert.Single(Host.Logs, l => l.Contains("### Start Minigame"));
 		NoErrors();
 	}
 

@@ -234,6 +234,24 @@ public class MinigameTests2
 		Assert.Empty(Host.Errors);
 	}
 
+	[Fact]
+	public void J64_Egg_HintCarriesTheLastEggCompletesOnce()
+	{
+		Pz pz = Egg();
+		foreach (float hole in new[] { 0f, -80f })
+		{
+			ClawAt(pz, hole);
+			ClawAt(pz, 167f);
+		}
+		Kit.Click(pz.Hint);
+		Host.RunFor(40f);
+		Assert.True(pz.Done());
+		Assert.Equal(1, s_probe.Hits);
+		Assert.Single(Host.Logs, l => l.Contains("### End Minigame"));
+		Assert.False(SkippableLockout.Active);
+		Assert.Empty(Host.Errors);
+	}
+
 	// ---- J65 Eye boss: the controller is the floating eye; trees are grown by the scene's "Try" message ----
 	static Pz EyeBoss()
 	{
@@ -378,6 +396,23 @@ public class MinigameTests2
 		Assert.Empty(Host.Errors);
 	}
 
+	[Fact]
+	public void J67_Face_ClicksAfterTheHintAreIgnored()
+	{
+		Pz pz = Face();
+		Host.RunFor(3f);
+		Kit.Click(pz.P[0]);
+		Host.RunFor(4f);
+		Kit.Click(pz.Hint);
+		Host.RunFor(1f);
+		Assert.Equal(1, s_probe.Hits);
+		Kit.Click(pz.P[0]);
+		Kit.Click(pz.P[1]);
+		Host.RunFor(2f);
+		Assert.Equal(1, s_probe.Hits);
+		Assert.Empty(Host.Errors);
+	}
+
 	// ---- J68 Flute stack: pieces Flute_1 (bottom) .. Flute_5 (top) on pole 1 ----
 	static readonly float[] s_poleX = { -35, 85, 215 };
 
@@ -432,6 +467,21 @@ public class MinigameTests2
 		Assert.Equal(1, pz.P[3].GetComponent<FlutePiece>().CurrentPole);
 		Assert.Equal(-35f, pz.P[3].transform.position.x);
 		Assert.False(pz.Done());
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J68_Flute_HintAfterSomeMovesStacksEveryPiece()
+	{
+		Pz pz = Flute();
+		Hanoi(pz, 4, 1, 3);
+		DragFlute(pz, 1, 2);
+		Hanoi(pz, 3, 3, 1);
+		DragFlute(pz, 2, 2);
+		Kit.Click(pz.Hint);
+		Host.RunFor(80f);
+		Assert.True(pz.Done());
+		Assert.All(pz.P, p => Assert.Equal(90f, p.transform.position.x));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -499,6 +549,39 @@ public class MinigameTests2
 		Assert.Empty(Host.Errors);
 	}
 
+	[Fact]
+	public void J69_Gate_LoopHeldByASecondBodyStaysLocked()
+	{
+		Pz pz = Gate();
+		// A third snake below snake A; its body also lies in loop 3.
+		GameObject c = Box("SnakeC", pz.C.transform, new Vector3(20, -50, 0), 20, 100, 8, false, 60);
+		c.Add<AudioSource>();
+		Box("Body", c.transform, new Vector3(20, -50, 0), 16, 96);
+		c.Add<SnakePiece>("Controller", pz.C, "XLock", true, "Mask", (LayerMask)(1 | 1 << 15), "FinishVectors", new List<Vector3>());
+		Host.Frames(2);
+		Slide(new Vector3(-30, 62, 0), new Vector3(-30, 162, 0));
+		Slide(Vector3.zero, new Vector3(100, 0, 0));
+		Assert.Equal(100f, pz.P[0].transform.position.x);
+		Assert.False(pz.Done());
+		Slide(new Vector3(20, -50, 0), new Vector3(20, -150, 0));
+		Assert.True(pz.Done());
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void J69_Gate_SlideSoundStopsWhenReleasedMidSlide()
+	{
+		Pz pz = Gate();
+		AudioSource sound = pz.P[1].audio;
+		sound.clip = Clip();
+		Camera cam = Camera.main;
+		Host.Drag(cam.WorldToScreenPoint(new Vector3(-30, 62, 0)), cam.WorldToScreenPoint(new Vector3(-30, 162, 0)), 5);
+		Host.RunFor(1f);
+		Assert.Equal(162f, pz.P[1].transform.position.y);
+		Assert.False(sound.isPlaying);
+		Assert.Empty(Host.Errors);
+	}
+
 	// ---- Skip: the full hint button solves each through its own Skip ----
 	static readonly Dictionary<string, Func<Pz>> s_games = new Dictionary<string, Func<Pz>>
 	{
@@ -518,6 +601,7 @@ public class MinigameTests2
 		Host.RunFor(80f);
 		Assert.True(pz.Done(), string.Join("\n", Host.Errors));
 		Assert.Empty(Host.Errors);
+		Assert.Single(Host.Logs, l => l.Contains("### Start Minigame"));
 		if (job == "J63") Assert.Equal("Water Water Water Air Air Air Earth Earth Earth Fire Fire Fire", string.Join(" ", ((DoorDialController)pz.C).Tiles.Take(12).Select(t => t.name)));
 	}
 }
