@@ -3,8 +3,8 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Gem circle puzzle with hint-system skip support; each click advances GemLevel from 1 to 4, and
-/// level 4 position 1 completes the game.
+/// Gem circle puzzle with hint-system skip support; each click advances GemLevel from 1 to 4, a
+/// wrong choice on level 3 or 4 starts over, and level 4 position 1 completes the game.
 /// </summary>
 public class GemController : MonoBehaviour, IMetaStateControlled, IHintUser
 {	
@@ -144,8 +144,8 @@ public class GemController : MonoBehaviour, IMetaStateControlled, IHintUser
 		}
 		
 		// Registers as hint user only once per zoom-in, and only while this state's minigame is
-		// enabled and not completed.
-		if(Zoomup.Current != null && !isRegistered && Zoomup.Current.name == CurrentStateInfo().ZoomupName
+		// enabled, not completed and not being skipped.
+		if(Zoomup.Current != null && !isRegistered && !SkipGame && Zoomup.Current.name == CurrentStateInfo().ZoomupName
 			&& CurrentStateInfo().enabled && !CurrentStateInfo().completed)
 		{
 			HintStatus.RegisteredHintUser = this;
@@ -170,8 +170,8 @@ public class GemController : MonoBehaviour, IMetaStateControlled, IHintUser
 	
 
 	/// <summary>
-	/// Position comes from the clicked object's name. Positions not listed for the current level
-	/// still advance GemLevel.
+	/// Position comes from the clicked object's name. Positions not listed for levels 1 to 3 still
+	/// advance GemLevel.
 	/// </summary>
 	public void UpdateStates(int Position)
 	{
@@ -268,10 +268,13 @@ public class GemController : MonoBehaviour, IMetaStateControlled, IHintUser
 						if(CompleteClip != null)
 							AudioManager.PlaySFX(CompleteClip);
 						break;
+					default:
+						StartCoroutine("ResetGem");
+						break;
 				}
 			}
-			// Also runs after a level-3 reset has started; ResetGem sets GemLevel back to 1 when
-			// its waits finish.
+			// After a mistake ResetGem has set GemLevel to 0, so this puts the puzzle back on level 1
+			// at once while the pieces clear.
 			GemLevel++;
 		}
 		
@@ -279,10 +282,12 @@ public class GemController : MonoBehaviour, IMetaStateControlled, IHintUser
 	
 	/// <summary>
 	/// Clears the levels from the outermost inward, 0.1s apart. Piece 0 and level 0 are left set,
-	/// so the gem stays placed.
+	/// so the gem stays placed. GemLevel goes to 0 at once, so the click that started the reset
+	/// leaves the puzzle on level 1.
 	/// </summary>
 	private IEnumerator ResetGem()
 	{
+		GemLevel = 0;
 		if(Failed != null)
 			AudioManager.PlaySFX(Failed);
 		yield return new WaitForSeconds(2.5f);
