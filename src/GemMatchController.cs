@@ -76,6 +76,15 @@ public class GemMatchController : MonoBehaviour, IMetaStateControlled, IHintUser
 		HintStatus.RegisteredHintUser = null;
 		SkipGame = true;
 		
+		// The player's unpaired pick is hidden, and the wait lets it and any pair just picked
+		// unlock, so the presses below pair up from the start of the list.
+		if (Gem1 != null)
+		{
+			Gem1.FadeOut();
+			Gem1 = null;
+		}
+		yield return new WaitForSeconds(1.5f);
+		
 		int i = 0;
 		while (i < GemInputs.Count)
 		{
@@ -169,7 +178,7 @@ public class GemMatchController : MonoBehaviour, IMetaStateControlled, IHintUser
 	void Update ()
 	{
 		if (Zoomup.Current != null && 
-			!isRegistered &&
+			!isRegistered && !SkipGame &&
 			Zoomup.Current.name == CurrentStateInfo().ZoomupName &&
 			CurrentStateInfo().enabled && !CurrentStateInfo().completed)
 		{
