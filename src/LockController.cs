@@ -283,9 +283,9 @@ public class LockController : MonoBehaviour, IMetaStateControlled, IHintUser
     }
     void Update()
     {
-        // Registers as the hint user only while its own zoomup is open and the current state is
-        // enabled and not completed. The start analytics fire once per registration.
-        if (Zoomup.Current != null && !isRegistered)
+        // Registers as the hint user only while its own zoomup is open, no skip runs and the current
+        // state is enabled and not completed. The start analytics fire once per registration.
+        if (Zoomup.Current != null && !isRegistered && !SkipGame)
         {
             if (Zoomup.Current.name == CurrentStateInfo().ZoomupName &&
                 CurrentStateInfo().enabled == true &&
