@@ -163,18 +163,21 @@ public class NumbersController : MonoBehaviour, IMetaStateControlled, IHintUser
     }
     public void Pull()
     {
-        if (SkipGame)
+        // A pull after the last number is taken counts for nothing.
+        if (SkipGame || CompleteCount >= SetBools.Count)
             return;
 
         if (Spinner.GetRotation() == true)
         {
             
-            // If the index runs past SetBools this throws; CompleteCount is assumed below
-            // SetBools.Count.
             if (SetBools[CompleteCount] != null)
             {
                 SetBools[CompleteCount].Value = true;
                 CompleteCount++;
+                // The next number is the dial's target at once (Next sets it again), so another
+                // pull before Next runs needs the dial on that number.
+                if (CompleteCount < TargetInts.Count)
+                    Spinner.SetTarget((TargetInts[CompleteCount] - 1) * 45);
                 StartCoroutine("Next");
             }
             if (CompleteCount >= SetBools.Count)
@@ -192,9 +195,9 @@ public class NumbersController : MonoBehaviour, IMetaStateControlled, IHintUser
         }
         yield return new WaitForSeconds(2.0f);
         LockedSpinner.RotateTo(45, true);
-        // Runs two seconds after the increment, so TargetInts[CompleteCount] is out of range after
-        // the last pull unless TargetInts has an extra entry.
-        Spinner.SetTarget((TargetInts[CompleteCount] - 1) * 45);
+        // Runs two seconds after the increment; after the last pull there is no next target.
+        if (CompleteCount < TargetInts.Count)
+            Spinner.SetTarget((TargetInts[CompleteCount] - 1) * 45);
 
         if (GlowSprite != null)
         {
@@ -245,7 +248,7 @@ public class NumbersController : MonoBehaviour, IMetaStateControlled, IHintUser
 	// Update is called once per frame
     void Update()
     {
-        if (Zoomup.Current != null && !isRegistered)
+        if (Zoomup.Current != null && !isRegistered && !SkipGame)
         {
             if (Zoomup.Current.name == CurrentStateInfo().ZoomupName &&
                 CurrentStateInfo().enabled == true &&

@@ -49,7 +49,7 @@ public class NumbersInput: MonoBehaviour {
         Glowing = false;
         if (Add == true)
         {
-            TargetRot = Mathf.RoundToInt(transform.rotation.eulerAngles.z + Degrees);
+            TargetRot = Mathf.RoundToInt(transform.rotation.eulerAngles.z + Degrees) % 360;
         }
         else
         {
@@ -63,7 +63,7 @@ public class NumbersInput: MonoBehaviour {
         CurrAngle = transform.rotation.eulerAngles.z;
 
         // Turns counterclockwise at 50 degrees per second until within 5 degrees, then snaps.
-        // Because eulerAngles wraps to 0-360, a TargetRot of 360 or more is never reached.
+        // Because eulerAngles wraps to 0-360, RotateTo keeps a relative TargetRot below 360.
         while (Mathf.RoundToInt(CurrAngle) < TargetRot - 5 || Mathf.RoundToInt(CurrAngle) > TargetRot + 5)
         {
             CurrAngle = transform.rotation.eulerAngles.z;
