@@ -14,15 +14,15 @@ public class LockTrigger : MonoBehaviour
 	{
 		
 		
-		// Compares a layer index with a LayerMask value.
-		if(gameObject.layer == Mask)
+		// Mask holds one layer as a bit; its layer index is that bit's position.
+		if(gameObject.layer == (int)Mathf.Log(Mask, 2))
 		{
 			gameObject.layer = NormalMask;
 		}
 		
 		else if (gameObject.layer == NormalMask)
 		{
-			gameObject.layer = Mask;
+			gameObject.layer = (int)Mathf.Log(Mask, 2);
 		}
 		
 	}
