@@ -59,8 +59,8 @@ public class BoxOpen : MonoBehaviour
 		// marks Complete the rest get false.
 		if(Controller.ShouldClose())
 		{
-			// The return target resets x to 0, not to the box's starting x.
-			TargetPosition = new Vector3(0.0f, yOffset, transform.position.z);
+			// The box returns down its own column to yOffset.
+			TargetPosition = new Vector3(transform.position.x, yOffset, transform.position.z);
 			
 			DeltaTime = 0.0f;
 			smooth = 2f;
