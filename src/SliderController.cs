@@ -301,6 +301,10 @@ public class SliderController : MonoBehaviour, IMetaStateControlled, IHintUser
 			Completed = true;
 			
 		}
+		else
+		{
+			Completed = false;
+		}
 		
 		
 	}

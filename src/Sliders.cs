@@ -378,10 +378,10 @@ public class Sliders : MonoBehaviour
 				
 				
 				
-				// Side rays are cast from the right and left edges at x plus and minus the half
-				// width, keeping the center height.
-				r1 = new Ray(new Vector3(transform.position.x + collider.bounds.extents.x,transform.position.y, transform.position.z), Vector3.up);
-				r2 = new Ray(new Vector3(transform.position.x + collider.bounds.extents.x,transform.position.y, transform.position.z), Vector3.down);
+				// Side rays are cast just inside the right and left edges, at x plus and minus the
+				// half width less 0.1, keeping the center height.
+				r1 = new Ray(new Vector3(transform.position.x + collider.bounds.extents.x - 0.1f,transform.position.y, transform.position.z), Vector3.up);
+				r2 = new Ray(new Vector3(transform.position.x + collider.bounds.extents.x - 0.1f,transform.position.y, transform.position.z), Vector3.down);
 				
 				
 				if (Physics.Raycast(r1, out hit, Mathf.Infinity))  
@@ -402,8 +402,8 @@ public class Sliders : MonoBehaviour
 				
 				
 				
-				r1 = new Ray(new Vector3(transform.position.x - collider.bounds.extents.x,transform.position.y, transform.position.z), Vector3.up);
-				r2 = new Ray(new Vector3(transform.position.x - collider.bounds.extents.x,transform.position.y, transform.position.z), Vector3.down);
+				r1 = new Ray(new Vector3(transform.position.x - collider.bounds.extents.x + 0.1f,transform.position.y, transform.position.z), Vector3.up);
+				r2 = new Ray(new Vector3(transform.position.x - collider.bounds.extents.x + 0.1f,transform.position.y, transform.position.z), Vector3.down);
 				
 				
 				if (Physics.Raycast(r1, out hit, Mathf.Infinity))  
