@@ -196,7 +196,7 @@ public class MinigameTests3
 		NumbersChain chain = Piece("Chain 1", p.transform, -300, 0, g => Anim(g, "Pull").Add<NumbersChain>("Controller", c, "OtherChain", chain2.transform)).GetComponent<NumbersChain>();
 		chain2.OtherChain = chain.transform;
 		B("ItemUsed").Value = true;
-		p.Add<NumbersController>("Complete", B("Done"), "ItemUsed", S["ItemUsed"], "SetBools", Bs("Set", 2), "TargetInts", new List<int> { 2, 4, 1 },
+		p.Add<NumbersController>("Complete", B("Done"), "ItemUsed", S["ItemUsed"], "SetBools", Bs("Set", 2), "TargetInts", new List<int> { 2, 4 },
 			"ChainInput1", chain, "ChainInput2", chain2, "Spinner", spinner, "LockedSpinner", locked);
 		return () => S["Done"].Value;
 	}
@@ -271,7 +271,7 @@ public class MinigameTests3
 	}
 
 	[Fact]
-	public void Gem_clicks_before_the_gem_are_ignored_and_a_wrong_third_ring_resets()
+	public void Gem_clicks_before_the_gem_are_ignored_and_a_wrong_third_or_fourth_ring_resets()
 	{
 		Func<bool> done = Frame(Gems);
 		Gem(1, 3);
@@ -280,11 +280,19 @@ public class MinigameTests3
 		Host.Frame();
 		Gem(1, 3); Gem(2, 3); Gem(3, 2);
 		Assert.True(S["Level3"].Value && S["Piece8"].Value);
+		Gem(4, 1);	// while the wrong third ring still shows
 		Host.RunFor(3);
+		Assert.False(done());
 		Assert.False(S["Level1"].Value || S["Level2"].Value || S["Level3"].Value || S["Piece8"].Value);
 		Assert.True(S["Level0"].Value && S["Piece0"].Value);
 		Gem(4, 1);
 		Assert.False(done());
+		Gem(1, 3); Gem(2, 3); Gem(3, 1); Gem(4, 2);
+		Host.RunFor(3);
+		Assert.False(S["Level1"].Value || S["Piece7"].Value || done());
+		Gem(1, 3); Gem(2, 3); Gem(3, 1); Gem(4, 1);
+		Host.Frames(2);
+		Assert.True(done());
 		Assert.Empty(Host.Errors);
 	}
 
@@ -315,6 +323,18 @@ public class MinigameTests3
 		Play(0.6f, 0, 1);
 		Assert.True(S["Match0"].Value);
 		Assert.False(done());
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void Gem_hint_after_a_first_pick_matches_every_pair()
+	{
+		Func<bool> done = Frame(GemMatch);
+		Play(1.5f, 2);
+		Kit.Click(Hint);
+		Host.RunFor(40);
+		Assert.True(done());
+		Assert.True(S["Match0"].Value && S["Match1"].Value && S["Match2"].Value);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -381,6 +401,7 @@ public class MinigameTests3
 	public void Number_dial_set_to_each_target_and_pulled_completes()
 	{
 		Func<bool> done = Frame(Numbers);
+		Kit.Set(Zoomup.Current, "m_transitionTime", 1.5f);	// slower to close than the last number's 2 s glow
 		Dial(0, 45);
 		Play(2.5f, 1);
 		Assert.True(S["Set0"].Value);
@@ -389,6 +410,38 @@ public class MinigameTests3
 		Assert.True(S["Set1"].Value);
 		Assert.True(done());
 		Assert.Null(Zoomup.Current);
+		Host.RunFor(1);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void Number_chain_pulled_twice_takes_the_number_once()
+	{
+		Func<bool> done = Frame(Numbers);
+		Dial(0, 45);
+		Play(0.3f, 1, 1);
+		Host.RunFor(3);
+		Assert.True(S["Set0"].Value);
+		Assert.False(S["Set1"].Value || done());
+		Dial(45, 135);
+		Play(0.3f, 1, 1);
+		Host.RunFor(3);
+		Assert.True(done());
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void Number_locked_dial_resting_off_its_notches_turns_one_notch_on_a_pull()
+	{
+		Func<bool> done = Frame(Numbers);
+		Transform locked = GameObject.Find("Locked").transform;
+		locked.eulerAngles = new Vector3(0, 0, 330);
+		Dial(0, 45);
+		Play(5, 1);
+		Assert.True(S["Set0"].Value);
+		Assert.Equal(15f, locked.eulerAngles.z, 1);
+		Host.RunFor(1);
+		Assert.Equal(15f, locked.eulerAngles.z, 1);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -419,6 +472,20 @@ public class MinigameTests3
 	}
 
 	// ---------------------------------------------------------------- J34 skip for all of them
+
+	[Theory, InlineData("Gems"), InlineData("GemMatch"), InlineData("Beads"), InlineData("Numbers")]
+	public void Skipping_puzzle_is_no_hint_user_while_its_skip_runs(string game)
+	{
+		Func<bool> done = Frame(Games[game]);
+		Host.RunFor(1.5f);
+		Kit.Click(Hint);
+		Host.RunFor(0.5f);
+		Assert.Null(HintStatus.RegisteredHintUser);
+		Assert.False(done());
+		Host.RunFor(40);
+		Assert.True(done());
+		Assert.Empty(Host.Errors);
+	}
 
 	[Theory, InlineData("Gears"), InlineData("Gems"), InlineData("GemMatch"), InlineData("Leaves"), InlineData("Beads"),
 		InlineData("Numbers"), InlineData("Path"), InlineData("Portrait")]

@@ -143,7 +143,7 @@ public class MinigameTests4
 		return () => done.Value;
 	}
 
-	// J82: six levers (Start sets 0, 3, 5); the goal also wants lever 1; one box, one wheel.
+	// J82: six levers (Start sets 0, 3, 5); the goal also wants lever 1; one box (its column at x 120), one wheel.
 	static Func<bool> Stretch()
 	{
 		StateBool done = Bool("StretchDone");
@@ -157,7 +157,7 @@ public class MinigameTests4
 				Piece("Lever " + i, g.transform, -250 + 80 * i, 150).Add<LeverInput>("LeverBool", lever);
 			}
 			Piece("Wheel", g.transform, 0, -200).Add<WheelInput>("Controller", c, "Hidden", Bool("WheelHidden"));
-			GameObject box = Kit.Obj("Box", g.transform, Vector3.zero, b => b.Add<BoxOpen>("CorrectEnd", 100f, "WrongEnd", 50f, "StrengthBool", levers[1], "CorrectValue", true, "Controller", c));
+			GameObject box = Kit.Obj("Box", g.transform, new Vector3(120, 0, 0), b => b.Add<BoxOpen>("CorrectEnd", 100f, "WrongEnd", 50f, "StrengthBool", levers[1], "CorrectValue", true, "Controller", c));
 			g.Add<StretchController>("CurrentValues", levers, "FinalValues", new List<bool> { true, true, false, true, false, true }, "Boxes", new List<GameObject> { box }, "Complete", done);
 		});
 		return () => done.Value;
@@ -412,6 +412,7 @@ public class MinigameTests4
 		Assert.InRange(O("Box").transform.position.y, 40f, 50f);
 		Host.RunFor(4);
 		Assert.InRange(O("Box").transform.position.y, 0f, 2f);
+		Assert.Equal(120f, O("Box").transform.position.x, 1);
 		Assert.False(solved());
 		Assert.Empty(Host.Errors);
 	}
