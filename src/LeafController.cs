@@ -254,7 +254,7 @@ public class LeafController : MonoBehaviour, IMetaStateControlled, IHintUser {
 	
 	void Update()
 	{
-		if(Zoomup.Current != null && !isRegistered && Zoomup.Current.name == CurrentStateInfo().ZoomupName
+		if(Zoomup.Current != null && !isRegistered && !SkipGame && Zoomup.Current.name == CurrentStateInfo().ZoomupName
 			&& CurrentStateInfo().enabled && !CurrentStateInfo().completed) {
             CurrentStateInfo().enabled = true;
 			HintStatus.RegisteredHintUser = this;

@@ -473,7 +473,7 @@ public class MinigameTests3
 
 	// ---------------------------------------------------------------- J34 skip for all of them
 
-	[Theory, InlineData("Gems"), InlineData("GemMatch"), InlineData("Beads"), InlineData("Numbers")]
+	[Theory, InlineData("Gems"), InlineData("GemMatch"), InlineData("Leaves"), InlineData("Beads"), InlineData("Numbers")]
 	public void Skipping_puzzle_is_no_hint_user_while_its_skip_runs(string game)
 	{
 		Func<bool> done = Frame(Games[game]);
