@@ -27,10 +27,11 @@ public class ChainAppearance : MonoBehaviour {
 	}
 	
 	private IEnumerator _Chain(){
-		// m_index is never changed here, so this guard never stops a chain from running.
+		// m_index is 1 while a chain runs, so a StartChain meanwhile starts no second chain.
 		if(m_index>0){
 			yield break;
 		}
+		m_index = 1;
 		
 		for(int i = 0; i < m_sprites.Count; i++){
 			m_sprites[i].FadeToSpriteUV(m_spriteUVs[i], m_fade);
@@ -40,7 +41,13 @@ public class ChainAppearance : MonoBehaviour {
 		for(int i = 0; i < m_sprites.Count; i++){
 			m_sprites[i].FadeToSpriteUV(null, m_fade);
 		}
+		m_index = 0;
 		
 		yield return null;
+	}
+	
+	void OnDisable(){
+		// Deactivating the object stops the running chain, so the next StartChain may run again.
+		m_index = 0;
 	}
 }
