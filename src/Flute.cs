@@ -170,7 +170,7 @@ public class Flute : MonoBehaviour, IInputInterloper
 		switch(m_currentSong)
 		{
 		
-		case default(SongType):
+		case SongType.Lift:
 			if(m_song != null)
 			{
 			
