@@ -54,7 +54,7 @@ public class FadingGUIItem : GameGUIItem
 
 		// Layer 2 is Unity's Ignore Raycast layer, so the item cannot be clicked while not
 		// interactive.
-		gameObject.layer = GameGUIManager.Interactive ? 0 : 2;
+		gameObject.layer = GameGUIManager.Interactive ? Layers.Default : Layers.IgnoreRaycast;
 	}
 	#endregion
 }

@@ -44,7 +44,7 @@ public class PopupMessageDisplay : MonoBehaviour
     /// <summary>
     /// The display counts as open while its object is on layer 0.
     /// </summary>
-    public static bool IsOpen { get { return s_instance.gameObject.layer==0; } }
+    public static bool IsOpen { get { return s_instance.gameObject.layer==Layers.IngameUI; } }
 
     public delegate void OnMessageCleared();
 
