@@ -164,9 +164,9 @@ public class MirrorButton : MonoBehaviour
 	/// Sparkles start only when the count reaches the total, such as 5/5; a lower count leaves the
 	/// emitter as it was.
 	/// </summary>
-	public void SparklesOn(int left, int right)
+	public void SparklesOn(int found, int total)
 	{
-		if (left == right)
+		if (found == total)
 		{
 			if (!Sparkles.emit)
 			{
