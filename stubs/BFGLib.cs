@@ -4,12 +4,12 @@ using UnityEngine;
 /// <summary>Publisher SDK calls; each is logged.</summary>
 public static class BFGLib
 {
-	static void L(string call) { Debug.Log("BFGLib." + call); }
-	public static void ShowMoreGames() { L("ShowMoreGames()"); }
-	public static void ShowPrivacyPolicy() { L("ShowPrivacyPolicy()"); }
-	public static void ShowSupport() { L("ShowSupport()"); }
-	public static void FlurryEvent(string eventName) { L("FlurryEvent(\"" + eventName + "\")"); }
-	public static void LogRateMainMenuCanceled() { L("LogRateMainMenuCanceled()"); }
-	public static void LogOptionsShown() { L("LogOptionsShown()"); }
-	public static void LogMainMenuShown() { L("LogMainMenuShown()"); }
+	static void Log(string call) { Debug.Log("BFGLib." + call); }
+	public static void ShowMoreGames() { Log("ShowMoreGames()"); }
+	public static void ShowPrivacyPolicy() { Log("ShowPrivacyPolicy()"); }
+	public static void ShowSupport() { Log("ShowSupport()"); }
+	public static void FlurryEvent(string eventName) { Log("FlurryEvent(\"" + eventName + "\")"); }
+	public static void LogRateMainMenuCanceled() { Log("LogRateMainMenuCanceled()"); }
+	public static void LogOptionsShown() { Log("LogOptionsShown()"); }
+	public static void LogMainMenuShown() { Log("LogMainMenuShown()"); }
 }
