@@ -33,11 +33,11 @@ namespace UnityEngine
 		{
 			m_Pixels = null;
 			if (data != null && data.Length >= 24 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
-			{ m_Width = BE(data, 16); m_Height = BE(data, 20); return true; }
+			{ m_Width = ReadBigEndian(data, 16); m_Height = ReadBigEndian(data, 20); return true; }
 			m_Width = m_Height = 8;
 			return false;
 		}
-		static int BE(byte[] d, int o) { return d[o] << 24 | d[o + 1] << 16 | d[o + 2] << 8 | d[o + 3]; }
+		static int ReadBigEndian(byte[] d, int o) { return d[o] << 24 | d[o + 1] << 16 | d[o + 2] << 8 | d[o + 3]; }
 	}
 
 	/// <summary>A render target (nothing is drawn).</summary>

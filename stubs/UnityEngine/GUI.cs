@@ -70,13 +70,13 @@ namespace UnityEngine
 		{
 			return c.Enabled && Input.s_Up[0] && s_Hot != null && c.Rect.Contains(Mouse) && s_Hot.Kind == c.Kind && s_Hot.Rect == c.Rect && (s_Hot.Text == c.Text || c.Kind == "Toggle");
 		}
-		static string T(Texture t) { return t != null ? t.name : ""; }
+		static string TextureName(Texture t) { return t != null ? t.name : ""; }
 
 		public static void Label(Rect r, string text) { Record("Label", r, text, null, "label"); }
 		public static void Label(Rect r, string text, GUIStyle style) { Record("Label", r, text, style, "label"); }
-		public static void Label(Rect r, Texture image) { Record("Label", r, T(image), null, "label"); }
+		public static void Label(Rect r, Texture image) { Record("Label", r, TextureName(image), null, "label"); }
 		public static void Box(Rect r, string text, GUIStyle style = null) { Record("Box", r, text, style, "box"); }
-		public static void DrawTexture(Rect r, Texture image) { Record("Texture", r, T(image), null, null); }
+		public static void DrawTexture(Rect r, Texture image) { Record("Texture", r, TextureName(image), null, null); }
 
 		public static bool Button(Rect r, string text) { return Clicked(Record("Button", r, text, null, "button")); }
 		public static bool Button(Rect r, string text, GUIStyle style) { return Clicked(Record("Button", r, text, style, "button")); }
