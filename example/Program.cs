@@ -27,10 +27,10 @@ static class Program
 		string line;
 		while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
 		{
-			string[] a = line.Trim().Split(new[] { ' ' }, 2);
-			string arg = a.Length > 1 ? a[1] : "";
+			string[] parts = line.Trim().Split(new[] { ' ' }, 2);
+			string arg = parts.Length > 1 ? parts[1] : "";
 			Console.WriteLine("> " + line.Trim());
-			switch (a[0])
+			switch (parts[0])
 			{
 				case "": continue;
 				case "click":
