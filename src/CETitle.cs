@@ -33,7 +33,7 @@ public class CETitle : MonoBehaviour {
             text.renderer.material.color = new Color(1,1,1,0);
         }
            
-        Layer.SetLayerRecursive(this.gameObject, 0);
+        Layer.SetLayerRecursive(this.gameObject, Layers.IngameUI);
        
 	    SkippableLockout.Add();
         

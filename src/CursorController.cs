@@ -137,7 +137,7 @@ public class CursorController : MonoBehaviour
         if (string.IsNullOrEmpty(name)) {
             // A null or empty name falls back to the system cursor without changing the current
             // hard cursor.
-            HardwareCursor.SetHWCursor("SYSTEM_HWC");
+            HardwareCursor.SetHWCursor(HardwareCursor.kSystemCursor);
             return;
         }
 
@@ -147,7 +147,7 @@ public class CursorController : MonoBehaviour
             if (s_instance.m_hardCursorsEnabled) {
                 HardwareCursor.SetHWCursor(name);
             } else {
-                HardwareCursor.SetHWCursor("SYSTEM_HWC");
+                HardwareCursor.SetHWCursor(HardwareCursor.kSystemCursor);
             }
             return;
         }
@@ -158,7 +158,7 @@ public class CursorController : MonoBehaviour
                 if (s_instance.m_hardCursorsEnabled) {
                     HardwareCursor.SetHWCursor(name);
                 } else {
-                    HardwareCursor.SetHWCursor("SYSTEM_HWC");
+                    HardwareCursor.SetHWCursor(HardwareCursor.kSystemCursor);
                 }
                 return;
             }

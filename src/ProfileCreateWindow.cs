@@ -32,7 +32,7 @@ public class ProfileCreateWindow : SystemGUIModule {
 	[SerializeField]
 	protected int m_maxNameLength;
 
-	public int m_maxProfiles = 5;
+	public int m_maxProfiles = ProfileManager.kMaxProfiles;
 	
 	#endregion
 	

@@ -56,7 +56,7 @@ public class ProfileMenu : SystemGUIModule {
 		UserProfile[] profs = ProfileManager.Profiles;
 		// Slot count is fixed at 5; m_maxProfiles is not used. Rows are 57 pixels apart: slot 2
 		// sits at y = 217 + 114 = 331.
-		for(int i = 0; i<5; i++)
+		for(int i = 0; i<ProfileManager.kMaxProfiles; i++)
 		{
 			if(profs.Length > i)
 			{
