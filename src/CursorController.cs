@@ -194,8 +194,7 @@ public class CursorController : MonoBehaviour
     private static CursorState GetCursorState() {
         // Captures names only; a missing cursor becomes a null name, which turns that cursor off
         // when applied.
-        CursorState output = new CursorState(s_instance.m_currentHardCursor, s_instance.m_currentSoftCursor);
-        return output;
+        return new CursorState(s_instance.m_currentHardCursor, s_instance.m_currentSoftCursor);
     }
     private static void SetCursorState(CursorState state) {
         if (state != null) {

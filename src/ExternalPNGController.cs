@@ -109,8 +109,7 @@ public class ExternalPNGController : MonoBehaviour
         if (m_currentFileIdx > NumOfImages - 1)
         {
             Debug.LogError("ExternalPNGController:GetCurrentFilePath() - Index out of range");
-            string blank = string.Empty;
-            return blank;
+            return string.Empty;
         }
 
         return m_filePaths[m_currentFileIdx];

@@ -211,8 +211,7 @@ public class WorldStates
 				m_statevars.Clear();
 				for(int i = 0;i< m_statevarsnames.Count;i++)
 				{
-					StateBool var = ((StateBool)StateManager.FindVariable(m_statevarsnames[i]));
-					m_statevars.Add(new StateVariableChecker(var));
+					m_statevars.Add(new StateVariableChecker((StateBool)StateManager.FindVariable(m_statevarsnames[i])));
 				}
 			}
 			for(int i = 0;i< m_statevars.Count;i++)
