@@ -66,7 +66,7 @@ public class SettingsMenu : SystemGUIModule
 	private float initialHintTime;
 	private float initialSkipTime;
 	private float initialGlintTime;
-	private bool initialValue;
+	private bool m_snapshotTaken;
 
 	public AudioClip AudioTestClip;
 
@@ -258,9 +258,9 @@ public class SettingsMenu : SystemGUIModule
 	    // Takes a snapshot of the values on the first frame after the screen opens. Both OK
 	    // buttons clear the flag, so the next opening takes a new snapshot and the analytics
 	    // report the change per visit.
-	    if(!initialValue)
+	    if(!m_snapshotTaken)
 		{
-			initialValue = true;
+			m_snapshotTaken = true;
 			initialBGMVolume = AudioManager.BGMVolume;
 			initialAMBVolume = AudioManager.AmbVolume;
 			initialVoiceVolume = AudioManager.VoiceVolume;
@@ -387,7 +387,7 @@ public class SettingsMenu : SystemGUIModule
 			GUI.Label ( new Rect ( 430, 565, 170, 45 ),LocalText.Get(kOkKey),myskin.GetStyle ( "InGame_Text_32" ));
 			
 			// Saves settings and the profile, then sends analytics against the snapshot.
-			// initialValue is cleared before the reports, but the snapshot fields still hold the
+			// m_snapshotTaken is cleared before the reports, but the snapshot fields still hold the
 			// old values at that point.
 			if ( GUI.Button ( new Rect ( 430, 560, 170, 45 ),string.Empty,myskin.GetStyle ( "InGame_Text_32_Over" )))
 			{
@@ -395,7 +395,7 @@ public class SettingsMenu : SystemGUIModule
 				Difficuilty = false;
 				GameSettings.SaveSettings();
 				ProfileManager.CurrentProfile.Save();
-				initialValue = false;
+				m_snapshotTaken = false;
 				// Volumes range from 0 to 1 and are scaled by 10, while times are scaled by 1. For
 				// example, music going from 0.5 to 0.8 reports +3.
 				SliderAnalytics( initialBGMVolume, AudioManager.BGMVolume, 10, "BGM Volume" );
@@ -466,7 +466,7 @@ public class SettingsMenu : SystemGUIModule
 				Difficuilty = false;
 				GameSettings.SaveSettings();
 				ProfileManager.CurrentProfile.Save();
-				initialValue = false;
+				m_snapshotTaken = false;
 				SliderAnalytics( initialBGMVolume, AudioManager.BGMVolume, 10, "BGM Volume" );
 				SliderAnalytics( initialAMBVolume, AudioManager.AmbVolume, 10, "AMB Volume" );
 				SliderAnalytics( initialVoiceVolume, AudioManager.VoiceVolume, 10, "Voice Volume" );
