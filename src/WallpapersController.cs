@@ -14,7 +14,7 @@ public class WallpapersController : ExternalPNGController
     [SerializeField]
     protected ScriptableRect m_area;
 
-    private string _ppath = string.Empty;
+    private string m_picturePath = string.Empty;
     /// <summary>
     /// The folder the wallpapers are copied to (the product's folder in Pictures) is looked up
     /// once and kept, with forward slashes and a trailing separator.
@@ -23,11 +23,11 @@ public class WallpapersController : ExternalPNGController
     {
         get
         {
-            if (_ppath == string.Empty)
+            if (m_picturePath == string.Empty)
             {
-                _ppath = (System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures) + Path.DirectorySeparatorChar + VersionInfo.ProductName + Path.DirectorySeparatorChar).Replace("\\", "/");
+                m_picturePath = (System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures) + Path.DirectorySeparatorChar + VersionInfo.ProductName + Path.DirectorySeparatorChar).Replace("\\", "/");
             }
-            return _ppath;
+            return m_picturePath;
         }
     }
 
