@@ -57,13 +57,13 @@ public class WallpapersCopier : MonoBehaviour
             Directory.CreateDirectory(destDirectory);
         }
 
-        foreach (string a in m_filePaths)
+        foreach (string filePath in m_filePaths)
         {
-            string destPath = (destDirectory + Path.DirectorySeparatorChar + Path.GetFileName(a)).Replace("\\", "/");
+            string destPath = (destDirectory + Path.DirectorySeparatorChar + Path.GetFileName(filePath)).Replace("\\", "/");
             if (!File.Exists(destPath))
             {
-                Debug.Log("Copying: " + a + " to " + destPath);
-                File.Copy(a, destPath);
+                Debug.Log("Copying: " + filePath + " to " + destPath);
+                File.Copy(filePath, destPath);
             }
         }
     }
