@@ -107,7 +107,7 @@ public class Subtitles : MonoBehaviour
 		float startTime = Time.time;
 		float curTime = 0;
 		m_activeSubtitleCount++;
-		Color TempColour = Color.white;
+		Color lineColour = Color.white;
 		CharacterDialog.Show(sta.ShowBars, false);
 		// relTime only advances while unpaused, so the captions stay in step with paused audio.
 		float relTime = Time.time;
@@ -144,7 +144,7 @@ public class Subtitles : MonoBehaviour
 				yield return null;
 			}
 			
-			CharacterDialog.DisplayLine(sta.lines[i].text, TempColour);
+			CharacterDialog.DisplayLine(sta.lines[i].text, lineColour);
 			CharacterDialog.FadeInText();
 			if(sta.lines[i].Clip != null)
 				AudioManager.PlayVoice(sta.lines[i].Clip);
@@ -187,22 +187,22 @@ public class Subtitles : MonoBehaviour
 	private static IEnumerator DialogCoroutine(SubtitledAudio sta)
 	{
 		int myTicket = s_instance.GetNewTicket();
-		Color TempColour = Color.white;
+		Color lineColour = Color.white;
 		// The first line must exist; an empty line array would throw here.
-		string name1 = sta.lines[0].speaker;
+		string speaker = sta.lines[0].speaker;
 		m_activeSubtitleCount++;
 		CharacterDialog.DisplayLine(string.Empty, Color.white);
 		CharacterDialog.Show(sta.ShowBars,true);
 		
 		// Lets the bars appear before the speaker is added.
 		yield return new WaitForSeconds(0.5f);
-		CharacterDialog.AddCharacters(name1);
+		CharacterDialog.AddCharacters(speaker);
 		
 		for(int i = 0; i < sta.lines.Length; i++) {
 			// The speaker's characters are only re-added when the speaker changes between lines.
-			if(name1 != sta.lines[i].speaker) {
-				name1 = sta.lines[i].speaker;
-				CharacterDialog.AddCharacters(name1);
+			if(speaker != sta.lines[i].speaker) {
+				speaker = sta.lines[i].speaker;
+				CharacterDialog.AddCharacters(speaker);
 			}
 			
 			if(s_instance.m_currentTicket != myTicket) {
@@ -213,11 +213,11 @@ public class Subtitles : MonoBehaviour
 				yield break;
 			}
 			if(sta.lines[i].Clip != null) {
-				CharacterDialog.DisplayLine(sta.lines[i].text, TempColour, sta.lines[i].Clip.length);
+				CharacterDialog.DisplayLine(sta.lines[i].text, lineColour, sta.lines[i].Clip.length);
 			}
 			else {
 				// Lines without a clip get a fixed 1.1 s display length.
-				CharacterDialog.DisplayLine(sta.lines[i].text, TempColour, 1.1f);
+				CharacterDialog.DisplayLine(sta.lines[i].text, lineColour, 1.1f);
 			}
 
 			CharacterDialog.FadeInText();
