@@ -324,7 +324,7 @@ public class SystemGUI : MonoBehaviour
 		{
 			if(SkippableLockout.Count > 0)
 			{
-				SkippableLockout.Subtract();		// Lock skip and ESC events
+				SkippableLockout.Subtract();		// Unlock skip and ESC events
 			}
 		}
 		m_stateStack.Clear();
@@ -516,19 +516,19 @@ public class SystemGUI : MonoBehaviour
 		}
 		m_checkingAltEnter = true;
 		
-		var t = Time.time;
+		var checkStart = Time.time;
 		Debug.Log("Waiting for window check 1");
 		yield return StartCoroutine(_WindowedCheck());
-		Debug.Log("Done Waiting for window check 1 ("+(Time.time - t)+")");
+		Debug.Log("Done Waiting for window check 1 ("+(Time.time - checkStart)+")");
 		// Keeps rechecking while Alt is held; the key is read as held, not as its one-frame
 		// release, since each pass can wait up to the five-second timeout.
 		while(Input.GetKey(KeyCode.LeftAlt)
 			|| Input.GetKey(KeyCode.RightAlt))
 		{
-			var t2 = Time.time;
+			var recheckStart = Time.time;
 			Debug.Log("Waiting for window check 2");
 			yield return StartCoroutine(_WindowedCheck());
-			Debug.Log("Done Waiting for window check 2 ("+(Time.time - t2)+")");
+			Debug.Log("Done Waiting for window check 2 ("+(Time.time - recheckStart)+")");
 		}
 		
 		m_checkingAltEnter = false;
