@@ -26,9 +26,9 @@ public class MenuButton : MonoBehaviour
 			bool InGame = false;
 			// The blocker stays up while "ingame" is anywhere on the state stack; once it is gone
 			// the blocker is cleared and checking stops.
-			foreach (string i in SystemGUI.ReturnStateStack())
+			foreach (string state in SystemGUI.ReturnStateStack())
 			{
-				if ( i == "ingame")
+				if ( state == "ingame")
 				{
 					InGame = true;
 					break;
