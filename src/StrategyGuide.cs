@@ -213,9 +213,9 @@ public class StrategyGuide : MonoBehaviour
 			// Clear page
 			if (m_pageParent.childCount != 0)
 			{
-				foreach(Transform i in m_pageParent)
+				foreach(Transform child in m_pageParent)
 				{
-					Destroy(i.gameObject);
+					Destroy(child.gameObject);
 				}
 			}
 			
@@ -223,9 +223,9 @@ public class StrategyGuide : MonoBehaviour
 			if (m_baseParent.childCount != 0)
 			{
 				m_base = null;
-				foreach(Transform i in m_baseParent)
+				foreach(Transform child in m_baseParent)
 				{
-					Destroy(i.gameObject);
+					Destroy(child.gameObject);
 				}
 			}
 		}
@@ -236,9 +236,9 @@ public class StrategyGuide : MonoBehaviour
 		// Clear page
 		if (m_pageParent.childCount != 0)
 		{
-			foreach(Transform i in m_pageParent)
+			foreach(Transform child in m_pageParent)
 			{
-				Destroy(i.gameObject);
+				Destroy(child.gameObject);
 			}
 		}
 		
