@@ -104,9 +104,9 @@ public class ProfileCreateWindow : SystemGUIModule {
 			// The trimmed result is discarded; LiveSanitize has already removed spaces.
 			m_typedName.Trim();
 			if ( Validate( m_typedName ) ) {
-				UserProfile p = ProfileManager.CreateProfile(m_typedName);
+				UserProfile newProfile = ProfileManager.CreateProfile(m_typedName);
 				// A null profile from the manager is treated like an invalid name.
-				if ( p == null ) {
+				if ( newProfile == null ) {
 					NotifyInvalid();
 				} else {
 					// One profile after creation means this was the first, which keeps Cancel
@@ -115,7 +115,7 @@ public class ProfileCreateWindow : SystemGUIModule {
 					{
 						m_justCreatedFirstProfile = true;
 					}
-					ProfileManager.CurrentProfile = p;
+					ProfileManager.CurrentProfile = newProfile;
 					m_invalidNotification = false;
 					m_disallowProfileCreation = true;
 					m_typedName = string.Empty;
