@@ -137,7 +137,7 @@ public class CursorController : MonoBehaviour
         if (string.IsNullOrEmpty(name)) {
             // A null or empty name falls back to the system cursor without changing the current
             // hard cursor.
-            HardwareCursor.SetHWCursor("SYSTEM_HWC");
+            HardwareCursor.SetHWCursor(HardwareCursor.kSystemCursor);
             return;
         }
 
@@ -147,7 +147,7 @@ public class CursorController : MonoBehaviour
             if (s_instance.m_hardCursorsEnabled) {
                 HardwareCursor.SetHWCursor(name);
             } else {
-                HardwareCursor.SetHWCursor("SYSTEM_HWC");
+                HardwareCursor.SetHWCursor(HardwareCursor.kSystemCursor);
             }
             return;
         }
@@ -158,7 +158,7 @@ public class CursorController : MonoBehaviour
                 if (s_instance.m_hardCursorsEnabled) {
                     HardwareCursor.SetHWCursor(name);
                 } else {
-                    HardwareCursor.SetHWCursor("SYSTEM_HWC");
+                    HardwareCursor.SetHWCursor(HardwareCursor.kSystemCursor);
                 }
                 return;
             }
@@ -194,8 +194,7 @@ public class CursorController : MonoBehaviour
     private static CursorState GetCursorState() {
         // Captures names only; a missing cursor becomes a null name, which turns that cursor off
         // when applied.
-        CursorState output = new CursorState(s_instance.m_currentHardCursor, s_instance.m_currentSoftCursor);
-        return output;
+        return new CursorState(s_instance.m_currentHardCursor, s_instance.m_currentSoftCursor);
     }
     private static void SetCursorState(CursorState state) {
         if (state != null) {
