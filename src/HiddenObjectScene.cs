@@ -211,20 +211,20 @@ public class HiddenObjectScene : MonoBehaviour, IHintUser
 			m_optionalObjects[j] = tmp;
 		}
 		
-		var async = new List<HiddenObject>(m_optionalObjects);
+		var shuffledOptional = new List<HiddenObject>(m_optionalObjects);
 		
 		// for each dstinct object (in prettyname), find all objects matching said name
 		var currentOptional = new List<HiddenObject>();
 		
 		// Regroups the shuffled list so that objects sharing a PrettyName sit together, in order
 		// of first appearance.
-		foreach (HiddenObject obj in async)
+		foreach (HiddenObject obj in shuffledOptional)
 		{
 			HiddenObject ho = obj;
 			if (currentOptional.Exists((HiddenObject x) => { return x == ho; })) // already added pretty name for this one
 				continue;
 
-			var same = async.FindAll((HiddenObject x) => { return x.PrettyName == ho.PrettyName; });
+			var same = shuffledOptional.FindAll((HiddenObject x) => { return x.PrettyName == ho.PrettyName; });
 			
 			foreach (HiddenObject h in same)
 				currentOptional.Add(h); // add all same ones
