@@ -21,16 +21,16 @@ public class ItemParadeItem : MonoBehaviour
 		
 		m_collected = true;
 
-		SpriteUV sprite = m_sprite.GetSpriteUV();
+		SpriteUV uv = m_sprite.GetSpriteUV();
 		SpriteMaterial material = m_sprite.SpriteMaterial;
 
 		m_stateVariable.Value = true;
 
 		// With no inventory item, the sprite goes to the journal.
 		if(m_item != null)
-			InventoryDisplay.AnimateItemAcquisition(m_item, m_sprite.transform, sprite, material, m_stateVariable);
+			InventoryDisplay.AnimateItemAcquisition(m_item, m_sprite.transform, uv, material, m_stateVariable);
 		else
-			BookButton.CollectJournalItem(m_sprite.transform, sprite, material);
+			BookButton.CollectJournalItem(m_sprite.transform, uv, material);
 
 		ItemParade.PickedUpItem();
 		
