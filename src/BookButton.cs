@@ -55,18 +55,18 @@ public class BookButton : MonoBehaviour
 			yield break;
         }
 		
-		GameObject o = new GameObject("Journal Pickup Actor", new System.Type[]{typeof(Sprite)});
-        Sprite s = o.GetComponent<Sprite>();
-        s.SpriteMaterial = material;
-        s.SetSpriteUV(spriteUV);
-        s.transform.position = trans.position;
-		s.transform.localScale = trans.localScale;
-		s.transform.eulerAngles = trans.eulerAngles;
+		GameObject actor = new GameObject("Journal Pickup Actor", new System.Type[]{typeof(Sprite)});
+        Sprite sprite = actor.GetComponent<Sprite>();
+        sprite.SpriteMaterial = material;
+        sprite.SetSpriteUV(spriteUV);
+        sprite.transform.position = trans.position;
+		sprite.transform.localScale = trans.localScale;
+		sprite.transform.eulerAngles = trans.eulerAngles;
 
-		Vector3 startScale = o.transform.localScale;
+		Vector3 startScale = actor.transform.localScale;
 		Vector3 endScale = startScale * 0.25f;
 
-		Vector3 start = o.transform.position;
+		Vector3 start = actor.transform.position;
 		// The actor is pulled 20 units toward the camera side of the button so it draws in front
 		// of it.
 		start.z = transform.position.z - 20;
@@ -78,20 +78,20 @@ public class BookButton : MonoBehaviour
         while (param < duration)
         {
 			// The actor may be destroyed elsewhere mid-flight, and the loop then ends early.
-			if (!o)
+			if (!actor)
 			{
 				break;	
 			}
 			
-            float e = param / duration;
-			o.transform.position = Vector3.Lerp(start, transform.position, Mathf.SmoothStep(0, 1, e));
-			o.transform.localScale = Vector3.Lerp(startScale, endScale, Mathf.SmoothStep(0, 1, e));
+            float progress = param / duration;
+			actor.transform.position = Vector3.Lerp(start, transform.position, Mathf.SmoothStep(0, 1, progress));
+			actor.transform.localScale = Vector3.Lerp(startScale, endScale, Mathf.SmoothStep(0, 1, progress));
             yield return null;
             param += Time.deltaTime;
         }
-		if (o)
+		if (actor)
 		{
-			Destroy(o);
+			Destroy(actor);
 		}
 		// The button's own animation plays once the pickup arrives, or at once if the actor is
 		// gone.
