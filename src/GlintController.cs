@@ -29,12 +29,12 @@ public class GlintController : MonoBehaviour
         RemoveGlints();
     }
 
-    public static void AddGlint(Glint g, int l)
+    public static void AddGlint(Glint g, int levelIndex)
     {
-        if (s_curLevelIndex != l)
+        if (s_curLevelIndex != levelIndex)
         {
             s_glints.Clear();
-            s_curLevelIndex = l;
+            s_curLevelIndex = levelIndex;
         }
         if (!s_glints.Contains(g))
             s_glints.Add(g);
