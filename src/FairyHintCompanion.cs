@@ -28,7 +28,7 @@ public class FairyHintCompanion : HintCompanion
 		m_fairyFullUV = m_fairyFull.GetSpriteUV();
 	}
 	
-	protected override void Charging(float up)
+	protected override void Charging(float fill)
 	{
 		// This runs every frame while charging, so the reset is guarded and happens only once per
 		// charging phase.

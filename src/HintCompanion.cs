@@ -36,7 +36,7 @@ public class HintCompanion : MonoBehaviour
 	}
 	
 	
-	protected virtual void Charging(float up){}
+	protected virtual void Charging(float fill){}
 	protected virtual void Discharge(){}
 	protected virtual void Full(){}
 }

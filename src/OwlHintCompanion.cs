@@ -23,7 +23,7 @@ public class OwlHintCompanion : HintCompanion
 		m_glowSprite.FadeToSpriteUV(null, 0.0f);
 	}
 	
-	protected override void Charging(float up) {
+	protected override void Charging(float fill) {
 		// play sleeping animation if not already
 		if (!m_headAnim.IsPlaying(m_sleepingClip.name))
 			m_headAnim.CrossFade(m_sleepingClip.name, m_dischargeTime);
