@@ -68,7 +68,7 @@ public class BackButton : GameGUIItem
 
 
         // Manage its layer
-        gameObject.layer = GameGUIManager.Interactive ? 0 : 2;
+        gameObject.layer = GameGUIManager.Interactive ? Layers.Default : Layers.IgnoreRaycast;
 
 		// Fade alpha
 		renderer.material.color = Color.Lerp(Color.clear, m_startColor, m_fadeParam);
@@ -103,8 +103,8 @@ public class BackButton : GameGUIItem
 	// Private helpers
 	protected bool Available { get { return BackAvailable || CloseZoomupAvailable; } }
     /// <summary>
-    /// A hotspot on layer 2 counts as disabled.
+    /// A hotspot on the IgnoreRaycast layer counts as disabled.
     /// </summary>
-    protected bool BackAvailable { get { return Node.CurrentNode.BackHotspot != null && Node.CurrentNode.BackHotspot.gameObject.layer != 2; } }
+    protected bool BackAvailable { get { return Node.CurrentNode.BackHotspot != null && Node.CurrentNode.BackHotspot.gameObject.layer != Layers.IgnoreRaycast; } }
     protected bool CloseZoomupAvailable { get { return Zoomup.Current != null; } }
 }

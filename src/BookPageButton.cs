@@ -15,12 +15,12 @@ public class BookPageButton : MonoBehaviour
                 m_sprite.SetSpriteUV(m_spriteUV);
                 // Layer 2 (Ignore Raycast) makes the hidden button unclickable, and the null UV
                 // hides its graphic.
-                gameObject.layer = 0;
+                gameObject.layer = Layers.Default;
             }
             else
             {
                 m_sprite.SetSpriteUV(null);
-                gameObject.layer = 2;
+                gameObject.layer = Layers.IgnoreRaycast;
             }
         }
     }

@@ -13,7 +13,7 @@ public class HintInstruction : MonoBehaviour
     {
         // Starts hidden and on the Ignore Raycast layer until SetActive(true) is called after text
         // has been set.
-        gameObject.layer = 2;
+        gameObject.layer = Layers.IgnoreRaycast;
         renderer.enabled = false;
         TextSprite.renderer.enabled = false;
 
@@ -57,7 +57,7 @@ public class HintInstruction : MonoBehaviour
             if (TextUpdated == true)
             {
                 s_instance.TextSprite.renderer.material.color = new Color(1f, 1f, 1f, 1f);
-                s_instance.gameObject.layer = 0;
+                s_instance.gameObject.layer = Layers.Default;
                 s_instance.renderer.enabled = true;
                 s_instance.TextSprite.renderer.enabled = true;
             }
@@ -67,7 +67,7 @@ public class HintInstruction : MonoBehaviour
             s_instance.TextSprite.renderer.material.color = new Color(1f, 1f, 1f, 0f);
             // Hiding clears the text flag, so ShowText must be called again before the next show.
             TextUpdated = false;
-            s_instance.gameObject.layer = 2;
+            s_instance.gameObject.layer = Layers.IgnoreRaycast;
             s_instance.renderer.enabled = false;
             s_instance.TextSprite.renderer.enabled = false;
         }

@@ -38,7 +38,7 @@ public class ItemPresentation : MonoBehaviour, IInputInterloper
 			s_instance = this;
 			// Layer 2 hides the popup from normal rendering and raycasts until a presentation
 			// runs.
-			Layer.SetLayerRecursive(s_instance.gameObject, 2);
+			Layer.SetLayerRecursive(s_instance.gameObject, Layers.IgnoreRaycast);
 			
 			Color bgAlpha = m_blackout.renderer.material.color;
 			bgAlpha.a = 0.0f;
@@ -124,7 +124,7 @@ public class ItemPresentation : MonoBehaviour, IInputInterloper
 		HybridInput.RegisterInterloper(s_instance);
 		
 		m_window.SetActiveRecursively(true);
-		Layer.SetLayerRecursive(s_instance.gameObject, 0);
+		Layer.SetLayerRecursive(s_instance.gameObject, Layers.Default);
 		
 		m_activeItem.renderer.enabled = true;
 		m_altText.renderer.enabled = true;
@@ -207,7 +207,7 @@ public class ItemPresentation : MonoBehaviour, IInputInterloper
 		m_activeItem.SyncTintColorStop();
 		m_window.GetComponent<Sprite>().SyncTintColorStop();
 		
-		Layer.SetLayerRecursive(s_instance.gameObject, 2);
+		Layer.SetLayerRecursive(s_instance.gameObject, Layers.IgnoreRaycast);
 		
 		m_activeItem.renderer.enabled = false;
 		m_altText.renderer.enabled = false;
