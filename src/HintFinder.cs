@@ -85,7 +85,7 @@ public class HintFinder : MonoBehaviour
                 // location, e.g. A to B to EndGame gives "hint-B".
                 if(m_astar.Solution.Count>=2)
                 {
-                    tempChallengeNode.ObjectName = "hint-"+((WorldNode)(object)m_astar.Solution[1]).name;
+                    tempChallengeNode.ObjectName = "hint-"+((WorldNode)m_astar.Solution[1]).name;
                     m_currentChallengeNode = tempChallengeNode;
 					m_currentChallengeNodeCost = true;
                 }
@@ -125,7 +125,7 @@ public class HintFinder : MonoBehaviour
             m_astar.FindPath(m_startNode, m_goalNode);
             if(m_astar.Solution.Count >= 2)
             {
-                tempChallengeNode.ObjectName = "hint-" + ((WorldNode)(object)m_astar.Solution[1]).name;
+                tempChallengeNode.ObjectName = "hint-" + ((WorldNode)m_astar.Solution[1]).name;
             }
             else
             {
