@@ -32,7 +32,6 @@ public class GetItemAction : Action {
 	/// from what the sprite currently shows.
 	/// </summary>
 	protected override IEnumerator _StartAction(ActionProcessor processor) {
-		bool safe = true;
 		SpriteUV uv = m_sprite.GetSpriteUV();
 		SpriteMaterial mat = m_sprite.SpriteMaterial;
 
@@ -51,7 +50,7 @@ public class GetItemAction : Action {
 			// items block the queue until their fly-to-inventory animation ends.
 			if (!ho) {
 				ItemPresentation.DisplayItem(m_item, m_stateVar);
-			} else if (ho == safe) {
+			} else if (ho) {
 				yield return InventoryDisplay.AnimateItemAcquisition(m_item, m_sprite.transform, uv, mat, m_stateVar);
 			}
 		} else { //in thise case we're getting a page
