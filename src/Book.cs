@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Button that displays the book and tracks flags
+/// The journal book: shows the collected pages, newest last, and tracks their flags
 /// </summary>
 [AddComponentMenu("")]
 public class Book : MonoBehaviour, IStateListener, IProfileData

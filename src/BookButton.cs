@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Button that displays the book and tracks flags
+/// Button that opens and closes the book; collected journal pages fly to it
 /// </summary>
 [AddComponentMenu("GUI/Book Button")]
 public class BookButton : MonoBehaviour

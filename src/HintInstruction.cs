@@ -7,7 +7,7 @@ public class HintInstruction : MonoBehaviour
     public PixelCorrectSpriteText TextSprite;
 
     private static bool ShowActive = false;//for determining the instruction text, whether it should be displayed or not
-    private static bool TextUpdated = false;//whether or not the loop should stop, can't be done by coroutines
+    private static bool TextUpdated = false;//whether text has been set since the instruction was last hidden
 
     void Awake()
     {
