@@ -33,9 +33,9 @@ public class HintHandler : MonoBehaviour {
 	public static void KillHint()
 	{
 		
-		GameObject[] objs = GameObject.FindGameObjectsWithTag("HintParticle");
-		foreach(GameObject obj in objs) {
-			HintParticleController hpc = obj.GetComponent<HintParticleController>();
+		GameObject[] hintObjects = GameObject.FindGameObjectsWithTag("HintParticle");
+		foreach(GameObject hintObject in hintObjects) {
+			HintParticleController hpc = hintObject.GetComponent<HintParticleController>();
 			if (hpc != null) {
 				hpc.StopEarly();
 			}
@@ -75,8 +75,8 @@ public class HintHandler : MonoBehaviour {
 		
 		// Matching is case-insensitive on the object name, and every matching marker gets its own
 		// hint.
-		GameObject[] goArray = GameObject.FindGameObjectsWithTag("HintPositions");
-		foreach(GameObject go in goArray) {
+		GameObject[] markers = GameObject.FindGameObjectsWithTag("HintPositions");
+		foreach(GameObject go in markers) {
 			if (string.Compare(go.name, s_challengeNode.ObjectName, true) == 0) {
 				
 				Debug.Log("TRY SPAWN HINT");
