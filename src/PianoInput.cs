@@ -22,10 +22,10 @@ public class PianoInput : MonoBehaviour {
 	void Start () {
         // Expects a child 0 with the up sprite and a grandchild 0/0 with the down sprite; Start
         // throws if either one is missing.
-        UpSprite = ((Transform)transform.GetChild(0)).GetComponent<Sprite>();
+        UpSprite = transform.GetChild(0).GetComponent<Sprite>();
         UpUV = UpSprite.GetSpriteUV();
 
-        DownSprite = ((Transform)transform.GetChild(0).GetChild(0)).GetComponent<Sprite>();
+        DownSprite = transform.GetChild(0).GetChild(0).GetComponent<Sprite>();
         DownUV = DownSprite.GetSpriteUV();
 
         // The down sprite starts hidden, and its UV is kept in DownUV so Press can fade it back
