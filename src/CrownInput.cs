@@ -69,8 +69,8 @@ public class CrownInput : MonoBehaviour
 		{
 			CurrPos = HybridInput.LastInputPosition;
 			oldAngle = transform.parent.eulerAngles.z;	
-			CurrAngle = Mathf.Atan2(CurrPos.y - PivotPoint.y, CurrPos.x - PivotPoint.x) * 57.29578f;
-			LastAngle = Mathf.Atan2(LastPos.y - PivotPoint.y, LastPos.x - PivotPoint.x)  * 57.29578f;
+			CurrAngle = Mathf.Atan2(CurrPos.y - PivotPoint.y, CurrPos.x - PivotPoint.x) * Mathf.Rad2Deg;
+			LastAngle = Mathf.Atan2(LastPos.y - PivotPoint.y, LastPos.x - PivotPoint.x)  * Mathf.Rad2Deg;
 			// The pointer's change of angle about the pivot since last frame, applied as a
 			// relative turn, so the crown keeps its offset from where it was grabbed.
 			transform.parent.Rotate(0, 0, CurrAngle - LastAngle);
