@@ -233,10 +233,10 @@ public class SnakePiece : MonoBehaviour {
 	/// <summary>
 	/// ID 1 sets the first lock, any other ID the second; either one blocks picking the snake up.
 	/// </summary>
-	public void LockSnake(int count)
+	public void LockSnake(int ID)
 	{
 		Selected = false;
-		if(count == 1)
+		if(ID == 1)
 		{
 			Locked = true;
 		}
@@ -247,10 +247,10 @@ public class SnakePiece : MonoBehaviour {
 		
 	}
 	
-	public void UnlockSnake(int count)
+	public void UnlockSnake(int ID)
 	{
 		Selected = false;
-		if(count == 1)
+		if(ID == 1)
 		{
 			Locked = false;
 		}
