@@ -533,15 +533,15 @@ public class EyeController : MonoBehaviour, IMetaStateControlled, IHintUser
 	{
 		// Neighbours wrap around the five-slot ring, e.g. ID 0 gives slots 4 and 1, and ID 4 gives
 		// 3 and 0.
-		int A = ID - 1;
-		int B = ID + 1;
+		int Previous = ID - 1;
+		int Next = ID + 1;
 		
-		if( A < 0) {A = 4;}
-		if( B > 4) {B = 0;}
+		if( Previous < 0) {Previous = 4;}
+		if( Next > 4) {Next = 0;}
 		
 		for(int i = 0 ; i < Eyes.Count; i++)
 		{
-			if(i == A || i == B)
+			if(i == Previous || i == Next)
 			{
 				Eyes[i].SendMessage("Lock",SendMessageOptions.DontRequireReceiver);
 			}
