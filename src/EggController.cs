@@ -356,10 +356,10 @@ public class EggController : MonoBehaviour, IMetaStateControlled, IHintUser
 	
 	public void AddSplat()
 	{
-		GameObject MyObj;
+		GameObject Splat;
 		// The splat appears under the claw at a fixed y and z.
-		MyObj = (GameObject)Instantiate(SplatPerfab, new Vector3(Claw.transform.parent.position.x, -90, -2555), Quaternion.identity);
-		MyObj.transform.parent = this.transform;
+		Splat = (GameObject)Instantiate(SplatPerfab, new Vector3(Claw.transform.parent.position.x, -90, -2555), Quaternion.identity);
+		Splat.transform.parent = this.transform;
 	}
 	
 	/// <summary>
