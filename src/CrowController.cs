@@ -583,9 +583,9 @@ public class CrowController : MonoBehaviour, IMetaStateControlled, IHintUser
             AudioManager.PlaySFX(SwapClip);
         }
 
-        int dial2newpos = Sprite1Position;
+        int sprite2newpos = Sprite1Position;
         SpriteTransform1.GetComponent<CrowInput>().SwapSprite(Sprite2, Sprite2Position);
-        SpriteTransform2.GetComponent<CrowInput>().SwapSprite(Sprite1, dial2newpos);
+        SpriteTransform2.GetComponent<CrowInput>().SwapSprite(Sprite1, sprite2newpos);
 
         yield return new WaitForSeconds(0.3f);
 

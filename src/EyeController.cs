@@ -407,9 +407,9 @@ public class EyeController : MonoBehaviour, IMetaStateControlled, IHintUser
 		}
 
 		//Update position ints across all eyes
-		int dial2newpos = Eye1Position;
+		int eye2newpos = Eye1Position;
 		Eye1.SendMessage("SetPosition", Eye2Position);
-		Eye2.SendMessage("SetPosition", dial2newpos);
+		Eye2.SendMessage("SetPosition", eye2newpos);
 
 		//Lower eyes back into position
 		Eye1.GetChild(0).animation.Play("Lower");

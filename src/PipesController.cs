@@ -405,9 +405,9 @@ public class PipesController : MonoBehaviour, IMetaStateControlled, IHintUser {
 
         // The old Pipe1Position is saved because Pipe2 needs it after Pipe1 has been given Pipe2's
         // position.
-        int dial2newpos = Pipe1Position;
+        int pipe2newpos = Pipe1Position;
         Pipe1.SendMessage("SetPosition", Pipe2Position);
-        Pipe2.SendMessage("SetPosition", dial2newpos);
+        Pipe2.SendMessage("SetPosition", pipe2newpos);
 
         Pipe1.GetChild(0).animation.Play("Lower");
         Pipe2.GetChild(0).animation.Play("Lower");
