@@ -571,8 +571,8 @@ public class CrowController : MonoBehaviour, IMetaStateControlled, IHintUser
     }
 
     /// <summary>
-    /// Swaps the two selected pieces' images and positions; the first position is copied out before
-    /// the first SwapSprite call overwrites it.
+    /// Swaps the two selected pieces' images and positions: each piece takes the other's picture
+    /// and position.
     /// </summary>
     IEnumerator SwapTiles()
     {

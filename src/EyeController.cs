@@ -84,7 +84,7 @@ public class EyeController : MonoBehaviour, IMetaStateControlled, IHintUser
 	public TaggedText Instructions;
 	//Every eye in the minigame (also those in boxes)
 	public List<Transform> Eyes;
-	//Clone list for skipping
+	//Same list object as Eyes, not a copy
 	List<Transform> StartEyes;
 	//Beams that light up when eyes position glow on/off
 	public Transform Beams;
@@ -360,7 +360,7 @@ public class EyeController : MonoBehaviour, IMetaStateControlled, IHintUser
 	
 	void OnInputUp()
 	{
-		//Turn off glow and reset eye1 if more than one eye remains selected
+		//Turn off glow and reset eye1 if it is the only eye selected
 		if(Eye2 == null && Eye1 != null)
 		{
 			StartCoroutine("GlowOut",1);
