@@ -571,8 +571,8 @@ public class CrowController : MonoBehaviour, IMetaStateControlled, IHintUser
     }
 
     /// <summary>
-    /// Swaps the two selected pieces' images and positions; the first position is copied out before
-    /// the first SwapSprite call overwrites it.
+    /// Swaps the two selected pieces' images and positions: each piece takes the other's picture
+    /// and position.
     /// </summary>
     IEnumerator SwapTiles()
     {
@@ -583,9 +583,9 @@ public class CrowController : MonoBehaviour, IMetaStateControlled, IHintUser
             AudioManager.PlaySFX(SwapClip);
         }
 
-        int dial2newpos = Sprite1Position;
+        int sprite2newpos = Sprite1Position;
         SpriteTransform1.GetComponent<CrowInput>().SwapSprite(Sprite2, Sprite2Position);
-        SpriteTransform2.GetComponent<CrowInput>().SwapSprite(Sprite1, dial2newpos);
+        SpriteTransform2.GetComponent<CrowInput>().SwapSprite(Sprite1, sprite2newpos);
 
         yield return new WaitForSeconds(0.3f);
 

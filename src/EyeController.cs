@@ -84,7 +84,7 @@ public class EyeController : MonoBehaviour, IMetaStateControlled, IHintUser
 	public TaggedText Instructions;
 	//Every eye in the minigame (also those in boxes)
 	public List<Transform> Eyes;
-	//Clone list for skipping
+	//Same list object as Eyes, not a copy
 	List<Transform> StartEyes;
 	//Beams that light up when eyes position glow on/off
 	public Transform Beams;
@@ -360,7 +360,7 @@ public class EyeController : MonoBehaviour, IMetaStateControlled, IHintUser
 	
 	void OnInputUp()
 	{
-		//Turn off glow and reset eye1 if more than one eye remains selected
+		//Turn off glow and reset eye1 if it is the only eye selected
 		if(Eye2 == null && Eye1 != null)
 		{
 			StartCoroutine("GlowOut",1);
@@ -407,9 +407,9 @@ public class EyeController : MonoBehaviour, IMetaStateControlled, IHintUser
 		}
 
 		//Update position ints across all eyes
-		int dial2newpos = Eye1Position;
+		int eye2newpos = Eye1Position;
 		Eye1.SendMessage("SetPosition", Eye2Position);
-		Eye2.SendMessage("SetPosition", dial2newpos);
+		Eye2.SendMessage("SetPosition", eye2newpos);
 
 		//Lower eyes back into position
 		Eye1.GetChild(0).animation.Play("Lower");
@@ -533,15 +533,15 @@ public class EyeController : MonoBehaviour, IMetaStateControlled, IHintUser
 	{
 		// Neighbours wrap around the five-slot ring, e.g. ID 0 gives slots 4 and 1, and ID 4 gives
 		// 3 and 0.
-		int A = ID - 1;
-		int B = ID + 1;
+		int Previous = ID - 1;
+		int Next = ID + 1;
 		
-		if( A < 0) {A = 4;}
-		if( B > 4) {B = 0;}
+		if( Previous < 0) {Previous = 4;}
+		if( Next > 4) {Next = 0;}
 		
 		for(int i = 0 ; i < Eyes.Count; i++)
 		{
-			if(i == A || i == B)
+			if(i == Previous || i == Next)
 			{
 				Eyes[i].SendMessage("Lock",SendMessageOptions.DontRequireReceiver);
 			}
