@@ -61,7 +61,7 @@ public class EnablePiece : MonoBehaviour
 		collider.enabled = false;
 		// Layer 2 is Unity's built-in Ignore Raycast layer, so a hidden piece can't be clicked;
 		// layer 0 is Default.
-		gameObject.layer = 2;
+		gameObject.layer = Layers.IgnoreRaycast;
 		renderer.enabled = false;
 		Shadow.enabled = false;
 
@@ -76,7 +76,7 @@ public class EnablePiece : MonoBehaviour
 
 		//turn on piece
 		collider.enabled = true;
-		gameObject.layer = 0;
+		gameObject.layer = Layers.Default;
 		renderer.enabled = true;
 		Shadow.enabled = true;
 		gameObject.GetComponent<HoverGlow>().CanGlow = true;
@@ -88,7 +88,7 @@ public class EnablePiece : MonoBehaviour
 
 		//Turn off piece
 		collider.enabled = false;
-		gameObject.layer = 2;
+		gameObject.layer = Layers.IgnoreRaycast;
 		renderer.enabled = false;
 		Shadow.enabled = false;
 	}
