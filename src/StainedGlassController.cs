@@ -183,7 +183,7 @@ public class StainedGlassController : MonoBehaviour, IMetaStateControlled, IHint
 
 		Debug.Log ("### End Minigame ( Stained Glass, " + DifficultyManager.GetDifficultyString() + ") ###");
 		// SkipGame is true here, so analytics always records this finish as not played through.
-		Veltalia.HogAnalytics.endMinigame("Stained Glass", DifficultyManager.GetDifficultyString(), (SkipGame==false));
+		Veltalia.HogAnalytics.endMinigame(MinigameName, DifficultyManager.GetDifficultyString(), (SkipGame==false));
 
 		
 		if(Zoomup.Current != null)
@@ -396,7 +396,7 @@ public class StainedGlassController : MonoBehaviour, IMetaStateControlled, IHint
 			yield return new WaitForSeconds(0.5f);
 
 			Debug.Log ("### End Minigame ( Stained Glass, " + DifficultyManager.GetDifficultyString() + ") ###");
-			Veltalia.HogAnalytics.endMinigame("Stained Glass", DifficultyManager.GetDifficultyString(), (SkipGame==false));
+			Veltalia.HogAnalytics.endMinigame(MinigameName, DifficultyManager.GetDifficultyString(), (SkipGame==false));
 
 			
 			if(Zoomup.Current != null)
@@ -414,7 +414,7 @@ public class StainedGlassController : MonoBehaviour, IMetaStateControlled, IHint
 			HintInstruction.ShowText (Instructions);
 			isRegistered = true;
 			Debug.Log ("### Start Minigame ( Stained Glass, " + DifficultyManager.GetDifficultyString() + ") ###");
-			Veltalia.HogAnalytics.startMinigame("Stained Glass", DifficultyManager.GetDifficultyString());
+			Veltalia.HogAnalytics.startMinigame(MinigameName, DifficultyManager.GetDifficultyString());
 
 		}
 		else if(isRegistered && (Zoomup.Current == null || Zoomup.Current.name != CurrentStateInfo().ZoomupName || !CurrentStateInfo().enabled || CurrentStateInfo().completed))

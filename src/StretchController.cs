@@ -128,7 +128,7 @@ public class StretchController : MonoBehaviour, IMetaStateControlled, IHintUser
 		}
 
 		Debug.Log ("### End Minigame ( Stretch, " + DifficultyManager.GetDifficultyString() + ") ###");
-		Veltalia.HogAnalytics.endMinigame("Stretch", DifficultyManager.GetDifficultyString(), (SkipGame==false));
+		Veltalia.HogAnalytics.endMinigame(MinigameName, DifficultyManager.GetDifficultyString(), (SkipGame==false));
 
         SkippableLockout.Subtract();
 	}
@@ -177,7 +177,7 @@ public class StretchController : MonoBehaviour, IMetaStateControlled, IHintUser
 		Complete.Value = true;
 
 		Debug.Log ("### End Minigame ( Stretch, " + DifficultyManager.GetDifficultyString() + ") ###");
-		Veltalia.HogAnalytics.endMinigame("Stretch", DifficultyManager.GetDifficultyString(), (SkipGame==false));
+		Veltalia.HogAnalytics.endMinigame(MinigameName, DifficultyManager.GetDifficultyString(), (SkipGame==false));
 
 		Translating = false;
 		
@@ -192,7 +192,7 @@ public class StretchController : MonoBehaviour, IMetaStateControlled, IHintUser
 			HintInstruction.ShowText (Instructions);
 			isRegistered = true;
 			Debug.Log ("### Start Minigame ( Stretch, " + DifficultyManager.GetDifficultyString() + ") ###");
-			Veltalia.HogAnalytics.startMinigame("Stretch", DifficultyManager.GetDifficultyString());
+			Veltalia.HogAnalytics.startMinigame(MinigameName, DifficultyManager.GetDifficultyString());
 
 		}
 		else if(isRegistered && (Zoomup.Current == null || Zoomup.Current.name != CurrentStateInfo().ZoomupName || !CurrentStateInfo().enabled || CurrentStateInfo().completed))
