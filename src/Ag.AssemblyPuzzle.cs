@@ -161,8 +161,7 @@ public class AssemblyPuzzle : Puzzle
 	{
 		for (int i = 0; i < m_reactions.Length; i++)
 		{
-			AssemblyReaction reaction = m_reactions[i];
-			reaction.AutoName();
+			m_reactions[i].AutoName();
 		}
 	}
 }

@@ -26,8 +26,7 @@ public class JigsawPiece : MonoBehaviour
 				// visible; placing also re-sorts the pieces.
 				transform.position = new Vector3(transform.position.x, transform.position.y, ParentPuzzle.m_loosePieceZ);
 				Layer.SetLayerRecursive(gameObject, Layer.GetDefault(gameObject));
-				Renderer[] rends = GetComponentsInChildren<Renderer>();
-				foreach (Renderer rend in rends)
+				foreach (Renderer rend in GetComponentsInChildren<Renderer>())
 					rend.enabled = true;
 				Timestamp = Time.time;
 				ParentPuzzle.SortPieces();
@@ -35,8 +34,7 @@ public class JigsawPiece : MonoBehaviour
 			else
 			{
 				Layer.SetLayerRecursive(gameObject, Layer.GetIgnore(gameObject));
-				Renderer[] rends = GetComponentsInChildren<Renderer>();
-				foreach (Renderer rend in rends)
+				foreach (Renderer rend in GetComponentsInChildren<Renderer>())
 					rend.enabled = false;
 			}
 		}
@@ -164,7 +162,7 @@ public class JigsawPiece : MonoBehaviour
 				Transform parent = ParentPuzzle.m_finalPieceParent.transform;
 				// Goal is turned into an offset relative to the final parent's position, so it
 				// follows that parent's rotation and scale but not where it sits.
-				return (Vector2)(parent.TransformPoint(m_goalPoint) - parent.position);
+				return parent.TransformPoint(m_goalPoint) - parent.position;
 			}
 			return m_goalPoint;
 		}

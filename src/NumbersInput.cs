@@ -118,7 +118,7 @@ public class NumbersInput: MonoBehaviour {
 
         // On release the dial snaps to the nearest multiple of SnapValue, for example 100 degrees
         // becomes 90. The glow is then rechecked at the snapped angle.
-        transform.eulerAngles = new Vector3(0.0f, 0.0f, (float)DivideValue * SnapValue);
+        transform.eulerAngles = new Vector3(0.0f, 0.0f, DivideValue * SnapValue);
         if (transform.eulerAngles.z < Target + 22.5 && transform.eulerAngles.z > Target - 22.5 && Glowing == false)
         {
             Glowing = true;

@@ -124,7 +124,6 @@ public class PortraitSliderController : MonoBehaviour, IMetaStateControlled, IHi
         HintStatus.RegisteredHintUser = null;
 		
 		SkipGame = true;
-   		int SwapID = 0;
    		// Taps each unsolved slider and waits for its move to end. If it is still wrong, i--
    		// retries the same slider, so a slider whose cycle never reaches EndPos keeps this loop
    		// running forever.
