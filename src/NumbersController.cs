@@ -115,7 +115,7 @@ public class NumbersController : MonoBehaviour, IMetaStateControlled, IHintUser
             Spinner.RotateTo((TargetInts[i] - 1) * 45, false);
 	
             // Waits until MoveTo reaches the target, which sets the glow flag.
-            while(Spinner.GetRotation()== false)
+            while(Spinner.IsGlowing()== false)
             {
                 yield return 0;
             }
@@ -146,7 +146,7 @@ public class NumbersController : MonoBehaviour, IMetaStateControlled, IHintUser
     }
     public void PullSFX()
     {
-        if (Spinner.GetRotation() == true)
+        if (Spinner.IsGlowing() == true)
         {
             if (PullSuccess != null)
             {
@@ -167,7 +167,7 @@ public class NumbersController : MonoBehaviour, IMetaStateControlled, IHintUser
         if (SkipGame || CompleteCount >= SetBools.Count)
             return;
 
-        if (Spinner.GetRotation() == true)
+        if (Spinner.IsGlowing() == true)
         {
             
             if (SetBools[CompleteCount] != null)

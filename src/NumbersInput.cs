@@ -74,7 +74,7 @@ public class NumbersInput: MonoBehaviour {
         transform.eulerAngles = new Vector3(0.0f, 0.0f, TargetRot);
         Glowing = true;
     }
-    public bool GetRotation()
+    public bool IsGlowing()
     {
         return Glowing;
     }
