@@ -213,7 +213,7 @@ public class StainedGlassController : MonoBehaviour, IMetaStateControlled, IHint
 	/// deselected or rejected. During a skip the layer is not checked, since the solver only pairs
 	/// pieces from one list.
 	/// </summary>
-	public bool SetSprite(Transform TempTransform, SpriteUV TempSprite, int Position, int Layer)
+	public bool SetSprite(Transform PieceTransform, SpriteUV PieceSprite, int Position, int Layer)
 	{
 		if (Complete.Value && !SkipGame)
 		{
@@ -223,12 +223,12 @@ public class StainedGlassController : MonoBehaviour, IMetaStateControlled, IHint
 		{
             if (Sprite1 == null)
             {
-                Sprite1 = TempSprite;
+                Sprite1 = PieceSprite;
                 Sprite1Position = Position;
-                SpriteTransform1 = TempTransform;
+                SpriteTransform1 = PieceTransform;
                 return true;
             }
-            if (TempSprite == Sprite1)
+            if (PieceSprite == Sprite1)
             {
                 Sprite1 = null;
                 Sprite1Position = 0;
@@ -237,11 +237,11 @@ public class StainedGlassController : MonoBehaviour, IMetaStateControlled, IHint
                 Unlock();
                 return false;
             }
-            if (Sprite2 == null && TempSprite != Sprite1)
+            if (Sprite2 == null && PieceSprite != Sprite1)
             {
-                Sprite2 = TempSprite;
+                Sprite2 = PieceSprite;
                 Sprite2Position = Position;
-                SpriteTransform2 = TempTransform;
+                SpriteTransform2 = PieceTransform;
                 StartCoroutine("SwapTiles");
                 return true;
             }
@@ -250,13 +250,13 @@ public class StainedGlassController : MonoBehaviour, IMetaStateControlled, IHint
         {
     		if (Sprite1 == null)
     		{
-    			Sprite1 = TempSprite;
+    			Sprite1 = PieceSprite;
     			Sprite1Position = Position;
-    			SpriteTransform1 = TempTransform;
+    			SpriteTransform1 = PieceTransform;
     			CurrLayer = Layer;
     			return true;
     		}
-    		if (TempSprite == Sprite1)
+    		if (PieceSprite == Sprite1)
     		{
     			Sprite1 = null;
     			Sprite1Position = 0;
@@ -266,11 +266,11 @@ public class StainedGlassController : MonoBehaviour, IMetaStateControlled, IHint
     			return false;
     		}
     		// A second pick from the other layer is rejected, so swaps never cross layers.
-    		if (Sprite2 == null && TempSprite != Sprite1 && Layer == CurrLayer)
+    		if (Sprite2 == null && PieceSprite != Sprite1 && Layer == CurrLayer)
     		{
-    			Sprite2 = TempSprite;
+    			Sprite2 = PieceSprite;
     			Sprite2Position = Position;
-    			SpriteTransform2 = TempTransform;
+    			SpriteTransform2 = PieceTransform;
     			StartCoroutine("SwapTiles");
     			return true;
     		}
