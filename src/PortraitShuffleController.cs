@@ -315,12 +315,12 @@ public class PortraitShuffleController : MonoBehaviour, IMetaStateControlled, IH
    	/// new open cell.
    	/// </summary>
    	public void UpdatePositions(int XArrayPos, int YArrayPos) {
-   		PortaitShuffleInput PortWork = PieceArray[XArrayPos,YArrayPos];
+   		PortaitShuffleInput MovedPiece = PieceArray[XArrayPos,YArrayPos];
    		PieceArray[XArrayPos,YArrayPos] = null;
    		
-   		PieceArray[OpenPosX,OpenPosY] = PortWork;
+   		PieceArray[OpenPosX,OpenPosY] = MovedPiece;
    		
-   		PortWork.AdjustPos(OpenPosX, OpenPosY);
+   		MovedPiece.AdjustPos(OpenPosX, OpenPosY);
    		
    		// Uses the same row-major numbering as CheckComplete, counting from 0 here, to pick the
    		// parent for the cell the piece now fills: (1,2) gives 7.
@@ -328,7 +328,7 @@ public class PortraitShuffleController : MonoBehaviour, IMetaStateControlled, IH
    		for(int y = 0; y < 3; y++) {
    			for(int x = 0; x < 3; x++) {
    				if(x == OpenPosX && y == OpenPosY) {
-   					PortWork.transform.parent = PieceParents[ParentCount];
+   					MovedPiece.transform.parent = PieceParents[ParentCount];
    				}
    				ParentCount++;
    			}
