@@ -240,7 +240,7 @@ public class PortraitShuffleController : MonoBehaviour, IMetaStateControlled, IH
    	
    	/// <summary>
    	/// Tells only the pieces next to the open cell which way they would move into it; the direction
-   	/// codes are 0 Up, 1 Left, 2 Down, 3 Right.
+   	/// codes are 0 Up, 1 Right, 2 Down, 3 Left, as PortaitShuffleInput.Move reads them.
    	/// </summary>
    	public void UpdatePieces() {
    		// Input stays locked while the gap's neighbours are being updated.
@@ -249,48 +249,48 @@ public class PortraitShuffleController : MonoBehaviour, IMetaStateControlled, IH
    		if(OpenPosX == 0) {												// Left Column
    			if(OpenPosY == 0) {											// Top row
    				PieceArray[0,1].UpdateOpenPos(OpenPosX, OpenPosY, 0);	// Up
-   				PieceArray[1,0].UpdateOpenPos(OpenPosX, OpenPosY, 3);	// Right
+   				PieceArray[1,0].UpdateOpenPos(OpenPosX, OpenPosY, 3);	// Left
    			}
    			else if(OpenPosY == 1) {									// Middle row
    				PieceArray[0,0].UpdateOpenPos(OpenPosX, OpenPosY, 2);	// Down
-   				PieceArray[1,1].UpdateOpenPos(OpenPosX, OpenPosY, 3);	// Right
+   				PieceArray[1,1].UpdateOpenPos(OpenPosX, OpenPosY, 3);	// Left
    				PieceArray[0,2].UpdateOpenPos(OpenPosX, OpenPosY, 0);	// Up
    			}
    			else if(OpenPosY == 2) {									// Bottom Row
    				PieceArray[0,1].UpdateOpenPos(OpenPosX, OpenPosY, 2);	// Down
-   				PieceArray[1,2].UpdateOpenPos(OpenPosX, OpenPosY, 3);	// Right
+   				PieceArray[1,2].UpdateOpenPos(OpenPosX, OpenPosY, 3);	// Left
    			}
    		}
    		else if(OpenPosX == 1) {										// Middle Column
    			if(OpenPosY == 0) {											// Top row
-   				PieceArray[0,0].UpdateOpenPos(OpenPosX, OpenPosY, 1);	// Left
-   				PieceArray[2,0].UpdateOpenPos(OpenPosX, OpenPosY, 3);	// Right
+   				PieceArray[0,0].UpdateOpenPos(OpenPosX, OpenPosY, 1);	// Right
+   				PieceArray[2,0].UpdateOpenPos(OpenPosX, OpenPosY, 3);	// Left
    				PieceArray[1,1].UpdateOpenPos(OpenPosX, OpenPosY, 0);	// Up
    			}
    			else if(OpenPosY == 1) {									// Middle row
    				PieceArray[1,0].UpdateOpenPos(OpenPosX, OpenPosY, 2);	// Down
-   				PieceArray[0,1].UpdateOpenPos(OpenPosX, OpenPosY, 1);	// Left
-   				PieceArray[2,1].UpdateOpenPos(OpenPosX, OpenPosY, 3);	// Right
+   				PieceArray[0,1].UpdateOpenPos(OpenPosX, OpenPosY, 1);	// Right
+   				PieceArray[2,1].UpdateOpenPos(OpenPosX, OpenPosY, 3);	// Left
    				PieceArray[1,2].UpdateOpenPos(OpenPosX, OpenPosY, 0);	// Up
    			}
    			else if(OpenPosY == 2) {									// Bottom Row
-   				PieceArray[0,2].UpdateOpenPos(OpenPosX, OpenPosY, 1);	// Left
+   				PieceArray[0,2].UpdateOpenPos(OpenPosX, OpenPosY, 1);	// Right
    				PieceArray[1,1].UpdateOpenPos(OpenPosX, OpenPosY, 2);	// Down
-   				PieceArray[2,2].UpdateOpenPos(OpenPosX, OpenPosY, 3);	// Right
+   				PieceArray[2,2].UpdateOpenPos(OpenPosX, OpenPosY, 3);	// Left
    			}
    		}
    		else if(OpenPosX == 2) {										// Right Column
    			if(OpenPosY == 0) {											// Top row
-   				PieceArray[1,0].UpdateOpenPos(OpenPosX, OpenPosY, 1);	// Left
+   				PieceArray[1,0].UpdateOpenPos(OpenPosX, OpenPosY, 1);	// Right
    				PieceArray[2,1].UpdateOpenPos(OpenPosX, OpenPosY, 0);	// Up
    			}
    			else if(OpenPosY == 1) {									// Middle row
    				PieceArray[2,0].UpdateOpenPos(OpenPosX, OpenPosY, 2);	// Down
-   				PieceArray[1,1].UpdateOpenPos(OpenPosX, OpenPosY, 1);	// Left
+   				PieceArray[1,1].UpdateOpenPos(OpenPosX, OpenPosY, 1);	// Right
    				PieceArray[2,2].UpdateOpenPos(OpenPosX, OpenPosY, 0);	// Up
    			}
    			else if(OpenPosY == 2) {									// Bottom Row
-   				PieceArray[1,2].UpdateOpenPos(OpenPosX, OpenPosY, 1);	// Left
+   				PieceArray[1,2].UpdateOpenPos(OpenPosX, OpenPosY, 1);	// Right
    				PieceArray[2,1].UpdateOpenPos(OpenPosX, OpenPosY, 2);	// Down
    			}
    		}
