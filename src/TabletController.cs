@@ -393,17 +393,17 @@ public class TabletController : MonoBehaviour, IMetaStateControlled, IHintUser {
 	void Start() {
         InternalComplete = Complete.Value;
 		if(Complete.Value){
-		    Vector3[] temp;
-		    temp = new Vector3[2];
+		    Vector3[] SwapPositions;
+		    SwapPositions = new Vector3[2];
 		    for(int i=0; i<Tiles.Count; i++) {
 		        switch(i) {
 			    case 0:
 			        if(Tiles[i].name != "Block A") {
-						temp[0] = Tiles[i].position;
+						SwapPositions[0] = Tiles[i].position;
 						Tablet1 = Tiles[i];
 						for(int j=1; j<Tiles.Count; j++) {
 							if(Tiles[j].name == "Block A") {
-								temp[1] = Tiles[j].position;
+								SwapPositions[1] = Tiles[j].position;
 						        Tablet2 = Tiles[j];
 							}
 						}
@@ -411,11 +411,11 @@ public class TabletController : MonoBehaviour, IMetaStateControlled, IHintUser {
 				    break;
 				case 1:
 				    if(Tiles[i].name != "Block B") {
-						temp[0] = Tiles[i].position;
+						SwapPositions[0] = Tiles[i].position;
 						Tablet1 = Tiles[i];
 						for(int j=2; j<Tiles.Count; j++) {
 							if(Tiles[j].name == "Block B") {
-								temp[1] = Tiles[j].position;
+								SwapPositions[1] = Tiles[j].position;
 						        Tablet2 = Tiles[j];
 							}
 						}
@@ -423,11 +423,11 @@ public class TabletController : MonoBehaviour, IMetaStateControlled, IHintUser {
 				    break;
 				case 2:
 				    if(Tiles[i].name != "Block C") {
-						temp[0] = Tiles[i].position;
+						SwapPositions[0] = Tiles[i].position;
 						Tablet1 = Tiles[i];
 						for(int j=3; j<Tiles.Count; j++) {
 							if(Tiles[j].name == "Block C") {
-								temp[1] = Tiles[j].position;
+								SwapPositions[1] = Tiles[j].position;
 						        Tablet2 = Tiles[j];
 							}
 						}
@@ -435,11 +435,11 @@ public class TabletController : MonoBehaviour, IMetaStateControlled, IHintUser {
 				    break;
 				case 3:
 				    if(Tiles[i].name != "Block D") {
-						temp[0] = Tiles[i].position;
+						SwapPositions[0] = Tiles[i].position;
 						Tablet1 = Tiles[i];
 						for(int j=4; j<Tiles.Count; j++) {
 							if(Tiles[j].name == "Block D") {
-								temp[1] = Tiles[j].position;
+								SwapPositions[1] = Tiles[j].position;
 						        Tablet2 = Tiles[j];
 							}
 						}
@@ -451,8 +451,8 @@ public class TabletController : MonoBehaviour, IMetaStateControlled, IHintUser {
 				// Only a slot that was wrong picked a pair; it is cleared once swapped.
 				if(Tablet1 == null)
 					continue;
-				Tablet1.position = temp[1];
-				Tablet2.position = temp[0];
+				Tablet1.position = SwapPositions[1];
+				Tablet2.position = SwapPositions[0];
 		        for(int j=0; j<Tiles.Count; j++) {
 			        if(Tiles[j] == Tablet1) {
 				        Tiles[j] = Tablet2;
