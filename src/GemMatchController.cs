@@ -139,16 +139,16 @@ public class GemMatchController : MonoBehaviour, IMetaStateControlled, IHintUser
 				Gem2 = null;
 				MatchBools[ID].Value = true;
 				
-				bool Check = true;
+				bool AllMatched = true;
 				int j = 0;
 				while (j < MatchBools.Count)
 				{
 					if (!MatchBools[j].Value)
-						Check = false;
+						AllMatched = false;
 					++j;
 				}
 			
-				if (Check && !SkipGame)
+				if (AllMatched && !SkipGame)
 				{
 					Complete.Value = true;
 					Debug.Log ("### End Minigame ( "+MinigameName+", "+DifficultyManager.GetDifficultyString() + ") ###");
