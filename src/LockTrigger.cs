@@ -8,7 +8,7 @@ public class LockTrigger : MonoBehaviour
 	
 	public LayerMask Mask;
 	
-	private LayerMask NormalMask;
+	private LayerMask NormalLayer;
 	
 	public void SwapMask()
 	{
@@ -17,10 +17,10 @@ public class LockTrigger : MonoBehaviour
 		// Mask holds one layer as a bit; its layer index is that bit's position.
 		if(gameObject.layer == (int)Mathf.Log(Mask, 2))
 		{
-			gameObject.layer = NormalMask;
+			gameObject.layer = NormalLayer;
 		}
 		
-		else if (gameObject.layer == NormalMask)
+		else if (gameObject.layer == NormalLayer)
 		{
 			gameObject.layer = (int)Mathf.Log(Mask, 2);
 		}
@@ -31,7 +31,7 @@ public class LockTrigger : MonoBehaviour
 	void Start () 
 	{
 		// The layer at start is kept to swap back to.
-		NormalMask = gameObject.layer;
+		NormalLayer = gameObject.layer;
 	}
 	
 	
