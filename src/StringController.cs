@@ -125,8 +125,8 @@ public class StringController : MonoBehaviour, IMetaStateControlled, IHintUser {
 		Half.Value = false;
 		PegCount = 0;
 		Pegs = new List<StringInput>();	
-		for(int tempcount = 0; tempcount < CorrectPegOrder.Count; tempcount++) {
-			Pegs.Add(CorrectPegOrder[tempcount].GetComponent<StringInput>());
+		for(int i = 0; i < CorrectPegOrder.Count; i++) {
+			Pegs.Add(CorrectPegOrder[i].GetComponent<StringInput>());
 		}
 	}
 
@@ -179,7 +179,7 @@ public class StringController : MonoBehaviour, IMetaStateControlled, IHintUser {
 		}
 		// if it was the correct peg, check to see if it worked
 		else {
-			int TempCount = Strings.Count;
+			int NewIndex = Strings.Count;
 			// The string is stretched along x to the peg distance and turned to face the new peg;
 			// for a 3 by 4 gap, length is 5 and rotation is about 53 degrees.
 			float xDist = Pegs[PinID].transform.position.x - Pegs[CurrentPeg].transform.position.x;
@@ -190,10 +190,10 @@ public class StringController : MonoBehaviour, IMetaStateControlled, IHintUser {
 			quat = Quaternion.identity;
 			quat = Quaternion.Euler(0,0,rotation);
 			Vector3 startpos = Pegs[CurrentPeg].transform.GetChild(0).GetChild(0).position;
-			GameObject tempstring = (GameObject)Instantiate(StringPrefab, startpos, quat);
-			Strings.Add(tempstring);
-			tempstring.transform.parent = transform;
-			Strings[TempCount].transform.localScale = new Vector3(length,1,1);
+			GameObject newString = (GameObject)Instantiate(StringPrefab, startpos, quat);
+			Strings.Add(newString);
+			newString.transform.parent = transform;
+			Strings[NewIndex].transform.localScale = new Vector3(length,1,1);
 			LastPeg = CurrentPeg;
 			CurrentPeg = PinID;
 			// Every peg relocks against the new current peg, so only unused neighbours of PinID
@@ -224,24 +224,24 @@ public class StringController : MonoBehaviour, IMetaStateControlled, IHintUser {
 		Low.Value = false;
 		Half.Value = false;
 		PegCount = 0;
-		for(int tempcount = 0; tempcount < Pegs.Count; tempcount ++) {
-			Pegs[tempcount].Reset();
+		for(int i = 0; i < Pegs.Count; i ++) {
+			Pegs[i].Reset();
 		}
 		// Strings vanish one every 0.1 seconds, newest first, the opening string too.
-		for(int tempcount = (Strings.Count - 1); tempcount >= 0; tempcount --) {
+		for(int i = (Strings.Count - 1); i >= 0; i --) {
 			yield return new WaitForSeconds(0.1f);
-			Destroy(Strings[tempcount]);
+			Destroy(Strings[i]);
 		}
 		Strings.Clear();
 		// Rebuilds the opening 0 to 1 link with the same maths as SetTarget, leaving peg 1 as the
 		// current peg.
 		CurrentPeg = 1;
 		LastPeg = 0;
-		for(int tempcount = 0; tempcount < Pegs.Count; tempcount ++) {
-			Pegs[tempcount].Lock(1);
+		for(int i = 0; i < Pegs.Count; i ++) {
+			Pegs[i].Lock(1);
 		}
 		
-		int TempCount = Strings.Count;
+		int NewIndex = Strings.Count;
 		float xDist = Pegs[0].transform.position.x - Pegs[1].transform.position.x;
 		float yDist = Pegs[0].transform.position.y - Pegs[1].transform.position.y;
 		float length = Mathf.Sqrt(xDist*xDist+yDist*yDist);
@@ -250,10 +250,10 @@ public class StringController : MonoBehaviour, IMetaStateControlled, IHintUser {
 		quat = Quaternion.identity;
 		quat = Quaternion.Euler(0,0,rotation);
 		Vector3 startpos = Pegs[CurrentPeg].transform.GetChild(0).GetChild(0).position;
-		GameObject tempstring = (GameObject)Instantiate(StringPrefab, startpos, quat);
-		Strings.Add(tempstring);
-		tempstring.transform.parent = transform;
-		Strings[TempCount].transform.localScale = new Vector3(length,1,1);
+		GameObject newString = (GameObject)Instantiate(StringPrefab, startpos, quat);
+		Strings.Add(newString);
+		newString.transform.parent = transform;
+		Strings[NewIndex].transform.localScale = new Vector3(length,1,1);
 
         // Balances the Add in Reset, which is done before the coroutine so the lockout covers the
         // whole staggered teardown.
@@ -284,7 +284,7 @@ public class StringController : MonoBehaviour, IMetaStateControlled, IHintUser {
             Pegs[i].Lock(1);
         }
 
-        var TempCount = Strings.Count;
+        var NewIndex = Strings.Count;
         var xDist = Pegs[0].transform.position.x - Pegs[1].transform.position.x;
         var yDist = Pegs[0].transform.position.y - Pegs[1].transform.position.y;
         var length = Mathf.Sqrt(xDist * xDist + yDist * yDist);
@@ -293,10 +293,10 @@ public class StringController : MonoBehaviour, IMetaStateControlled, IHintUser {
         quat = Quaternion.identity;
         quat = Quaternion.Euler(0, 0, rotation);
         var startpos = Pegs[CurrentPeg].transform.GetChild(0).GetChild(0).position;
-        var tempstring = (GameObject)Instantiate(StringPrefab, startpos, quat);
-        Strings.Add(tempstring);
-        tempstring.transform.parent = transform;
-        Strings[TempCount].transform.localScale = new Vector3(length, 1, 1);
+        var newString = (GameObject)Instantiate(StringPrefab, startpos, quat);
+        Strings.Add(newString);
+        newString.transform.parent = transform;
+        Strings[NewIndex].transform.localScale = new Vector3(length, 1, 1);
         }
         }
         else if (isRegistered) {
