@@ -8,7 +8,7 @@ using UnityEngine;
 public enum DifficultyType 
 {
 	/// <summary>
-	/// Custom presumably holds user-chosen settings; the enum itself defines only the names.
+	/// Casual and Advanced are the two presets; Custom stands for settings that match neither.
 	/// </summary>
 	Casual,
 	Advanced,
